@@ -1,5 +1,5 @@
 using Dallatix.Core;
-using Dallatix.Database.DBEnum;
+using static Dallatix.Database.DBEnum;
 using Dallatix.Database;
 using SimpleJSON;
 using System.Collections.Generic;
@@ -77,7 +77,7 @@ public class APICallHandler : Singleton<APICallHandler>
 
     /// <summary>
     /// Only the first call picks the converter; later calls return early even if the mode differs.
-    /// LearningCenter and Classroom share the LC converter. Any other mode leaves no converter
+    /// LearningCenter, Classroom and MERS share the LC converter. Any other mode leaves no converter
     /// assigned.
     /// </summary>
     public void Init(GameConfigEnum.GameMode gameMode)
@@ -88,7 +88,8 @@ public class APICallHandler : Singleton<APICallHandler>
         }
 
         if (gameMode == GameConfigEnum.GameMode.LearningCenter
-            || gameMode == GameConfigEnum.GameMode.Classroom)
+            || gameMode == GameConfigEnum.GameMode.Classroom
+            || gameMode == GameConfigEnum.GameMode.MERS)
         {
             apiConverter = gameObject.AddComponent<LCAPICallRequestConverter>();
         }

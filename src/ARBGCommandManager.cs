@@ -39,7 +39,7 @@ public class ARBGCommandManager : MonoBehaviour
         // The list index matches creation order, which is the index DimCommandBlock expects.
         placedCommandBlocks.Add(commandBlockDragInstance);
         //set details
-        commandBlockDragInstance.GetComponent<LCActionBlocksAnswer>().InitBlock(commandActions);
+        commandBlockDragInstance.GetComponent<LCActionBlocksAnswer>().InitBlock(commandActions, null, false);
         return commandBlockDragInstance;
     }
 

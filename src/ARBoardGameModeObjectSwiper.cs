@@ -143,7 +143,7 @@ public class ARBoardGameModeObjectSwiper : MonoBehaviour, IBeginDragHandler, IEn
 
         stageObjectLayoutGroup.spacing = stageObjectSpacingWidth;
 
-        GameUtil.InsertChildrenListToParentTransform<ARBoardGameModeObjectManager>(stageObjectContainerTransform, stageObjectManagerList, true, mAllowSameType: true);
+        GameUtil.InsertChildrenListToParentTransform<ARBoardGameModeObjectManager>(stageObjectContainerTransform, stageObjectManagerList, true);
 
         InitStageObjectPosition(ConvertStageKeyToIndex(stageKey));
     }

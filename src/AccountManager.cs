@@ -198,7 +198,9 @@ public class AccountManager : Singleton<AccountManager> {
     public enum Gender {
         Undefined = -1,
         Male = 0,
-        Female = 1
+        Female = 1,
+        // Another name for Male, used by the settings panel.
+        Boy = Male
     }
 
     // User gender when login
@@ -2686,7 +2688,7 @@ public class AccountManager : Singleton<AccountManager> {
             // Level status is cleared for the current player under every program type, not just
             // the selected one.
             foreach (LCEnum.ProgramType type in Enum.GetValues(typeof(LCEnum.ProgramType))) {
-                GetLevelManager_LC().ClearAllStatus(clearCurrentPlayerOnly: true, programType: type);
+                GetLevelManager_LC().ClearAllStatus(clearPlayerPrefs: true, programType: type);
             }
             LCHasShownCanGetHOCCertMessage = false;
             LCHasShownCanGetCPCertMessage = false;
@@ -2782,7 +2784,7 @@ public class AccountManager : Singleton<AccountManager> {
 
             Action onSkip = delegate {
                 Singleton<PLLogManager>.instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, "App Update", isForceAppUpdate ? "tap_force_app_update" : "tap_soft_app_update");
-                GameManager.OpenURL(appUpdateURL);
+                GameManager.OpenURL(appUpdateURL, false, false, null);
             };
 
             Action onUpdate = delegate {
@@ -3068,8 +3070,61 @@ public class AccountManager : Singleton<AccountManager> {
         UsernameAlreadyUsed = 9,
         UsernameContainsSpaceSpecial = 10,
         UsernameStartWithNumAndSpecial = 11,
+        //Checked by callers of other APIs; CheckError does not map any code to these
+        NoInternet = 12,
+        RequestFailed = 13,
+        ResponsedWithError = 14,
+        InvalidServerResponse = 15,
+        InvalidSessionId = 16,
+        NotAllowedToAccessData = 17,
+        Unauthorised = 18,
+        InvalidSchool = 19,
+        DeprecatedSchool = 20,
+        DuplicateEntry = 21,
+        QuestionNotFound = 22,
+        UnknownError = 23,
+        HACK = 24,
         //For unknown error
         GeneralError = 999,
+    }
+
+    /// <summary>
+    /// Values of DisconnectedStatus (PlayerPrefs "DC_KEY"): 0 while the player is not in a room
+    /// or game, non-zero while a dropped game should be rejoined after the next socket login.
+    /// </summary>
+    public class DisconnectedStatusType {
+        public const int IsOnline = 0;
+        public const int Normal = IsOnline;
+        public const int ReconnectingGame = 2;
+    }
+
+    /// <summary>
+    /// The same values as DisconnectedStatusType, under the name some callers use.
+    /// </summary>
+    public class DisconnectedType : DisconnectedStatusType {
+    }
+
+    public enum IsFirstInstallState {
+        False = 0,
+        True = 1,
+    }
+
+    /// <summary>
+    /// Values of TutorialState (PlayerPrefs "TUTORIAL_STATE") for the level and stage map
+    /// tutorial: the welcome is shown while NotStarted, the stage arrow while Playing, and
+    /// entering any stage completes it.
+    /// </summary>
+    public class TutorialStateType {
+        public const int NotStarted = 0;
+        public const int Playing = 1;
+        public const int Completed = 2;
+    }
+
+    /// <summary>
+    /// The TutorialState value in which the stage-map tutorial points at a stage.
+    /// </summary>
+    public enum TutorialStage {
+        Level = 1,
     }
 
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Dallatix.MathPlayground.Classroom.CoordinateGame;
 
 /// <summary>
 /// Three-page intro; pages are 1-based, and start becomes usable only on the last page.

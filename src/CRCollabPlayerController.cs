@@ -1,5 +1,5 @@
 using Dallatix.Core;
-using PLLog;
+using static PLLog;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -84,7 +84,7 @@ public class CRCollabPlayerController : PlayerCtrlBase {
         // Stopping coroutines leaves pending onFinished callbacks uncalled and animator flags as
         // they were, so every bool and trigger set elsewhere is cleared here to avoid a stale
         // transition on the next run.
-        GameUtil.instance.StartSingleAnim(spaceSuitAnimator, "Spaceman_Idle");
+        GameUtil.instance.StartSingleAnim(spaceSuitAnimator, "Spaceman_Idle", null);
         spaceSuitAnimator.SetBool("Walk", false);
         spaceSuitAnimator.ResetTrigger("TurnRight");
         spaceSuitAnimator.ResetTrigger("TurnLeft");

@@ -521,15 +521,15 @@ public class CSCodingGameManager : CodingGameManagerBase
         };
 
 
-        // Turn actions have no map check; the chain waits a short, speed-scaled time then
-        // continues.
-        if (commandAction == CommandDetails.CommandActions.RootLeft
-            || commandAction == CommandDetails.CommandActions.RootRight)
+        // Loop and if blocks have no map check; the chain waits a short, speed-scaled time then
+        // continues. Function calls go straight on to the function's first block.
+        if (commandAction == CommandDetails.CommandActions.Loop
+            || commandAction == CommandDetails.CommandActions.If)
         {
             StartCoroutine(RunNextCommandAfterSleep(GetTimeToHoldLoopIfRootAction(), wholeOperation));
         }
-        else if(commandAction == CommandDetails.CommandActions.Loop1
-            || commandAction == CommandDetails.CommandActions.Loop2)
+        else if(commandAction == CommandDetails.CommandActions.FunctionOne
+            || commandAction == CommandDetails.CommandActions.FunctionTwo)
         {
             RunNextCommandSuccessively(wholeOperation);
         }

@@ -256,17 +256,17 @@ public class CSGameSceneManager : CodingGameSceneManagerBase
         }
 
         List<AlertPopupButtonDetails> buttonList = new List<AlertPopupButtonDetails>();
-        var noBtn = new AlertPopupButtonDetails("CANCEL", StandardUIEnum.StandardButtonStyle.GeneralWhite_LC, isShowCloseBtn: true, isCloseAlertAfterClicked: true, onClickHandler: () =>
+        var noBtn = new AlertPopupButtonDetails("CANCEL", StandardUIEnum.StandardButtonStyle.GeneralWhite_LC, isConfirmSFX: true, isHideOnClick: true, onButtonClick: () =>
         {
             AudioManager.Instance.PlayGeneralConfirmSFX();
         });
         buttonList.Add(noBtn);
 
-        var yesBtn = new AlertPopupButtonDetails("QUIT", StandardUIEnum.StandardButtonStyle.GeneralYellow_LC, isShowCloseBtn: true, isCloseAlertAfterClicked: true, onClickHandler: OnConfirmLeaveGameBtnClick);
+        var yesBtn = new AlertPopupButtonDetails("QUIT", StandardUIEnum.StandardButtonStyle.GeneralYellow_LC, isConfirmSFX: true, isHideOnClick: true, onButtonClick: OnConfirmLeaveGameBtnClick);
         buttonList.Add(yesBtn);
 
-        var alertPopupDetails = AlertPopupDetails.CreateLocalizedAlertPopupDetails(headerLocalizationKey: "SURE_TO_QUIT",
-                                                                            messageLocalizationKey: "PROGRESS_WILL_NOT_SAVE", buttonList: buttonList);
+        var alertPopupDetails = AlertPopupDetails.CreateLocalizedAlertPopupDetails(titleKey: "SURE_TO_QUIT",
+                                                                            contentKey: "PROGRESS_WILL_NOT_SAVE", buttonDetailsList: buttonList);
         GameUtil.CreateAlertPopupInstance(alertPopupDetails, "Prefabs/LCGeneralPopupCanvas_Type2").Show();
         // The game pauses while the confirm dialog is open; Cancel does not unpause here.
         Pause();

@@ -149,7 +149,7 @@ public class CSMapEditingSceneUIManager : MonoBehaviour {
     }
 
     public void SetAdditionalObjIntroByType(Type objType) {
-        if(objType == Type.NonObj) return;
+        if(objType == Type.None) return;
 
         // The sprite list is indexed by enum value minus 1, so it must be ordered like the Type
         // enum after NonObj, with NonObj skipped above.

@@ -54,7 +54,7 @@ public class CSPlayerController : PlayerCtrlBase
         StopAllCoroutines();
         // Every flag and trigger is cleared so a stale Walk, Turn or Fail value cannot fire once
         // the idle state has been forced.
-        GameUtil.instance.StartSingleAnim(spaceSuitAnimator, "Spaceman_Idle");
+        GameUtil.instance.StartSingleAnim(spaceSuitAnimator, "Spaceman_Idle", null);
         spaceSuitAnimator.SetBool("Walk", false);
         spaceSuitAnimator.ResetTrigger("TurnRight");
         spaceSuitAnimator.ResetTrigger("TurnLeft");

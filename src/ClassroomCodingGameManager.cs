@@ -4,6 +4,7 @@ using Dallatix.Core;
 using SimpleJSON;
 using UnityEngine;
 using ZXing.QrCode.Internal;
+using Dallatix.MathPlayground.Classroom.CoordinateGame;
 
 /// <summary>
 /// Runs every student's command sequence in lockstep on one shared map; the round counts as won

@@ -104,9 +104,9 @@ public class CollaborationCodingGameManager : CodingGameManagerBase {
                 }
 
                 PlayerCtrlEnum.ControlType controlType = usersInRoomJson.amsID == Singleton<AccountManager>.instance.AmsId
-                    ? PlayerCtrlEnum.ControlType.USER
-                    : PlayerCtrlEnum.ControlType.NONE;
-                bool isInitPosVisible = controlType == PlayerCtrlEnum.ControlType.USER ? true : false;
+                    ? PlayerCtrlEnum.ControlType.InControl
+                    : PlayerCtrlEnum.ControlType.Robot;
+                bool isInitPosVisible = controlType == PlayerCtrlEnum.ControlType.InControl ? true : false;
                 SpawnPlayerDetails spawnPlayerDetails = new SpawnPlayerDetails(playerPosList[i], usersInRoomJson.amsID, controlType, isInitPosVisible);
                 spawnPlayerDetailsList.Add(spawnPlayerDetails);
             }

@@ -70,12 +70,12 @@ public class CollaborativeClassroomSceneManager : MonoBehaviour
             GameUtil.Instance.HideLoadingCanvas();
 
             GameManager.PopupGeneralNetworkErrorPanel(true, true, "CONNECT_TEACHER_APP_FAIL",
-            mOnBackButtonClicked:
+            closeAction:
             () =>
             {
                 LeaveScene();
             },
-            mOnRetryButtonCLicked:
+            retryAction:
             () =>
             {
                 // Retry runs Init again with the same socket setting; buttons from an earlier
@@ -166,13 +166,13 @@ public class CollaborativeClassroomSceneManager : MonoBehaviour
     public void OnQuitBtnClick()
     {
         List<Dallatix.UI.AlertPopup.AlertPopupButtonDetails> btnDetails = new List<Dallatix.UI.AlertPopup.AlertPopupButtonDetails>();
-        Dallatix.UI.AlertPopup.AlertPopupButtonDetails contBtnDetails = new Dallatix.UI.AlertPopup.AlertPopupButtonDetails("CANCEL", StandardUIEnum.StandardButtonStyle.GeneralWhite_LC, isShowCloseBtn: true);
+        Dallatix.UI.AlertPopup.AlertPopupButtonDetails contBtnDetails = new Dallatix.UI.AlertPopup.AlertPopupButtonDetails("CANCEL", StandardUIEnum.StandardButtonStyle.GeneralWhite_LC, isConfirmSFX: true);
         btnDetails.Add(contBtnDetails);
 
-        Dallatix.UI.AlertPopup.AlertPopupButtonDetails retryBtnDetails = new Dallatix.UI.AlertPopup.AlertPopupButtonDetails("LEAVE", StandardUIEnum.StandardButtonStyle.GeneralYellow_LC, isShowCloseBtn: true, mOnClickAction: OnConfirmQuitBtnClick);
+        Dallatix.UI.AlertPopup.AlertPopupButtonDetails retryBtnDetails = new Dallatix.UI.AlertPopup.AlertPopupButtonDetails("LEAVE", StandardUIEnum.StandardButtonStyle.GeneralYellow_LC, isConfirmSFX: true, onButtonClick: OnConfirmQuitBtnClick);
         btnDetails.Add(retryBtnDetails);
 
-        var panel = GameUtil.CreateAlertPopupInstance(Dallatix.UI.AlertPopup.AlertPopupDetails.CreateLocalizedAlertPopupDetails("LEAVE_SOMEONES_CLASSROOM", new string[] { GameDataCtx.selectedCollaborationCourseDetails.teacher }, mButtonDetailsList: btnDetails), "Prefabs/LCGeneralPopupCanvas_Type2");
+        var panel = GameUtil.CreateAlertPopupInstance(Dallatix.UI.AlertPopup.AlertPopupDetails.CreateLocalizedAlertPopupDetails("LEAVE_SOMEONES_CLASSROOM", new string[] { GameDataCtx.selectedCollaborationCourseDetails.teacher }, "", null, btnDetails), "Prefabs/LCGeneralPopupCanvas_Type2");
 
         RectTransform panelRec = panel.panelBaseTransform.GetComponent<RectTransform>();
         // Hard-coded sizes tailor the generic popup prefab to this message.

@@ -20,7 +20,7 @@ public class EdmodoConfig
         {
             // Fills the URL template with the configured values and the callback scheme, in this
             // argument order.
-            return EdmodoLoginBaseURL.CPStringReplace(ClientId, LoginRedirectURL, LoginResponseType, LoginScope, GetLoginCallbackURLScheme());
+            return GameUtil.CPStringReplace(EdmodoLoginBaseURL, ClientId, LoginRedirectURL, LoginResponseType, LoginScope, GetLoginCallbackURLScheme());
         }
         return null;
     }

@@ -325,6 +325,77 @@ public class GameConfigSetManager : Dallatix.GameConfiguration.GameConfigSetMana
 
 	#endregion
 	
+	#region Local
+
+	// The stand-in game server on this machine (stubs/game-server)
+	private GameConfigSet gameConfigSet_LC_Local = new GameConfigSet(
+		"Learning Center Local",
+		"com.example.coding",
+		GameConfigEnum.Environment.Dev,
+		"http://127.0.0.1:8080",
+		"http://127.0.0.1:8080",
+		"http://127.0.0.1:8080/socket.io/",
+		"http://127.0.0.1:8080",
+		GameConfigEnum.AnalyticsType.GoogleAnalytics,
+		"<ANALYTICS_TRACKER_ID_DEV_LC>",
+		GameConfigEnum.AndroidAppPlatform.GooglePlay,
+		GameConfigEnum.GameMode.LearningCenter,
+		GameConfigEnum.SocketTransportType.Polling,
+		"",
+		"",
+		"",
+		"",
+		false,
+		"http://127.0.0.1:8080",
+        GameConfigEnum.Region.Global
+		);
+
+	private GameConfigSet gameConfigSet_MERS_Local = new GameConfigSet(
+		"Modern Publisher Local",
+		"com.example.coding.mers",
+		GameConfigEnum.Environment.Dev,
+		"http://127.0.0.1:8080",
+		"http://127.0.0.1:8080",
+		"http://127.0.0.1:8080/socket.io/",
+		"http://127.0.0.1:8080",
+		GameConfigEnum.AnalyticsType.GoogleAnalytics,
+		"<ANALYTICS_TRACKER_ID_DEV_MERS>",
+		GameConfigEnum.AndroidAppPlatform.GooglePlay,
+		GameConfigEnum.GameMode.MERS,
+		GameConfigEnum.SocketTransportType.Polling,
+		"",
+		"",
+		"",
+		"",
+		false,
+		"",
+        GameConfigEnum.Region.Global
+		);
+
+	private GameConfigSet gameConfigSet_Classroom_Local = new GameConfigSet(
+		"Classroom Local",
+		"com.example.coding",
+		GameConfigEnum.Environment.Dev,
+		"http://127.0.0.1:8080",
+		"http://127.0.0.1:8080",
+		"http://127.0.0.1:8080/socket.io/",
+		"http://127.0.0.1:8080",
+		GameConfigEnum.AnalyticsType.None,
+		"",
+		GameConfigEnum.AndroidAppPlatform.GooglePlay,
+		GameConfigEnum.GameMode.Classroom,
+		GameConfigEnum.SocketTransportType.Polling,
+		"",
+		"",
+		"",
+		"",
+		false,
+		"",
+        GameConfigEnum.Region.Global
+		);
+
+	#endregion
+
 	#endregion
 
 	/// <summary>
@@ -352,6 +423,10 @@ public class GameConfigSetManager : Dallatix.GameConfiguration.GameConfigSetMana
 			gameConfigSet_Classroom_Prod,
 
 			gameConfigSet_Classroom_China_Staging,
+
+			gameConfigSet_LC_Local,
+			gameConfigSet_MERS_Local,
+			gameConfigSet_Classroom_Local,
 		});
 
 		//Choose an default game config for shipping

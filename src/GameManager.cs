@@ -119,9 +119,9 @@ public class GameManager : Singleton<GameManager>
         {
             var c_button = new AlertPopupButtonDetails("CLOSE",
                 StandardUIEnum.StandardButtonStyle.GeneralYellow_LC,
-                isDefaultButton: false,
-                isCloseOnClick: true,
-                onClickAction: closeAction);
+                isConfirmSFX: false,
+                isHideOnClick: true,
+                onButtonClick: closeAction);
             buttonDetailsList.Add(c_button);
         }
         else
@@ -130,9 +130,9 @@ public class GameManager : Singleton<GameManager>
             {
                 var c_button = new AlertPopupButtonDetails("CLOSE",
                     StandardUIEnum.StandardButtonStyle.GeneralYellow_LC,
-                    isDefaultButton: false,
-                    isCloseOnClick: true,
-                    onClickAction: closeAction);
+                    isConfirmSFX: false,
+                    isHideOnClick: true,
+                    onButtonClick: closeAction);
                 buttonDetailsList.Add(c_button);
             }
 
@@ -148,8 +148,8 @@ public class GameManager : Singleton<GameManager>
         }
 
         var alertPopup = GameUtil.CreateAlertPopupInstance(AlertPopupDetails.CreateLocalizedAlertPopupDetails(
-            title: null,
-            content: contentKey,
+            titleKey: null,
+            contentKey: contentKey,
             buttonDetailsList: buttonDetailsList));
 
         alertPopup.Show();
@@ -214,16 +214,16 @@ public class GameManager : Singleton<GameManager>
 
         var cancelButton = new AlertPopupButtonDetails("CANCEL",
             StandardUIEnum.StandardButtonStyle.GeneralWhite_LC,
-            isDefaultButton: false,
-            isCloseOnClick: true,
-            onClickAction: cancelAction);
+            isConfirmSFX: false,
+            isHideOnClick: true,
+            onButtonClick: cancelAction);
         buttonDetailsList.Add(cancelButton);
 
         var confirmButton = new AlertPopupButtonDetails("CONFIRM",
             StandardUIEnum.StandardButtonStyle.GeneralYellow_LC,
-            isDefaultButton: true,
-            isCloseOnClick: true,
-            onClickAction: confirmAction);
+            isConfirmSFX: true,
+            isHideOnClick: true,
+            onButtonClick: confirmAction);
         buttonDetailsList.Add(confirmButton);
 
         GameUtil.CreateAlertPopupInstance(AlertPopupDetails.CreateLocalizedAlertPopupDetails(

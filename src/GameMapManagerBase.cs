@@ -109,16 +109,16 @@ public abstract class GameMapManagerBase : MonoBehaviour
         switch (direction)
         {
             case GameMapGeneralInfo.Direction.Up:
-                return Position.Add(currentTileCoordinates, 0, 1);
+                return Position.Add(currentTileCoordinates, 0, 1, 0);
             
             case GameMapGeneralInfo.Direction.Right:
-                return Position.Add(currentTileCoordinates, 1, 0);
+                return Position.Add(currentTileCoordinates, 1, 0, 0);
             
             case GameMapGeneralInfo.Direction.Down:
-                return Position.Add(currentTileCoordinates, 0, -1);
+                return Position.Add(currentTileCoordinates, 0, -1, 0);
             
             case GameMapGeneralInfo.Direction.Left:
-                return Position.Add(currentTileCoordinates, -1, 0);
+                return Position.Add(currentTileCoordinates, -1, 0, 0);
             
             default:
                 return currentTileCoordinates;

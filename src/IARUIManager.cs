@@ -388,7 +388,7 @@ public class IARUIManager : MonoBehaviour
         if (GameManager.TryConvertToLocalizedComparativeDateTimeDisplay(out output, lastUpdatedTimeStamp,
             false, System.DateTime.Now, GameManager.DateTimeDisplayUnit.Minute))
         {
-            return lastUpdateFixWord + Singleton<LanguageManager>.Instance.GetWord("IAR_TIME_AGO", output);
+            return lastUpdateFixWord + Singleton<LanguageManager>.Instance.GetWord("IAR_TIME_AGO", new[] { output });
         }
         else
         {

@@ -518,7 +518,7 @@ public class LCAPICallRequestConverter : APICallRequestConverterBase
             {
                 try
                 {
-                    levelDetailsCollection = serverResponse.serverResponseCode.GetClassFromJSONString<LCLevelDetailsCollection>();
+                    levelDetailsCollection = GameUtil.GetClassFromJSONString<LCLevelDetailsCollection>(serverResponse.serverResponseCode);
                 }
                 catch (Exception e)
                 {

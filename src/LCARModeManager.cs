@@ -347,7 +347,7 @@ public class LCARModeManager : MonoBehaviour
     {
         Debug.Log("TrackerButtonOnClick");
         Singleton<PLLogManager>.instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, "", "print_ARTracker");
-        GameManager.OpenURL(GameDataConstant.arTrackerImageUrl);
+        GameManager.OpenURL(GameDataConstant.arTrackerImageUrl, false, false, null);
     }
 
     public void TrackerDialogGoOnClick()

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LCEnum
+namespace LCEnum
 {
     public enum ProgramType
     {
@@ -12,7 +12,11 @@ public class LCEnum
         Explorer,
         HourOfCode,
         LearningKit,
-        CodingParty
+        CodingParty,
+        /// <summary>
+        /// Another name for Undefined: no program selected.
+        /// </summary>
+        None = Undefined
     }
 
     public enum ProgramPaymentType
@@ -31,5 +35,17 @@ public class LCEnum
         Undefined,
         Teacher,
         Student
+    }
+
+    /// <summary>
+    /// Steps of the run/stop tutorial (stages 86, 364, 156), compared as int with
+    /// LCInGameTutorial's levelOneStageTwoTutorialState: 1 before the first Run press, 2 while the
+    /// stop hint waits for the button, 3 once it was pressed.
+    /// </summary>
+    public enum LevelOneStageTwoTutorialState
+    {
+        KeyToBeClickedState = 1,
+        RunButtonNeedToBeClicked = 2,
+        KeyIsClickedState = 3
     }
 }

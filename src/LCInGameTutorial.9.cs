@@ -54,19 +54,5 @@ public partial class LCInGameTutorial : MonoBehaviour {
     /// <summary>
     /// Every tutorial step counter starts at 1, the first step.
     /// </summary>
-    private int levelOneStageOneTutorialState = 1;
-    private int levelOneStageTwoTutorialState = 1;
-    private int levelOneStageThreeTutorialState = 1;
-    private int levelOneStageThirteenTutorialState = 1;
-    private int levelOneStageEighteenTutorialState = 1;
-    private int levelOneStageTwentyOneTutorialState = 1;
-    private int levelOneStageThirtyFiveTutorialState = 1;
-    private int levelTwoStageNineTutorialState = 1;
-    private int levelTwoStageTenTutorialState = 1;
-    private int levelTwoStageTwentyEightTutorialState = 1;
-    private int levelTwoStageFiftyTwoTutorialState = 1;
-    private int level1Stage205TutorialState = 1;
-    private int level2Stage102TutorialState = 1;
     private bool specificLoopLock = true;
-    private int tutorialState = 1;
 }

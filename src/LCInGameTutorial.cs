@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class LCInGameTutorial : MonoBehaviour
+public partial class LCInGameTutorial : MonoBehaviour
 {
 	public static LCInGameTutorial instance;
 

@@ -190,7 +190,7 @@ public class LCLoginManager : MonoBehaviour
         var alertPopupDetails = AlertPopupDetails.CreateLocalizedAlertPopupDetails(null, "LOGIN_GENERAL_FAIL", alertPopupButtonDetailsList);
         var alertPopup = GameUtil.CreateAlertPopupInstance(alertPopupDetails);
 
-        alertPopup.Show(null);
+        alertPopup.Show();
     }
 
     /// <summary>

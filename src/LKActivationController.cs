@@ -199,7 +199,7 @@ public class LKActivationController : MonoBehaviour
         string dateTimeText;
         // The out text is used either as a relative "time left" phrase or as an "until" date, and
         // the description key is chosen to match whichever form came back.
-        if (GameManager.TryConvertToLocalizedComparativeDateTimeDisplay(out dateTimeText, expiryDateTime))
+        if (GameManager.TryConvertToLocalizedComparativeDateTimeDisplay(out dateTimeText, expiryDateTime, true))
         {
             dateTimeKey = "LK_TIME_TO_LEARN_DESC_LEFT";
         }

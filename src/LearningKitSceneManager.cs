@@ -170,7 +170,7 @@ public class LearningKitSceneManager : MonoBehaviour
             else
             {
                 // When permission is denied, the alert's action opens the iOS settings app.
-                GameManager.ShowNoPermissionAlertPopup(() => GameUtil.instance.IosOpenSettingsApp());
+                GameManager.ShowNoPermissionAlertPopup(() => GameUtil.instance.IosOpenSettingsApp(), null);
             }
         });
 

@@ -269,7 +269,7 @@ public class LoginManager : MonoBehaviour
 
 				if (jsonNode["success"].AsBool)
 				{
-					Singleton<AccountManager>.instance.IsGuestAccount = (int)AccountManager.IsGuestAccountState.False;
+					Singleton<AccountManager>.instance.IsGuestAccount = (int)APIConstant.IsGuestAccountValue.False;
 					Singleton<AccountManager>.instance.AmsId = jsonNode["result"]["ams_user_id"].AsInt;
 					Singleton<AccountManager>.instance.DisplayName = (string)jsonNode["result"]["displayName"];
 
@@ -278,7 +278,7 @@ public class LoginManager : MonoBehaviour
 				}
 				else
 				{
-					Singleton<AccountManager>.instance.IsGuestAccount = (int)AccountManager.IsGuestAccountState.True;
+					Singleton<AccountManager>.instance.IsGuestAccount = (int)APIConstant.IsGuestAccountValue.True;
 					ShowUI();
 				}
 			}
@@ -416,7 +416,7 @@ public class LoginManager : MonoBehaviour
 
 			Singleton<AccountManager>.instance.Token = token;
 			Singleton<AccountManager>.instance.DisplayName = displayName;
-			Singleton<AccountManager>.instance.IsGuestAccount = (int)AccountManager.IsGuestAccountState.False;
+			Singleton<AccountManager>.instance.IsGuestAccount = (int)APIConstant.IsGuestAccountValue.False;
 			Singleton<AccountManager>.instance.UserId = userId;
 			Singleton<AccountManager>.instance.AmsId = amsId;
 

@@ -204,7 +204,7 @@ public class MicroBehaviourManager : PLLogAnalyticsBase<MicroBehaviourManager>
 	/// Tutorial logs always go to analytics. The flag is passed both to the root node builder and,
 	/// as the first params slot, to the content builder.
 	/// </summary>
-	public void AddTutorialLog(MicroBehaviourEnum.Tutorial tutorialType, bool isNeedInGameDetailsLog)
+	public void AddTutorialLog(MicroBehaviourEnum.Tutorial tutorialType, bool isNeedInGameDetailsLog = true)
 	{
 		AddLog(LogType.Tutorial, true, false, isNeedInGameDetailsLog, tutorialType);
 	}
@@ -929,7 +929,7 @@ public class MicroBehaviourManager : PLLogAnalyticsBase<MicroBehaviourManager>
 	/// </summary>
 	private void AddLog(LogType logType, bool isLogToAnalytics, bool isNeedInGameDetailsLog, params object[] additionalInfo)
 	{
-		if (GameConfig.AnalyticsType == GameConfig.MicroBehaviourLogType.NoAnalyticsOutputLog) 
+		if (GameConfig.AnalyticsType == GameConfigEnum.AnalyticsType.None) 
 		{
 			return ;
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Dallatix;
-using GameDataConstant;
+using static GameDataConstant;
 using UnityEngine;
 
 /// <summary>

@@ -24,6 +24,22 @@ public class PLLog : Singleton<PLLog> {
 		"TouchEventTypeUnknown",
 	};
 
+	/// <summary>
+	/// Names of the UI elements that an event comes from, passed as the event string.
+	/// </summary>
+	public static class Element {
+		public const string Button = "Button";
+	}
+
+	/// <summary>
+	/// Passed as the upload frequency of initWithUserInfo: a forced session sends every event at
+	/// once, a graceful one waits for a batch of 10.
+	/// </summary>
+	public enum SessionClosingMode : int {
+		SessionClosingModeForced = 1,
+		SessionClosingModeGraceful = 10,
+	}
+
 	PLLoggerSetting plLogSetting = null;
 	SqliteDatabase sqlDB = null;
 	private NetworkManager networkManager;

@@ -169,7 +169,7 @@ public class ProgramButtonController : MonoBehaviour
 					if (GameManager.TryConvertToLocalizedComparativeDateTimeDisplay(out stringDateTimeStringToDisplay,
 						(DateTime)this.expiryDateTime, true, DateTime.Now, 
 						GameManager.DateTimeDisplayUnit.Day,
-						includeTimeUnit:false))
+						isSingularUnitOnly:false))
 					{
 						dictWithStrKey.Add(this.subTitleText, "TIME_LEFT");
 					}

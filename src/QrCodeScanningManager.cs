@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ZXing;
 using Dallatix.UI;
+using AlertPopup = Dallatix.UI.AlertPopup;
 using Dallatix.Core;
 
 /// <summary>

@@ -73,7 +73,10 @@ public class SceneMapping {
         ARGameMode_Collaboration        = 18,
         ARGameMode_Single_InteractiveLesson = 19,
         ARGameMode_Collaboration_Classroom = 20,
-		ARGameMode_CreativeSpace = 21
+		ARGameMode_CreativeSpace = 21,
+        // Other names of existing scenes: the classroom (intranet) entry and the app's main menu.
+        CodingClassroom = CollaborativeClassroom,
+        GraphicalCodingLearningApp = VerifyAppData
     }
 
     /// <summary>

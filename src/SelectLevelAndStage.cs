@@ -424,7 +424,7 @@ public class LevelMapManager : MonoBehaviour
 
     public void BackButton()
     {
-        Dallatix.Core.PLLogManager.Instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, "back_to_planet");
+        PLLogManager.Instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, "back_to_planet");
         GeneralLoadingScreen.instance.ShowLoadingScreen();
         GameUtil.Instance.LoadScene(SceneMapping.Scene.LevelMap);
     }
@@ -496,7 +496,7 @@ public class LevelMapManager : MonoBehaviour
 
     public void CloseDescriptionPanel()
     {
-        Dallatix.Core.PLLogManager.Instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, "close_pop_up");
+        PLLogManager.Instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, "close_pop_up");
         stageDescriptionPanel.SetActive(false);
         stageDescriptionPanelSmall.SetActive(false);
         // The tutorial arrow comes back only while the tutorial is Playing.
@@ -512,7 +512,7 @@ public class LevelMapManager : MonoBehaviour
     /// </summary>
     public void GoToGame()
     {
-        Dallatix.Core.PLLogManager.Instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, "enter_stage");
+        PLLogManager.Instance.logEvent("Button", PLLog.TouchEventType.TouchEventTypeTouchUp, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, "enter_stage");
         GeneralLoadingScreen.instance.ShowLoadingScreen();
         SaveScrollValue();
         GameDataCtx.isDeveloperMode = false;

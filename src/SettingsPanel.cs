@@ -557,7 +557,7 @@ public class SettingsPanel : MonoBehaviour
     }
 
     public void OnAboutUsConfirmBtnClick(){
-        GameManager.OpenURL(GameDataConstant.AboutUsUrl, true);
+        GameManager.OpenURL(GameDataConstant.AboutUsUrl, true, true, null);
     }
 
     void SetSupportedLanguageButtons(){

@@ -158,7 +158,7 @@ public class SingleModeCodingGameManager : CodingGameManagerBase
         {
             var spawnPlayerDetails =
                 new SpawnPlayerDetails(playerPosList[0], PlayerId, PlayerCtrlEnum.ControlType.InControl,
-                    isUpdatePlayerIdAfterSpawn: true);
+                    isPlaySFX: true);
             SpawnPlayers(new List<SpawnPlayerDetails>(){spawnPlayerDetails});
             
         }
@@ -594,16 +594,16 @@ public class SingleModeCodingGameManager : CodingGameManagerBase
 
         switch (command)
         {
-            case CommandDetails.CommandActions.MoveForward:
-            case CommandDetails.CommandActions.FlyForward:
-                // Moves do not wait for the animation callback. The next step starts after a fixed
-                // hold of 0.2 / animSpeed seconds, for example 0.1 s at animSpeed 2.
+            case CommandDetails.CommandActions.Loop:
+            case CommandDetails.CommandActions.If:
+                // Loop and if blocks are not played by the player. The next step starts after a
+                // fixed hold of 0.2 / animSpeed seconds, for example 0.1 s at animSpeed 2.
                 StartCoroutine(RunNextCommandAfterSleep(GetTimeToHoldLoopIfRootAction(), wholeOperation));
                 break;
-            case CommandDetails.CommandActions.Loop:
-            case CommandDetails.CommandActions.EndLoop:
-                // Loop and EndLoop markers are not played by the player. The next step runs at
-                // once, with no delay, in the same call stack.
+            case CommandDetails.CommandActions.FunctionOne:
+            case CommandDetails.CommandActions.FunctionTwo:
+                // A function call is not played by the player. The next step (the function's
+                // first block) runs at once, with no delay, in the same call stack.
                 RunNextCommandSuccessively(wholeOperation);
                 break;
             default:

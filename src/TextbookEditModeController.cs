@@ -956,7 +956,7 @@ public class TextbookEditModeController : MonoBehaviour
             GameDataCtx.isSinglePlayer = false;
             // Any player count other than 1 or 2 maps to the four-player mode.
             Singleton<AccountManager>.Instance.ClassroomCollabChosenPlayMode = (toPlayQuestion.noOfPlayers == 2) ?
-            ClassroomCollabQuestionSelectionPanelManager.PlayMode.two : ClassroomCollabQuestionSelectionPanelManager.PlayMode.four;
+            ClassroomCollabQuestionSelectionPanelManager.PlayMode.TwoPlayers : ClassroomCollabQuestionSelectionPanelManager.PlayMode.FourPlayers;
 
             ClassroomCollabQuestionSelectionPanelManager.Difficulty curDifficulty;
             switch (toPlayQuestion.difficulty)
@@ -1118,11 +1118,11 @@ public class TextbookEditModeController : MonoBehaviour
         {
             TextbookCanvasController.Instance.loadingScreen.gameObject.SetActive(false);
             GameManager.PopupGeneralNetworkErrorPanel(
-                greetingName: false,
-                showTextReplace: true,
-                textReplaceLabelKey: "SERVER_CONNECTION_FAILED",
-                retryAction: null,
-                continueAction: () =>
+                canClose: false,
+                canRetry: true,
+                contentStrKey: "SERVER_CONNECTION_FAILED",
+                closeAction: null,
+                retryAction: () =>
                 {
                     // Continue retries the whole start sequence, including the cache check.
                     OnStageDescPanelStartBtnClick();

@@ -640,7 +640,7 @@ namespace Dallatix.Core
 
         public bool LoadScene(SceneMapping.Scene scene)
         {
-            if (scene == SceneMapping.Scene.None)
+            if (scene == SceneMapping.Scene.Undefined)
             {
                 return false;
             }

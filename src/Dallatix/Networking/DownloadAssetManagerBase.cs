@@ -282,9 +282,7 @@ namespace Dallatix.Networking
                         this.isUpdateFailed = !this.PostUpdateAction(item);
                         break;
 
-                    case DownloadEnum.DownloadResultType.FailByWrongURL:
-                    case DownloadEnum.DownloadResultType.FailByNetworkError:
-                    case DownloadEnum.DownloadResultType.FailByNotEnoughSpace:
+                    case DownloadEnum.DownloadResultType.Failure:
                         this.isUpdateFailed = true;
                         break;
                 }

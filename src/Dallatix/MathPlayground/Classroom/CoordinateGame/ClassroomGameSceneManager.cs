@@ -187,7 +187,7 @@ namespace Dallatix.MathPlayground.Classroom.CoordinateGame
 
             // The game is paused only after the popup is shown; Cancel just plays a sound and does
             // not unpause.
-            AlertPopupDetails alertPopupDetails = AlertPopupDetails.CreateLocalizedAlertPopupDetails(titleKey:"SURE_TO_QUIT", descKey:"PROGRESS_WILL_NOT_SAVE", buttonDetailsList);
+            AlertPopupDetails alertPopupDetails = AlertPopupDetails.CreateLocalizedAlertPopupDetails(titleKey:"SURE_TO_QUIT", contentKey:"PROGRESS_WILL_NOT_SAVE", buttonDetailsList);
             GameUtil.CreateAlertPopupInstance(alertPopupDetails, "Prefabs/LCGeneralPopupCanvas_Type2").Show();
             codingGameManager.Pause();
             AudioManager.Instance.PlayGeneralConfirmSFX();

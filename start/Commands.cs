@@ -1,0 +1,202 @@
+// The typed commands of the start program: show, click, type, drag, call, wait, quit.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Start
+{
+    public class Commands
+    {
+        readonly TextWriter output;
+        readonly bool realTime;
+
+        public Commands(TextWriter output, bool realTime) { this.output = output; this.realTime = realTime; }
+
+        /// <summary>Runs frames until the boot scene has handed on (bounded), then one second more.</summary>
+        public void Run(string bootScene, float maxSeconds)
+        {
+            float end = Time.unscaledTime + maxSeconds;
+            while (SceneManager.GetActiveScene().name == bootScene && Time.unscaledTime < end) Frame();
+            Wait(1f);
+        }
+
+        void Frame()
+        {
+            var watch = Stopwatch.StartNew();
+            EngineHost.Frame();
+            if (realTime)
+            {
+                var left = EngineHost.FrameLength * 1000 - watch.Elapsed.TotalMilliseconds;
+                if (left > 0) Thread.Sleep(TimeSpan.FromMilliseconds(left));
+            }
+        }
+
+        public void Wait(float seconds)
+        {
+            float end = Time.unscaledTime + seconds;
+            while (Time.unscaledTime < end) Frame();
+        }
+
+        /// <summary>Carries out one command line; false on quit.</summary>
+        public bool Execute(string line)
+        {
+            var parts = line.Split(new[] { ' ' }, 2);
+            var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            try
+            {
+                switch (parts[0])
+                {
+                    case "show": Show(); return true;
+                    case "wait": Wait(float.Parse(rest, CultureInfo.InvariantCulture)); return true;
+                    case "quit": return false;
+                    case "click": Click(Find(rest)); break;
+                    case "type": { var (path, text) = SplitPath(rest); Type(Find(path), text); break; }
+                    case "drag": { var (path, target) = SplitPath(rest); Drag(Find(path), Find(target)); break; }
+                    case "call": Call(rest); break;
+                    default: output.WriteLine("unknown command: " + parts[0]); return true;
+                }
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is MissingMemberException || e is InvalidOperationException)
+            {
+                output.WriteLine("! " + e.Message);
+            }
+            Wait(0.2f);
+            return true;
+        }
+
+        static (string, string) SplitPath(string rest)
+        {
+            int i = rest.IndexOf(' ');
+            return i < 0 ? (rest, "") : (rest.Substring(0, i), rest.Substring(i + 1));
+        }
+
+        static IEnumerable<GameObject> Roots() =>
+            EngineHost.AllGameObjects().Where(g => g.transform.parent == null && g.activeInHierarchy);
+
+        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+        /// <summary>An active object by its path of names (a path's tail is enough when it is unique).</summary>
+        public static GameObject Find(string path)
+        {
+            var parts = path.Split(new[] { '/' }, 2);
+            foreach (var root in Roots().Where(r => r.name == parts[0]))
+            {
+                var t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            }
+            var matches = EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g.transform)).EndsWith("/" + path)).ToList();
+            if (matches.Count == 0) throw new ArgumentException("no active object at " + path);
+            return matches[0];
+        }
+
+        /// <summary>The active objects with what they show: texts, inputs, toggles, buttons, sliders.</summary>
+        public void Show()
+        {
+            output.WriteLine("[scene " + SceneManager.GetActiveScene().name + "]");
+            foreach (var root in Roots().OrderBy(r => r.scene.name == "DontDestroyOnLoad" ? 1 : 0)) ShowTree(root.transform);
+        }
+
+        void ShowTree(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            var go = t.gameObject;
+            T Get<T>() where T : Component => go.GetComponents<T>().FirstOrDefault();
+            var bits = new List<string>();
+            if (Get<Button>() is Button b) bits.Add(b.interactable ? "[Button]" : "[Button disabled]");
+            if (Get<Toggle>() is Toggle tg) bits.Add(tg.isOn ? "[Toggle on]" : "[Toggle off]");
+            if (Get<InputField>() is InputField f) bits.Add("[InputField] \"" + f.text + "\"");
+            else if (Get<Text>() is Text tx && tx.enabled && !string.IsNullOrEmpty(tx.text)) bits.Add("\"" + tx.text.Replace("\n", "\\n") + "\"");
+            if (Get<Slider>() is Slider s) bits.Add("[Slider " + s.value.ToString(CultureInfo.InvariantCulture) + "]");
+            if (Get<Dropdown>() is Dropdown d) bits.Add("[Dropdown " + d.value + "]");
+            if (bits.Count > 0) output.WriteLine(PathOf(t) + " " + string.Join(" ", bits));
+            foreach (Transform child in t) ShowTree(child);
+        }
+
+        static PointerEventData Pointer(GameObject at)
+        {
+            var position = ScreenPosition(at);
+            return new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = position, pressPosition = position, clickCount = 1, pointerId = -1 };
+        }
+
+        static Vector2 ScreenPosition(GameObject go)
+        {
+            if (go.transform is RectTransform || Camera.main == null) return go.transform.position;
+            return Camera.main.WorldToScreenPoint(go.transform.position);
+        }
+
+        public static void Click(GameObject go)
+        {
+            var data = Pointer(go);
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        public static void Type(GameObject go, string text)
+        {
+            var field = go.GetComponents<InputField>().FirstOrDefault() ?? throw new ArgumentException(go.name + " has no InputField");
+            field.ActivateInputField();
+            field.text = "";
+            foreach (var c in text) field.Append(c.ToString());
+            field.DeactivateInputField();
+        }
+
+        public static void Drag(GameObject go, GameObject target)
+        {
+            var data = Pointer(go);
+            data.pointerDrag = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
+            data.dragging = true;
+            var from = data.position;
+            var to = ScreenPosition(target);
+            for (int i = 1; i <= 5; i++)
+            {
+                var next = Vector2.Lerp(from, to, i / 5f);
+                data.delta = next - data.position;
+                data.position = next;
+                ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
+            }
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+        }
+
+        /// <summary>A handler that the scene wires to a UI event: Type.Method ARGS on the scene's object.</summary>
+        public void Call(string rest)
+        {
+            var parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var name = parts[0];
+            int dot = name.LastIndexOf('.');
+            var typeName = name.Substring(0, dot);
+            var methodName = name.Substring(dot + 1);
+            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)
+                ?? throw new ArgumentException("no type " + typeName);
+            var target = Object.FindObjectOfType(type, true) ?? throw new ArgumentException("no " + typeName + " in the scene");
+            var args = parts.Skip(1).ToArray();
+            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)
+                ?? throw new MissingMethodException(typeName, methodName);
+            var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            var result = method.Invoke(target, values);
+            if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+        }
+
+        static object Convert(string s, Type t)
+        {
+            if (t == typeof(string)) return s;
+            if (t.IsEnum) return Enum.Parse(t, s);
+            if (t == typeof(bool)) return bool.Parse(s);
+            return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        }
+    }
+}

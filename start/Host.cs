@@ -1,0 +1,174 @@
+// The host's part of the Unity player: builds scenes and prefabs from the tables in SceneTable.cs, filling
+// their serialized fields as the scene files would have (see ../shared/DESIGN.md, "Serialized references").
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+namespace Start
+{
+    public static class Host
+    {
+        /// <summary>Hooks the scene and prefab tables into the engine stand-in.</summary>
+        public static void Install()
+        {
+            SceneManager.SceneBuilder = BuildScene;
+            SceneManager.BuildScenes = SceneTable.Scenes.Keys.ToList();
+            Resources.PrefabProvider = BuildPrefab;
+            EngineHost.PlaceholderProvider = (go, type) =>
+                type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type) || type == typeof(Transform) ? null : go.AddComponent(type);
+        }
+
+        /// <summary>Settings that the player would take from the device and the build.</summary>
+        public static void Configure(string persistentDataPath, string configSetName)
+        {
+            if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
+            if (configSetName != null)
+            {
+                // A debug build lets the GameConfig scene take the remembered config set.
+                Debug.isDebugBuild = true;
+                PlayerPrefs.SetString(Dallatix.Core.FrameworkConstant.GameConfigLastTimeKey, configSetName);
+            }
+        }
+
+        /// <summary>Loads scene 0 as the player does at launch.</summary>
+        public static void Boot()
+        {
+            SceneManager.LoadScene(SceneManager.BuildScenes[0]);
+            SceneManager.ProcessPendingLoad();
+        }
+
+        public static bool BuildScene(string sceneName)
+        {
+            if (!SceneTable.Scenes.TryGetValue(sceneName, out var roots)) return false;
+            var made = new List<GameObject>();
+            foreach (var (name, components, tag) in roots)
+            {
+                var go = new GameObject(name) { tag = tag };
+                go.SetActive(false);
+                foreach (var t in components) go.AddComponent(t);
+                made.Add(go);
+            }
+            var filler = new Filler(made);
+            foreach (var go in made) filler.Fill(go);
+            foreach (var go in made) go.SetActive(true);
+            return true;
+        }
+
+        static GameObject BuildPrefab(string path)
+        {
+            if (!SceneTable.Prefabs.TryGetValue(path, out var components)) return null;
+            var root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+            root.SetActive(false);
+            foreach (var t in components) root.AddComponent(t);
+            new Filler(new List<GameObject> { root }, false).Fill(root);
+            EngineHost.MakeAsset(root);
+            return root;
+        }
+
+        /// <summary>Fills every null serialized field of new components: a component of the project with the
+        /// existing one of that type, else (and for engine components) a new child named after the field
+        /// holding a new one; a GameObject with a new child; an asset with a blank placeholder; a
+        /// [Serializable] class with a new instance; an array or list with an empty one.</summary>
+        sealed class Filler
+        {
+            readonly List<GameObject> roots;
+            readonly bool searchLiveObjects;
+            readonly HashSet<Component> done = new HashSet<Component>();
+            static readonly Assembly engineAssembly = typeof(GameObject).Assembly;
+
+            public Filler(List<GameObject> roots, bool searchLiveObjects = true) { this.roots = roots; this.searchLiveObjects = searchLiveObjects; }
+
+            public void Fill(GameObject go)
+            {
+                foreach (var c in go.GetComponents<Component>()) FillComponent(c, 0);
+                foreach (Transform child in go.transform) Fill(child.gameObject);
+            }
+
+            void FillComponent(Component c, int depth)
+            {
+                if (c is Transform || !done.Add(c)) return;
+                FillObject(c, c.gameObject, depth);
+            }
+
+            void FillObject(object target, GameObject owner, int depth)
+            {
+                bool ownCode = target.GetType().Assembly != engineAssembly;
+                for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.IsInitOnly || f.IsNotSerialized || f.IsLiteral) continue;
+                        bool serialized = f.IsDefined(typeof(SerializeField)) || (ownCode && f.IsPublic);
+                        if (!serialized) continue;
+                        var current = f.GetValue(target);
+                        if (current != null && !(current is Object o && !o)) continue;
+                        var value = Make(f.FieldType, f.Name, owner, depth);
+                        if (value != null) f.SetValue(target, value);
+                    }
+            }
+
+            object Make(Type type, string fieldName, GameObject owner, int depth)
+            {
+                if (type == typeof(string)) return "";
+                if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+                if (type == typeof(GameObject)) return depth > 6 ? null : NewChild(owner, fieldName, false);
+                if (typeof(Component).IsAssignableFrom(type))
+                {
+                    if (type.IsAbstract || type.IsInterface || depth > 6) return null;
+                    if (type == typeof(Transform) || type == typeof(RectTransform)) return NewChild(owner, fieldName, type == typeof(RectTransform)).transform;
+                    if (type.Assembly != engineAssembly || type == typeof(Camera))
+                    {
+                        var existing = Existing(type);
+                        if (existing != null) return existing;
+                    }
+                    var child = NewChild(owner, fieldName, type.Namespace == "UnityEngine.UI");
+                    var made = child.AddComponent(type);
+                    FillComponent(made, depth + 1);
+                    return made;
+                }
+                if (typeof(ScriptableObject).IsAssignableFrom(type))
+                    return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+                if (typeof(Object).IsAssignableFrom(type))
+                {
+                    if (type == typeof(TextAsset)) return new TextAsset("") { name = fieldName };
+                    if (type.IsAbstract) return null;
+                    var asset = Resources.Load("Placeholder/" + fieldName, type);
+                    if (asset != null) return asset;
+                    try { var blank = (Object)Activator.CreateInstance(type, true); blank.name = fieldName; return blank; }
+                    catch (MissingMethodException) { return null; }
+                }
+                if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute)) && !typeof(Delegate).IsAssignableFrom(type)
+                    && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null && depth <= 6)
+                {
+                    var instance = Activator.CreateInstance(type, true);
+                    FillObject(instance, owner, depth + 1);
+                    return instance;
+                }
+                return null;
+            }
+
+            Component Existing(Type type)
+            {
+                foreach (var r in roots)
+                {
+                    var c = r.GetComponentsInChildren(type, true).FirstOrDefault();
+                    if (c != null) return c;
+                }
+                return searchLiveObjects ? (Component)Object.FindObjectOfType(type, true) : null;
+            }
+
+            static GameObject NewChild(GameObject owner, string fieldName, bool rect)
+            {
+                var child = rect ? new GameObject(fieldName, typeof(RectTransform)) : new GameObject(fieldName);
+                child.placeholder = true;
+                child.transform.SetParent(owner.transform, false);
+                return child;
+            }
+        }
+    }
+}
