@@ -114,17 +114,24 @@ namespace Start
             object Make(Type type, string fieldName, GameObject owner, int depth)
             {
                 if (type == typeof(string)) return "";
-                if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+                if (type.IsArray) return ListOfRoots(type.GetElementType(), true);
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return ListOfRoots(type.GetGenericArguments()[0], false);
                 if (type == typeof(GameObject)) return depth > 6 ? null : NewChild(owner, fieldName, false);
                 if (typeof(Component).IsAssignableFrom(type))
                 {
-                    if (type.IsAbstract || type.IsInterface || depth > 6) return null;
+                    if (depth > 6) return null;
                     if (type == typeof(Transform) || type == typeof(RectTransform)) return NewChild(owner, fieldName, type == typeof(RectTransform)).transform;
                     if (type.Assembly != engineAssembly || type == typeof(Camera))
                     {
-                        var existing = Existing(type);
+                        var existing = Existing(type, fieldName, owner);
                         if (existing != null) return existing;
+                    }
+                    if (type.IsAbstract || type.IsInterface)
+                    {
+                        // The one concrete class of the project that fits stands for it.
+                        var concrete = type.Assembly.GetTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t) && !t.ContainsGenericParameters).ToList();
+                        if (concrete.Count != 1) return null;
+                        type = concrete[0];
                     }
                     var child = NewChild(owner, fieldName, type.Namespace == "UnityEngine.UI");
                     var made = child.AddComponent(type);
@@ -152,14 +159,37 @@ namespace Start
                 return null;
             }
 
-            Component Existing(Type type)
+            /// <summary>The scene's component of that type: on a root named after the field, else on the
+            /// field's own object, else the first one found.</summary>
+            Component Existing(Type type, string fieldName, GameObject owner)
             {
+                var named = roots.FirstOrDefault(r => string.Equals(r.name, fieldName, StringComparison.OrdinalIgnoreCase))?.GetComponents(type).FirstOrDefault();
+                if (named != null) return named;
+                var own = owner.GetComponents(type).FirstOrDefault();
+                if (own != null) return own;
                 foreach (var r in roots)
                 {
                     var c = r.GetComponentsInChildren(type, true).FirstOrDefault();
                     if (c != null) return c;
                 }
                 return searchLiveObjects ? (Component)Object.FindObjectOfType(type, true) : null;
+            }
+
+            /// <summary>A list or array of the project's components holds the scene's root components of
+            /// that type, as the scene file lists them; any other is empty.</summary>
+            object ListOfRoots(Type element, bool array)
+            {
+                var items = typeof(Component).IsAssignableFrom(element) && element.Assembly != engineAssembly
+                    ? roots.SelectMany(r => r.GetComponents(element)).ToList() : new List<Component>();
+                if (array)
+                {
+                    var a = Array.CreateInstance(element, items.Count);
+                    for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+                    return a;
+                }
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                foreach (var item in items) list.Add(item);
+                return list;
             }
 
             static GameObject NewChild(GameObject owner, string fieldName, bool rect)
