@@ -62,29 +62,17 @@ public static class Networking
 
     public static IEnumerator DownloadImage(string url, Action<Texture> onSuccess, Action<ErrorResponse> onFailure)
     {
-        using (UnityWebRequest request = UnityWebRequestTexture.GetTexture(url))
-        {
-            yield return request.SendWebRequest();
-
-            if (IsFailed(request))
-            {
-                if (onFailure != null)
-                {
-                    onFailure(CreateErrorResponse(request, GetResponseHeaders(request)));
-                }
-                yield break;
-            }
-
-            if (onSuccess != null)
-            {
-                onSuccess(DownloadHandlerTexture.GetContent(request));
-            }
-        }
+        return Download(UnityWebRequestTexture.GetTexture(url), request => DownloadHandlerTexture.GetContent(request), onSuccess, onFailure);
     }
 
     public static IEnumerator DownloadAudio(string url, Action<AudioClip> onSuccess, Action<ErrorResponse> onFailure)
     {
-        using (UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip(url, AudioType.UNKNOWN))
+        return Download(UnityWebRequestMultimedia.GetAudioClip(url, AudioType.UNKNOWN), DownloadHandlerAudioClip.GetContent, onSuccess, onFailure);
+    }
+
+    private static IEnumerator Download<T>(UnityWebRequest request, Func<UnityWebRequest, T> getContent, Action<T> onSuccess, Action<ErrorResponse> onFailure)
+    {
+        using (request)
         {
             yield return request.SendWebRequest();
 
@@ -99,7 +87,7 @@ public static class Networking
 
             if (onSuccess != null)
             {
-                onSuccess(DownloadHandlerAudioClip.GetContent(request));
+                onSuccess(getContent(request));
             }
         }
     }
