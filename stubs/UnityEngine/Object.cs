@@ -84,7 +84,7 @@ namespace UnityEngine
                 if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) result.Add(go);
                 foreach (var c in go.components)
-                    if (type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabled || true)) result.Add(c);
+                    if (type.IsInstanceOfType(c)) result.Add(c);
             }
             return result.ToArray();
         }
