@@ -55,9 +55,15 @@ namespace Start
             }
             var filler = new Filler(made);
             foreach (var go in made) filler.Fill(go);
+            if (SceneTable.Values.TryGetValue(sceneName, out var values))
+                foreach (var (path, field, value) in values)
+                    foreach (var c in made.SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(c => PathOf(c.transform).EndsWith("/" + path)))
+                        c.GetType().GetField(field)?.SetValue(c, value);
             foreach (var go in made) go.SetActive(true);
             return true;
         }
+
+        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
         static GameObject BuildPrefab(string path)
         {
@@ -106,12 +112,14 @@ namespace Start
                         if (!serialized) continue;
                         var current = f.GetValue(target);
                         if (current != null && !(current is Object o && !o)) continue;
-                        var value = Make(f.FieldType, f.Name, owner, depth);
+                        // Several fields of one type in one class stand for distinct objects.
+                        bool distinct = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Count(g => g.FieldType == f.FieldType) > 1;
+                        var value = Make(f.FieldType, f.Name, owner, depth, distinct);
                         if (value != null) f.SetValue(target, value);
                     }
             }
 
-            object Make(Type type, string fieldName, GameObject owner, int depth)
+            object Make(Type type, string fieldName, GameObject owner, int depth, bool distinct = false)
             {
                 if (type == typeof(string)) return "";
                 if (type.IsArray) return ListOfRoots(type.GetElementType(), true);
@@ -123,15 +131,15 @@ namespace Start
                     if (type == typeof(Transform) || type == typeof(RectTransform)) return NewChild(owner, fieldName, type == typeof(RectTransform)).transform;
                     if (type.Assembly != engineAssembly || type == typeof(Camera))
                     {
-                        var existing = Existing(type, fieldName, owner);
+                        var existing = Existing(type, fieldName, owner, distinct);
                         if (existing != null) return existing;
                     }
                     if (type.IsAbstract || type.IsInterface)
                     {
-                        // The one concrete class of the project that fits stands for it.
-                        var concrete = type.Assembly.GetTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t) && !t.ContainsGenericParameters).ToList();
-                        if (concrete.Count != 1) return null;
-                        type = concrete[0];
+                        // A concrete class of the project that fits stands for it (the first by name).
+                        type = type.Assembly.GetTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t) && !t.ContainsGenericParameters)
+                            .OrderBy(t => t.FullName).FirstOrDefault();
+                        if (type == null) return null;
                     }
                     var child = NewChild(owner, fieldName, type.Namespace == "UnityEngine.UI");
                     var made = child.AddComponent(type);
@@ -160,11 +168,11 @@ namespace Start
             }
 
             /// <summary>The scene's component of that type: on a root named after the field, else on the
-            /// field's own object, else the first one found.</summary>
-            Component Existing(Type type, string fieldName, GameObject owner)
+            /// field's own object, else the first one found (only the named root for a distinct field).</summary>
+            Component Existing(Type type, string fieldName, GameObject owner, bool distinct)
             {
                 var named = roots.FirstOrDefault(r => string.Equals(r.name, fieldName, StringComparison.OrdinalIgnoreCase))?.GetComponents(type).FirstOrDefault();
-                if (named != null) return named;
+                if (named != null || distinct) return named;
                 var own = owner.GetComponents(type).FirstOrDefault();
                 if (own != null) return own;
                 foreach (var r in roots)

@@ -141,6 +141,15 @@ public static class SceneTable {
             GameCamera, EventSystem },
     };
 
+    /// Values that the scene files set in the inspector: scene -> (object path tail, field, value)
+    public static readonly Dictionary<string, (string path, string field, object value)[]> Values = new Dictionary<string, (string, string, object)[]> {
+        ["VerifyAppData"] = new (string, string, object)[] {
+            ("programBtn_HOC", "programType", LCEnum.ProgramType.HourOfCode),
+            ("programBtn_EP", "programType", LCEnum.ProgramType.Explorer),
+            ("programBtn_Full", "programType", LCEnum.ProgramType.FullVersion),
+            ("programBtn_LK", "programType", LCEnum.ProgramType.LearningKit) },
+    };
+
     /// Resources path -> the prefab's root components
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]> {
         ["Prefabs/LCGeneralPopupCanvas"] = new[] { typeof(Canvas), typeof(LCGeneralAlertPopupViewController) },

@@ -19,7 +19,9 @@ const { Server } = require('socket.io');
 const HOST = '127.0.0.1';
 const PORT = Number(process.env.PORT) || 8080;
 const DATA = path.join(__dirname, 'data');
-const readJSON = (rel) => JSON.parse(fs.readFileSync(path.join(DATA, rel), 'utf8'));
+// Levels and question maps are the ones the game bundles (src/StreamingAssets/LevelDetails).
+const LEVELS = path.join(__dirname, '..', '..', 'src', 'StreamingAssets', 'LevelDetails');
+const readJSON = (rel, dir = DATA) => JSON.parse(fs.readFileSync(path.join(dir, rel), 'utf8'));
 
 // errors.code values as AccountManager.CheckError maps them; anything else is a general error.
 const ERR = {
@@ -31,12 +33,12 @@ const ERR = {
 };
 
 // ---------------------------------------------------------------- data folder
-const levelData = readJSON('levelstage.json');
+const levelData = readJSON('levelstage_full_version.json', LEVELS);
 const contentData = readJSON('content.json');
 const lessonData = readJSON('lessons.json');
 const questionMaps = {};
-for (const f of fs.readdirSync(path.join(DATA, 'questions'))) {
-    if (f.endsWith('.json')) questionMaps[path.basename(f, '.json')] = readJSON(path.join('questions', f));
+for (const f of fs.readdirSync(LEVELS)) {
+    if (f.startsWith('question_')) questionMaps[path.basename(f, '.json').slice(9)] = readJSON(f, LEVELS);
 }
 const allQuestions = () => levelData.levels.flatMap(l => l.stages.flatMap(s => s.questions.map(q => ({ level: l, stage: s, q }))));
 
@@ -87,7 +89,7 @@ function addPack(fileName, entries) {
 }
 // A level pack unzips into JSON/LevelDetails: levelstage.json plus each question's map file.
 const levelPacks = contentData.level.map(p => {
-    const levels = readJSON(p.file);
+    const levels = readJSON(p.file, LEVELS);
     const entries = [{ name: 'levelstage.json', data: Buffer.from(JSON.stringify(levels)) }];
     for (const l of levels.levels) for (const s of l.stages) for (const q of s.questions) {
         entries.push({ name: q.fileName, data: Buffer.from(JSON.stringify(questionMaps[String(q.id)])) });

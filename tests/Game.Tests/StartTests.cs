@@ -20,5 +20,20 @@ namespace Game.Tests
             // VerifyAppData.Start switches sound and music on for a first run.
             Assert.Equal(1, PlayerPrefs.GetInt("useSound"));
         }
+
+        [Fact]
+        public void WithALocalSetTheVersionCheckRunsAgainstTheServerAndTheMainPanelShowsTheProgramButtons()
+        {
+            TestHost.Fresh();
+            TestHost.Boot("Learning Center Local", "VerifyAppData");
+            var verify = Object.FindObjectOfType<VerifyAppData>();
+            var ui = Object.FindObjectOfType<VerifyAppDataUIManager>();
+            // The server's level pack and terms are downloaded before the main panel shows.
+            string terms = System.IO.Path.Combine(Application.persistentDataPath, "TNCPP", "en_US.html");
+            Assert.True(TestHost.RunUntil(() => System.IO.File.Exists(terms) && ui.mainPanel.activeSelf && ui.programBtnCanvasObj.activeSelf));
+            Assert.Equal("Full Version", verify.programBtn_Full.titleText.text);
+            Assert.True(verify.programBtn_HOC.gameObject.activeInHierarchy);
+            Assert.False(string.IsNullOrEmpty(Singleton<AccountManager>.Instance.UniqueId));
+        }
     }
 }
