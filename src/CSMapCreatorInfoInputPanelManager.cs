@@ -99,7 +99,7 @@ public class CSMapCreatorInfoInputPanelManager : MonoBehaviour
 
         int numRow, numCol;
 
-        // GenerateMapDataInfo also outputs the row and column counts sent with the map.
+        // GenerateMapDataInfo also outputs the trap and crystal counts sent with the map.
         JSONNode mapDataJson = LCMapDataInfo.GetJSONFromMapDataInfo(
             CreativeSpaceMapCreationManager.GenerateMapDataInfo(posTileBehaviourDict, out numRow, out numCol)
         );

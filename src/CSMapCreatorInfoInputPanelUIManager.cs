@@ -30,7 +30,6 @@ public class CSMapCreatorInfoInputPanelUIManager : MonoBehaviour {
     public Text createBtnText;
 
     public void OnLangChanged() {
-        // This mapping is built but not passed to SetWord here.
         Dictionary<Text, string> uiTextWordMapping = new Dictionary<Text, string>() {
             { nearlyDoneText, "CS_MAP_CREATOR_NEARLY_DONE" },
             { leaveEmailText, "CS_MAP_CREATOR_LEAVE_EMAIL_DESC_MESSAGE" },
@@ -38,6 +37,7 @@ public class CSMapCreatorInfoInputPanelUIManager : MonoBehaviour {
             { emailFieldPlaceholder, "CS_MAP_CREATOR_EMAIL_PLACEHOLDER" },
             { createBtnText, "CS_MAP_CREATOR_CREATE_BUTTON" }
         };
+        Singleton<LanguageManager>.Instance.SetWord(uiTextWordMapping);
     }
 
     private void OnEnable() {

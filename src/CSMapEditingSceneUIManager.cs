@@ -152,7 +152,7 @@ public class CSMapEditingSceneUIManager : MonoBehaviour {
         if(objType == Type.None) return;
 
         // The sprite list is indexed by enum value minus 1, so it must be ordered like the Type
-        // enum after NonObj, with NonObj skipped above.
+        // enum after None, with None skipped above.
         additionalObjIntroImg.sprite = ADD_OBJ_TYPE_INTRO_SPRITE_REFERENCE_LIST[((int) objType) - 1];
 
         Singleton<LanguageManager>.Instance.SetWord(

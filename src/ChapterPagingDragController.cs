@@ -8,9 +8,9 @@ public class ChapterPagingDragController : MonoBehaviour, IEndDragHandler
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        // A swipe right of more than 200 px gives 0, and left gives 1. Shorter drags keep the
-        // default of 0, so they still call Swipe with direction 0.
-        int direction = 0;
+        // A swipe right of more than 200 px gives 0, and left gives 1. Shorter drags keep -1 and
+        // do not page.
+        int direction = -1;
 
         if (eventData.position.x - eventData.pressPosition.x > switchPageTriggerDragDistance)
         {
@@ -21,7 +21,7 @@ public class ChapterPagingDragController : MonoBehaviour, IEndDragHandler
             direction = 1;
         }
 
-        if (chapterPanelPagingObj != null)
+        if (chapterPanelPagingObj != null && direction != -1)
         {
             chapterPanelPagingObj.Swipe(direction, false);
         }

@@ -595,11 +595,11 @@ public class ClassroomCodingGameManager : CodingGameManagerBase
         {
             if (operationStepDetailsArr[i] != null)
             {
-                // Reads the loop variable i, which is declared in the for statement, so each
-                // callback sees the value of i from its own pass.
+                // A copy of the loop variable, so a callback that comes later still finds its own player.
+                int playerIndex = i;
                 var callback = new System.Action<GameMapGeneralInfo.PlayerActionDetails>((playerActionDetails) =>
                 {
-                    CommandOperationModel.WholeOperation wholeOperationTemp = wholeOperationArr[i];
+                    CommandOperationModel.WholeOperation wholeOperationTemp = wholeOperationArr[playerIndex];
                     PlayerCtrlBase playerController = wholeOperationTemp.GetPlayerCtrl();
                     playerController.PlayCommand(playerActionDetails, onCurrentAnimationFinished);
                 });
@@ -615,7 +615,16 @@ public class ClassroomCodingGameManager : CodingGameManagerBase
                 GameMapGeneralInfo.PlayerPositionAndDirection currentPos =
                     wholeOperationArr[i].GetPlayerCtrl().GetCurrentPos();
 
-                gameMapManager.CheckCommand(commandAction, currentPos, callback);
+                // Loop, if and function blocks are steps no player plays: the map manager does not
+                // answer them, so they end at once and count as this player's part of the step.
+                if (CommandMapping.CheckIsPlayerActionType(commandAction))
+                {
+                    gameMapManager.CheckCommand(commandAction, currentPos, callback);
+                }
+                else
+                {
+                    onCurrentAnimationFinished.Invoke();
+                }
             }
             else
             {

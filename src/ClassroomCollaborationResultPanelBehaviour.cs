@@ -13,9 +13,8 @@ public class ClassroomCollaborationResultPanelBehaviour : MonoBehaviour {
 	public GameObject[] playerHeadObjArr;
 
 	public void Init(ClassroomCollabQuestionSelectionPanelManager.PlayMode playMode, ClassroomCollabQuestionSelectionPanelManager.Difficulty difficulty, float timeUsedSeconds) {
-		// Minutes then zero-padded seconds, e.g. 125.6 gives 2' 06". Rounding can show 60, e.g.
-		// 59.7 gives 0' 60".
-		usedTimeText.text = Mathf.FloorToInt(timeUsedSeconds / 60).ToString() + "\' " + Mathf.RoundToInt(timeUsedSeconds % 60).ToString("00") + "\"";
+		// Minutes then zero-padded whole seconds, e.g. 125.6 gives 2' 05" and 59.7 gives 0' 59".
+		usedTimeText.text = Mathf.FloorToInt(timeUsedSeconds / 60).ToString() + "\' " + Mathf.FloorToInt(timeUsedSeconds % 60).ToString("00") + "\"";
 
 		for (int i = 0; i < playerHeadObjArr.Length; i++) {
 			// The PlayMode value is the player count, so 2 shows the first two heads and None

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Dallatix.Core;
 
 /// <summary>
 /// Scene manager of ClassroomSelectLevel, the creative-space mission list: it starts the latest and
@@ -29,6 +30,15 @@ public class ClassroomSelectLevelManager : MonoBehaviour
         questionDetailPanel.ShowSelectToPlayUI(questionDetails,
             GameDataConstant.CREATIVE_SPACE_QRCODE_URL + questionDetails.uniqueId, null);
 
+        Singleton<AudioManager>.Instance.PlayGeneralConfirmSFX();
+    }
+
+    /// <summary>
+    /// The create-mission button: the mission editor (CreativeSpace), which returns here on quit.
+    /// </summary>
+    public void OnCreateMissionBtnClick()
+    {
+        Singleton<GameUtil>.Instance.LoadScene(SceneMapping.Scene.CreativeSpace);
         Singleton<AudioManager>.Instance.PlayGeneralConfirmSFX();
     }
 }

@@ -107,7 +107,8 @@ public class CollaborationCodingGameManager : CodingGameManagerBase {
                     ? PlayerCtrlEnum.ControlType.InControl
                     : PlayerCtrlEnum.ControlType.Robot;
                 bool isInitPosVisible = controlType == PlayerCtrlEnum.ControlType.InControl ? true : false;
-                SpawnPlayerDetails spawnPlayerDetails = new SpawnPlayerDetails(playerPosList[i], usersInRoomJson.amsID, controlType, isInitPosVisible);
+                // Start tiles go to the players in room order; observers and the teacher take none.
+                SpawnPlayerDetails spawnPlayerDetails = new SpawnPlayerDetails(playerPosList[spawnPlayerDetailsList.Count], usersInRoomJson.amsID, controlType, isInitPosVisible);
                 spawnPlayerDetailsList.Add(spawnPlayerDetails);
             }
 

@@ -45,6 +45,8 @@ public class CollaborationPauseMenu: MonoBehaviour {
     {
         var roomDetails = Singleton<LCGameSocket>.instance.GetRoomDetailsJson();
         teamNumberText.text = Singleton<LanguageManager>.instance.GetWord("TEAM") + " " + roomDetails.roomNum;
+        // The rows of the last opening go, so each teammate has one row.
+        foreach (Transform row in userListParent) Destroy(row.gameObject);
         foreach (var player in roomDetails.playerList)
         {
             if (player.amsID == Singleton<AccountManager>.instance.AmsId)

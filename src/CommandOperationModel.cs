@@ -255,7 +255,13 @@ public class CommandOperationModel
             }
             if(firstElement == null){
                 Debug.Log("No element for this panel : " + switchToPanel.ToString());
-                CheckAndPopPushStepStack(true);
+                // An empty function panel pushed no panel, so the walk moves on from the function block
+                // without popping the caller's panel.
+                if(switchToPanel == CommandManagerDetails.PanelType.MainPanel){
+                    CheckAndPopPushStepStack(true);
+                }else{
+                    CheckPushNextElementToStepStack((LCActionBlocksAnswer)currentStepStack.Peek(), false);
+                }
             }else{
                 // Both stacks are pushed together so the panel on top matches the block on top.
                 currentStepStack.Push(firstElement);

@@ -369,10 +369,9 @@ public class IARUIManager : MonoBehaviour
 
         int hr = totalMin / 60;
         int min = totalMin % 60;
-        // Any nonzero time shows at least one minute, so 30000 ms reads 0 hr 01 min rather than
-        // 00; zero or negative time shows 00. Only a zero minute value is raised to 1: 3660000 ms
-        // gives 1 hr 01 min.
-        min = (timeSpentMilliSec > 0) ? ((min > 1) ? min : 1) : 0; // round up for mins
+        // Any nonzero time under a minute shows one minute, so 30000 ms reads 0 hr 01 min rather
+        // than 00; zero or negative time shows 00, and a whole hour keeps its 00 minutes.
+        min = (timeSpentMilliSec > 0) ? ((totalMin > 0) ? min : 1) : 0; // round up for mins
 
         final[0] = hr.ToString();
         final[1] = min.ToString("00");

@@ -817,7 +817,7 @@ public class LCAPICallRequestConverter : APICallRequestConverterBase
         GameUtil.CreateAlertPopupInstance(Dallatix.UI.AlertPopup.AlertPopupDetails.CreateLocalizedAlertPopupDetails("ERROR_MESSAGE", "SERVER_CONNECTION_FAILED", new List<Dallatix.UI.AlertPopup.AlertPopupButtonDetails>()
         {
             new Dallatix.UI.AlertPopup.AlertPopupButtonDetails("RETRY", StandardUIEnum.StandardButtonStyle.GeneralYellow_LC, true, true, onConfirmBtnClickAction)
-        }));
+        })).Show();
     }
 
     public override void GetClassroomQuestionList(string uuid, Action<ServerResponse> onDownloadSuccess, Action<ErrorResponse> onDownloadFailure)

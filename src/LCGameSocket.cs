@@ -1262,7 +1262,8 @@ public class LCGameSocket : Singleton<LCGameSocket>
     [System.Serializable]
     public class UserReadyList
     {
-        public int[] playerList;
+        // Empty until the first user_ready, which the game scene reads at start.
+        public int[] playerList = new int[0];
     }
 
     [System.Serializable]

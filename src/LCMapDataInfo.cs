@@ -440,11 +440,11 @@ public class LCMapDataInfo
         
 
         #region Suggested Solution
-        // A null or empty solution list leaves out the suggestedSolution key entirely.
+        // A null or empty solution list leaves out the suggestedAnswer key entirely.
         if (suggestedSolutionCommands != null && suggestedSolutionCommands.Count > 0)
         {
             var suggestedSolutionJson = GetJsonFromCommandActionList(suggestedSolutionCommands);
-            jsonNode.Add(KEY_SUGGESTEDSOLUTION, suggestedSolutionJson);
+            jsonNode.Add(KEY_SUGGESTEDANSWER, suggestedSolutionJson);
         }
         #endregion
         

@@ -48,10 +48,9 @@ public class LevelStageObject : MonoBehaviour
 		checksum = _checksum;
 		isShowTutorial = _isShowTutorial;
 
-		// Appends to shared comma-terminated lists on every call. The text read here is the
-		// previous label, since it is replaced only at the end of this method.
+		// Appends to shared comma-terminated lists on every call.
 		GameDataCtx.stageIds = GameDataCtx.stageIds + _stageId + ",";
-		GameDataCtx.stageNums = GameDataCtx.stageNums + stageNumberText.text + ",";
+		GameDataCtx.stageNums = GameDataCtx.stageNums + stageNumber + ",";
 
 		if (stageStatus == 1)
 		{

@@ -102,6 +102,7 @@ public class QrCodeScanningManager : MonoBehaviour
 				// Pixels are read on the main thread because Unity texture calls are not allowed
 				// from worker threads.
 				Color32[] colorPixels = camTexture.GetPixels32();
+				isDecoding = true;
 				System.Threading.ThreadPool.QueueUserWorkItem(Decoder, colorPixels);
 			}
 			catch (Exception ex)

@@ -46,6 +46,11 @@ public class StreamingAssetsHandler : MonoBehaviour
             {
                 Debug.LogError("StreamingAssetsHandler : level details cannot be copied.");
             }
+            else
+            {
+                // The level manager read the folder when the account manager woke, before the copy.
+                Singleton<AccountManager>.Instance.GetLevelManager_LC().ReloadAllDetails();
+            }
         }
 
         if (isSuccess)

@@ -973,7 +973,7 @@ public class TextbookEditModeController : MonoBehaviour
                     curDifficulty = ClassroomCollabQuestionSelectionPanelManager.Difficulty.intermediate;
                     break;
                 case "hard":
-                    curDifficulty = ClassroomCollabQuestionSelectionPanelManager.Difficulty.intermediate;
+                    curDifficulty = ClassroomCollabQuestionSelectionPanelManager.Difficulty.hard;
                     break;
             }
             Singleton<AccountManager>.Instance.ClassroomCollabChosenDifficulty = curDifficulty;

@@ -107,10 +107,9 @@ public class UDPReceive : MonoBehaviour
 
     private void AbortListenerThread()
     {
-        if (receiveThread != null)
-        {
-            receiveThread.Abort();
-        }
+        // Thread.Abort throws on this runtime: the thread ends by itself once it is no longer the
+        // listener (closing the client below ends its blocking Receive).
+        receiveThread = null;
         if (client != null)
         {
             client.Close();
@@ -194,10 +193,7 @@ public class UDPReceive : MonoBehaviour
 
         GameDataCtx.receivedCollaborationCourseDetailsDict.Clear();
         // Endpoint where to receive data.
-        if (receiveThread != null)
-        {
-            receiveThread.Abort();
-        }
+        AbortListenerThread();
 
         print("UDPSend.init()");
 
@@ -210,8 +206,11 @@ public class UDPReceive : MonoBehaviour
     // receive thread
     private void ReceiveData()
     {
-        client = new UdpClient(udpPort);
-        while (true)
+        // An exception left on a thread ends the whole program on this runtime (Unity only logs it),
+        // e.g. when another program on the device holds the port.
+        try { client = new UdpClient(udpPort); }
+        catch (Exception err) { print(err.ToString()); return; }
+        while (receiveThread == Thread.CurrentThread)
         {
             try
             {

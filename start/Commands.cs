@@ -63,6 +63,7 @@ namespace Start
                     case "click": Click(Find(rest)); break;
                     case "type": { var (path, text) = SplitPath(rest); Type(Find(path), text); break; }
                     case "drag": { var (path, target) = SplitPath(rest); Drag(Find(path), Find(target)); break; }
+                    case "hold": { var (path, seconds) = SplitPath(rest); Hold(Find(path), float.Parse(seconds, CultureInfo.InvariantCulture)); break; }
                     case "call": Call(rest); break;
                     default: output.WriteLine("unknown command: " + parts[0]); return true;
                 }
@@ -89,6 +90,11 @@ namespace Start
         /// <summary>An active object by its path of names (a path's tail is enough when it is unique).</summary>
         public static GameObject Find(string path)
         {
+            // PATH#N: the N-th active object at that path (1-based), e.g. a popup's second button of one template.
+            int hash = path.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out var nth))
+                return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g.transform)).EndsWith("/" + path.Substring(0, hash)))
+                    .ElementAtOrDefault(nth - 1) ?? throw new ArgumentException("no active object #" + nth + " at " + path.Substring(0, hash));
             var parts = path.Split(new[] { '/' }, 2);
             foreach (var root in Roots().Where(r => r.name == parts[0]))
             {
@@ -118,6 +124,7 @@ namespace Start
             if (Get<InputField>() is InputField f) bits.Add("[InputField] \"" + f.text + "\"");
             else if (Get<Text>() is Text tx && tx.enabled && !string.IsNullOrEmpty(tx.text)) bits.Add("\"" + tx.text.Replace("\n", "\\n") + "\"");
             if (Get<Slider>() is Slider s) bits.Add("[Slider " + s.value.ToString(CultureInfo.InvariantCulture) + "]");
+            if (Get<RawImage>() is RawImage ri && ri.texture != null) bits.Add("[RawImage " + ri.texture.width + "x" + ri.texture.height + "]");
             if (Get<Dropdown>() is Dropdown d) bits.Add("[Dropdown " + d.value + "]");
             if (bits.Count > 0) output.WriteLine(PathOf(t) + " " + string.Join(" ", bits));
             foreach (Transform child in t) ShowTree(child);
@@ -141,6 +148,15 @@ namespace Start
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+        }
+
+        /// <summary>Presses the object, keeps it pressed for that much game time, then releases it.</summary>
+        public void Hold(GameObject go, float seconds)
+        {
+            var data = Pointer(go);
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
+            Wait(seconds);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
         }
 
         public static void Type(GameObject go, string text)
@@ -167,6 +183,7 @@ namespace Start
                 data.position = next;
                 ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
             }
+            EngineHost.Frame(); // frames pass while a finger drags: the dragged block's trigger meets what it is over
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
         }
@@ -179,9 +196,12 @@ namespace Start
             int dot = name.LastIndexOf('.');
             var typeName = name.Substring(0, dot);
             var methodName = name.Substring(dot + 1);
+            // Type[N].Method: the N-th object of that type (1-based, in the order they were made), e.g. a list row.
+            int nth = 1, bracket = typeName.IndexOf('[');
+            if (bracket > 0) { nth = int.Parse(typeName.Substring(bracket + 1).TrimEnd(']')); typeName = typeName.Substring(0, bracket); }
             var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)
                 ?? throw new ArgumentException("no type " + typeName);
-            var target = Object.FindObjectOfType(type, true) ?? throw new ArgumentException("no " + typeName + " in the scene");
+            var target = Object.FindObjectsOfType(type, true).ElementAtOrDefault(nth - 1) ?? throw new ArgumentException("no " + typeName + " #" + nth + " in the scene");
             var args = parts.Skip(1).ToArray();
             var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)

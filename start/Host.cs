@@ -57,21 +57,37 @@ namespace Start
             foreach (var go in made) filler.Fill(go);
             if (SceneTable.Values.TryGetValue(sceneName, out var values))
                 foreach (var (path, field, value) in values)
-                    foreach (var c in made.SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(c => PathOf(c.transform).EndsWith("/" + path)))
-                        c.GetType().GetField(field)?.SetValue(c, value);
-            foreach (var go in made) go.SetActive(true);
+                    foreach (var c in made.SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(c => ("/" + PathOf(c.transform)).EndsWith("/" + path)))
+                        c.GetType().GetField(field)?.SetValue(c, value is Func<Component, object> make ? make(c) : value);
+            foreach (var go in made) filler.Fill(go); // components that made values brought (e.g. list slots)
+            // Roots that the scene file nests under another root or keeps inactive at load.
+            var inactive = new HashSet<GameObject>();
+            if (SceneTable.Layout.TryGetValue(sceneName, out var layout))
+                foreach (var (name, parent, active) in layout)
+                {
+                    var go = made.First(r => r.name == name);
+                    if (parent != null) go.transform.SetParent(made.First(r => r.name == parent).transform, false);
+                    if (!active) inactive.Add(go);
+                }
+            foreach (var go in made) go.SetActive(!inactive.Contains(go));
             return true;
         }
 
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-        static GameObject BuildPrefab(string path)
+        static GameObject BuildPrefab(string path) =>
+            SceneTable.Prefabs.TryGetValue(path, out var components) ? BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), components) : null;
+
+        internal static GameObject BuildPrefab(string name, Type[] components)
         {
-            if (!SceneTable.Prefabs.TryGetValue(path, out var components)) return null;
-            var root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+            var root = new GameObject(name);
             root.SetActive(false);
             foreach (var t in components) root.AddComponent(t);
             new Filler(new List<GameObject> { root }, false).Fill(root);
+            if (SceneTable.PrefabValues.TryGetValue(name, out var values))
+                foreach (var (field, value) in values)
+                    foreach (var c in root.GetComponents<Component>().Where(c => c.GetType().GetField(field) != null))
+                        c.GetType().GetField(field).SetValue(c, value(c));
             EngineHost.MakeAsset(root);
             return root;
         }
@@ -114,7 +130,8 @@ namespace Start
                         if (current != null && !(current is Object o && !o)) continue;
                         // Several fields of one type in one class stand for distinct objects.
                         bool distinct = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Count(g => g.FieldType == f.FieldType) > 1;
-                        var value = Make(f.FieldType, f.Name, owner, depth, distinct);
+                        var value = f.FieldType.IsArray && SceneTable.ArraySizes.TryGetValue(t.Name + "." + f.Name, out var size)
+                            ? SizedArray(f.FieldType.GetElementType(), f.Name, owner, depth, size) : Make(f.FieldType, f.Name, owner, depth, distinct);
                         if (value != null) f.SetValue(target, value);
                     }
             }
@@ -124,11 +141,17 @@ namespace Start
                 if (type == typeof(string)) return "";
                 if (type.IsArray) return ListOfRoots(type.GetElementType(), true);
                 if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return ListOfRoots(type.GetGenericArguments()[0], false);
+                // A GameObject or Transform field named exactly like a root of the scene holds that root.
+                var root = roots.FirstOrDefault(r => r.name == fieldName);
+                if (root != null && (type == typeof(GameObject) || type == typeof(Transform) || type == typeof(RectTransform) && root.transform is RectTransform))
+                    return type == typeof(GameObject) ? (object)root : root.transform;
+                if (type == typeof(GameObject) && SceneTable.FieldPrefabs.TryGetValue(fieldName, out var prefab)) return BuildPrefab(fieldName, prefab);
+                if (typeof(Component).IsAssignableFrom(type) && SceneTable.FieldPrefabs.TryGetValue(fieldName, out var withScript)) return BuildPrefab(fieldName, withScript).GetComponent(type);
                 if (type == typeof(GameObject)) return depth > 6 ? null : NewChild(owner, fieldName, false);
                 if (typeof(Component).IsAssignableFrom(type))
                 {
                     if (depth > 6) return null;
-                    if (type == typeof(Transform) || type == typeof(RectTransform)) return NewChild(owner, fieldName, type == typeof(RectTransform)).transform;
+                    if (type == typeof(Transform) || type == typeof(RectTransform)) return WithChildren(NewChild(owner, fieldName, type == typeof(RectTransform)), fieldName, depth).transform;
                     if (type.Assembly != engineAssembly || type == typeof(Camera))
                     {
                         var existing = Existing(type, fieldName, owner, distinct);
@@ -167,6 +190,15 @@ namespace Start
                 return null;
             }
 
+            /// <summary>An array that the scene file fills with `size` entries, each made as a field of its own.</summary>
+            Array SizedArray(Type element, string fieldName, GameObject owner, int depth, int size)
+            {
+                var a = Array.CreateInstance(element, size);
+                if (!element.IsValueType)
+                    for (int i = 0; i < size; i++) a.SetValue(Make(element, fieldName + i, owner, depth, true), i);
+                return a;
+            }
+
             /// <summary>The scene's component of that type: on a root named after the field, else on the
             /// field's own object, else the first one found (only the named root for a distinct field).</summary>
             Component Existing(Type type, string fieldName, GameObject owner, bool distinct)
@@ -198,6 +230,18 @@ namespace Start
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                 foreach (var item in items) list.Add(item);
                 return list;
+            }
+
+            /// <summary>A container field whose scene object holds child objects (SceneTable.FieldChildren), filled as fields.</summary>
+            GameObject WithChildren(GameObject holder, string fieldName, int depth)
+            {
+                if (SceneTable.FieldChildren.TryGetValue(fieldName, out var kids))
+                    for (int i = 0; i < kids.count; i++)
+                    {
+                        var kid = NewChild(holder, fieldName + "_" + i, true);
+                        foreach (var t in kids.components) FillComponent(kid.AddComponent(t), depth + 1);
+                    }
+                return holder;
             }
 
             static GameObject NewChild(GameObject owner, string fieldName, bool rect)

@@ -1,6 +1,7 @@
 // The host's scene table and prefab table: what each scene file and prefab would hold at its root.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Dallatix.MathPlayground.Classroom.CoordinateGame;
 namespace Start {
@@ -38,41 +39,68 @@ public static class SceneTable {
         ["VerifyAppData"] = new[] {
             ("VerifyAppData", new[] { typeof(VerifyAppData), typeof(VerifyAppDataUIManager) }, "Untagged"),
             ("LoginManager", new[] { typeof(LCLoginManager), typeof(LCLoginUIManager) }, "Untagged"),
-            ("QrCodeScanningManager", new[] { typeof(QrCodeScanningManager) }, "Untagged"),
+            ("qrScanner", new[] { typeof(QrCodeScanningManager) }, "Untagged"),
             ("SelectCollaborativeClassroomPanel", new[] { typeof(SelectCollaborativeClassroomPanelController) }, "Untagged"),
+            ("UDPReceive", new[] { typeof(UDPReceive) }, "Untagged"),
             LCSettings, LoadingScreen, MainCamera, EventSystem },
         ["LearningCenterLevel"] = new[] {
             ("LearningCenterLevelManager", new[] { typeof(LearningCenterLevelManager), typeof(LearningCenterLevelUIManager) }, "Untagged"),
+            ("chapterParent", new[] { typeof(RectTransform), typeof(ChapterPanelPaging), typeof(ChapterPagingDragController) }, "Untagged"),
+            ("chapterArrows", new[] { typeof(RectTransform) }, "Untagged"),
+            ("leftArrow", new[] { typeof(RectTransform) }, "Untagged"),
+            ("rightArrow", new[] { typeof(RectTransform) }, "Untagged"),
+            ("levelSelectOverlay", new[] { typeof(RectTransform) }, "Untagged"),
+            ("levelSelectParent", new[] { typeof(RectTransform) }, "Untagged"),
+            ("stageDescriptionPanel", new[] { typeof(RectTransform), typeof(StageDescriptionPanel) }, "Untagged"),
+            ("stageDescriptionPanelSmall", new[] { typeof(RectTransform), typeof(StageDescriptionPanel) }, "Untagged"),
             ("LearningCenterTutorialManager", new[] { typeof(LearningCenterTutorialManager) }, "Untagged"),
-            Tutorial, LCSettings, LoadingScreen, MainCamera, EventSystem },
+            Tutorial, LCSettings, LoadingScreen, MainCamera, EventSystem }.Concat(NetScenes.InvitationRoots).ToArray(),
         ["InAppReport"] = new[] {
             ("IARManager", new[] { typeof(IARManager), typeof(IARUIManager) }, "Untagged"),
             ("IARAssetRef", new[] { typeof(IARAssetRef) }, "Untagged"),
             MainCamera, EventSystem },
         ["ARBoardGame_Game1Only"] = new[] {
             ("SpaceWalkCoreGameUIManager", new[] { typeof(SpaceWalkCoreGameUIManager) }, "Untagged"),
+            ("ThunderGoCoreGameUIManager", new[] { typeof(ThunderGoCoreGameUIManager) }, "Untagged"),
             ("ARBGCodingGameManager", new[] { typeof(ARBGCodingGameManager) }, "Untagged"),
             ("ARBGCommandManager", new[] { typeof(ARBGCommandManager) }, "Untagged"),
             ("GameSceneAssetRef", new[] { typeof(GameSceneAssetRef) }, "Untagged"),
             MainCamera, EventSystem },
         ["LearningKit"] = new[] {
-            ("LearningKitSceneManager", new[] { typeof(LearningKitSceneManager), typeof(LearningKitSceneUIManager) }, "Untagged"),
+            ("LearningKitSceneManager", new[] { typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler), typeof(LearningKitSceneManager), typeof(LearningKitSceneUIManager) }, "Untagged"),
+            ("ARBGSwiper", new[] { typeof(RectTransform), typeof(UnityEngine.UI.ScrollRect), typeof(ARBoardGameModeObjectSwiper) }, "Untagged"),
+            ("stageObjectContainerTransform", new[] { typeof(RectTransform) }, "Untagged"),
+            ("arBGObj", new[] { typeof(RectTransform), typeof(ARBoardGameModeObjectManager), typeof(ARBoardGameModeObjectView) }, "Untagged"),
+            ("speedMatchObj", new[] { typeof(RectTransform), typeof(ARBoardGameModeObjectManager), typeof(ARBoardGameModeObjectView) }, "Untagged"),
+            ("thunderGoObj", new[] { typeof(RectTransform), typeof(ARBoardGameModeObjectManager), typeof(ARBoardGameModeObjectView) }, "Untagged"),
+            ("chapterParent", new[] { typeof(RectTransform), typeof(ChapterPanelPaging), typeof(ChapterPagingDragController) }, "Untagged"),
+            ("chapterArrows", new[] { typeof(RectTransform) }, "Untagged"),
+            ("leftArrow", new[] { typeof(RectTransform) }, "Untagged"),
+            ("rightArrow", new[] { typeof(RectTransform) }, "Untagged"),
+            ("stageDescriptionPanel", new[] { typeof(RectTransform), typeof(StageDescriptionPanel) }, "Untagged"),
+            ("activationBannerObj", new[] { typeof(RectTransform) }, "Untagged"),
+            ("dimImageObj", new[] { typeof(RectTransform) }, "Untagged"),
+            ("timeToLearnPanelObj", new[] { typeof(RectTransform) }, "Untagged"),
             ("ChapterPageManager", new[] { typeof(LKChapterPageManager), typeof(LKChapterPageUIManager) }, "Untagged"),
             ("ActivationController", new[] { typeof(LKActivationController) }, "Untagged"),
             ("AccountBindingController", new[] { typeof(LKAccountBindingController) }, "Untagged"),
             LCSettings, LoadingScreen, MainCamera, EventSystem },
         ["CollaborativeClassroom"] = new[] {
             ("CollaborativeClassroomSceneManager", new[] { typeof(CollaborativeClassroomSceneManager), typeof(CollaborativeClassroomSceneUIManager) }, "Untagged"),
+            ("UDPReceive", new[] { typeof(UDPReceive) }, "Untagged"),
             MainCamera, EventSystem },
         ["Login"] = new[] {
             ("LoginManager", new[] { typeof(LoginManager) }, "Untagged"),
             MainCamera, EventSystem },
         ["LevelMap"] = new[] {
             ("ChooseLevelManager", new[] { typeof(ChooseLevelManager) }, "Untagged"),
+            ("LevelDeveloperMode", new[] { typeof(LevelDeveloperMode) }, "Untagged"),
             ("TeacherInvitation", new[] { typeof(TeacherInvitation) }, "Untagged"),
             Tutorial, MERSSettings, LoadingScreen, MainCamera, EventSystem },
         ["StageMap"] = new[] {
             ("LevelMapManager", new[] { typeof(LevelMapManager) }, "Untagged"),
+            ("stageDescriptionPanel", new[] { typeof(RectTransform), typeof(StageDescriptionPanel) }, "Untagged"),
+            ("stageDescriptionPanelSmall", new[] { typeof(RectTransform), typeof(StageDescriptionPanel) }, "Untagged"),
             ("StageMapTutorial", new[] { typeof(StageMapTutorial) }, "Untagged"),
             ("TeacherInvitation", new[] { typeof(TeacherInvitation) }, "Untagged"),
             Tutorial, MERSSettings, LoadingScreen, MainCamera, EventSystem },
@@ -80,6 +108,8 @@ public static class SceneTable {
             ("ClassroomManager", new[] { typeof(ClassroomManager) }, "Untagged"),
             ("ClassroomModeCommonUIObjectManager", new[] { typeof(ClassroomModeCommonUIObjectManager) }, "Untagged"),
             ("CollabQuestionSelectionPanel", new[] { typeof(ClassroomCollabQuestionSelectionPanelManager) }, "Untagged"),
+            ("playModeBtn_2P", new[] { typeof(ClassroomCollabPlayModeButtonController) }, "Untagged"),
+            ("playModeBtn_4P", new[] { typeof(ClassroomCollabPlayModeButtonController) }, "Untagged"),
             LoadingScreen, MainCamera, EventSystem },
         ["ClassroomSelectLevel"] = new[] {
             ("ClassroomSelectLevelManager", new[] { typeof(ClassroomSelectLevelManager), typeof(ClassroomSelectLevelUIManager) }, "Untagged"),
@@ -95,9 +125,13 @@ public static class SceneTable {
         ["CreativeSpace"] = new[] {
             ("CreativeSpaceSceneManager", new[] { typeof(CreativeSpaceSceneManager), typeof(CSMapEditingSceneUIManager) }, "Untagged"),
             ("MapCreationManager", new[] { typeof(CreativeSpaceMapCreationManager) }, "Untagged"),
-            ("RelocationControlButtons", new[] { typeof(CSRelocationControlButtonManager) }, "Untagged"),
+            ("RelocationControlButtons", new[] { typeof(CSRelocationControlButtonManager), typeof(UnityEngine.UI.Image) }, "Untagged"),
             ("CreatorInfoInputPanel", new[] { typeof(CSMapCreatorInfoInputPanelManager), typeof(CSMapCreatorInfoInputPanelUIManager) }, "Untagged"),
             ("QuestionDetailPanel", new[] { typeof(CreativeSpaceQuestionDetailPanelManager), typeof(CreativeSpaceQuestionDetailPanelUIManager) }, "Untagged"),
+            ("Button_Create_Start", new[] { typeof(CSAdditionalButton) }, "Untagged"),
+            ("Button_Create_Goal", new[] { typeof(CSAdditionalButton) }, "Untagged"),
+            ("Button_Create_Crystal", new[] { typeof(CSAdditionalButton) }, "Untagged"),
+            ("Button_Create_Obstacle", new[] { typeof(CSAdditionalButton) }, "Untagged"),
             LoadingScreen, MainCamera, EventSystem },
         ["ARGameMode_Single_Vuforia"] = SingleGame(),
         ["ARGameMode_Collaboration"] = new[] {
@@ -110,13 +144,14 @@ public static class SceneTable {
             ("GameSceneAssetRef", new[] { typeof(GameSceneAssetRef) }, "Untagged"),
             LoadingScreen,
             ("StageMapManager", new[] { typeof(LCStageMapManager) }, "Untagged"),
-            GameCamera, EventSystem },
+            GameCamera, EventSystem }.Concat(NetScenes.CollaborationRoots).ToArray(),
         ["ARGameMode_Single_InteractiveLesson"] = SingleGame(),
         ["ARGameMode_ClassroomCollab"] = new[] {
             ("GameSceneManager", new[] { typeof(ClassroomGameSceneManager), typeof(ClassroomGameSceneUIManager) }, "Untagged"),
             ("CodingGameManager", new[] { typeof(ClassroomCodingGameManager) }, "Untagged"),
             ("MultiplayerManager", new[] { typeof(LCMultiplayerManager) }, "Untagged"),
             ("TagManager", new[] { typeof(ClassroomCollaborationAllTagManager) }, "Untagged"),
+            ("playModeDescriptionOverlayObj", new[] { typeof(RectTransform), typeof(CRCollabMissionDescriptionPanelManager) }, "Untagged"),
             ("CommandManager_1", new[] { typeof(ClassroomCommandManager), typeof(ClassroomCommandUIManager) }, "Untagged"),
             ("CommandManager_2", new[] { typeof(ClassroomCommandManager), typeof(ClassroomCommandUIManager) }, "Untagged"),
             ("CommandManager_3", new[] { typeof(ClassroomCommandManager), typeof(ClassroomCommandUIManager) }, "Untagged"),
@@ -130,7 +165,8 @@ public static class SceneTable {
         ["ARGameMode_CreativeSpace"] = new[] {
             ("GameSceneManager", new[] { typeof(CSGameSceneManager), typeof(CSGameSceneUIManager) }, "Untagged"),
             ("CodingGameManager", new[] { typeof(CSCodingGameManager) }, "Untagged"),
-            ("GameResult", new[] { typeof(CSGameResult), typeof(CSResultPanelManager), typeof(CSResultPanelViewPresenter) }, "Untagged"),
+            ("GameResult", new[] { typeof(CSGameResult) }, "Untagged"),
+            ("ResultPanel", new[] { typeof(CSResultPanelManager), typeof(CSResultPanelViewPresenter) }, "Untagged"),
             ("CommandManager", new[] { typeof(LCCommandManager), typeof(LCCommandUIManager) }, "Untagged"),
             ("LCStarConditionManager", new[] { typeof(LCStarConditionManager) }, "Untagged"),
             ("GameSceneAssetRef", new[] { typeof(GameSceneAssetRef) }, "Untagged"),
@@ -143,11 +179,129 @@ public static class SceneTable {
 
     /// Values that the scene files set in the inspector: scene -> (object path tail, field, value)
     public static readonly Dictionary<string, (string path, string field, object value)[]> Values = new Dictionary<string, (string, string, object)[]> {
+        ["ARGameMode_Single_Vuforia"] = GameScene.Values(),
+        ["ARGameMode_Single_InteractiveLesson"] = GameScene.Values(),
         ["VerifyAppData"] = new (string, string, object)[] {
             ("programBtn_HOC", "programType", LCEnum.ProgramType.HourOfCode),
             ("programBtn_EP", "programType", LCEnum.ProgramType.Explorer),
             ("programBtn_Full", "programType", LCEnum.ProgramType.FullVersion),
-            ("programBtn_LK", "programType", LCEnum.ProgramType.LearningKit) },
+            ("programBtn_LK", "programType", LCEnum.ProgramType.LearningKit),
+            ("UDPReceive", "collaborativeClassroomSceneManager", NetScenes.None("collaborativeClassroomSceneManager")) },
+        ["ARGameMode_Collaboration"] = NetScenes.CollaborationValues(),
+        ["CollaborativeClassroom"] = new (string, string, object)[] { ("UDPReceive", "verifyAppData", NetScenes.None("verifyAppData")) },
+        ["LearningCenterLevel"] = LevelScene.Values(),
+        ["LevelMap"] = LevelScene.LevelMapValues(),
+        ["StageMap"] = LevelScene.StageMapValues(),
+        ["LearningKit"] = new (string, string, object)[] {
+            ("speedMatchObj", "isLocked", true), ("thunderGoObj", "isLocked", true),
+            ("ARBGSwiper", "stageObjectContainerTransform", (Func<Component, object>)KitScenes.CarouselContainer),
+            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)KitScenes.ImageTextInHolder) },
+        ["CreativeSpace"] = new (string, string, object)[] {
+            ("MapCreationManager", "tileTemplateArray", (Func<Component, object>)CreativeSpaceScene.TileTemplates),
+            ("MapCreationManager", "typeInGameTemplatePairList", (Func<Component, object>)CreativeSpaceScene.PieceTemplates),
+            ("MapCreationManager", "typeAdditionalBtnPairList", (Func<Component, object>)CreativeSpaceScene.ButtonPairs),
+            ("CreativeSpaceSceneManager", "ADD_OBJ_TYPE_INTRO_SPRITE_REFERENCE_LIST", (Func<Component, object>)CreativeSpaceScene.IntroSprites),
+            ("CreativeSpaceSceneManager", "buildYourMissionPanel", (Func<Component, object>)CreativeSpaceScene.BuildYourMissionPanel),
+            ("CreatorInfoInputPanel", "nameInputField", (Func<Component, object>)CreativeSpaceScene.NameInputField),
+            CreativeSpaceScene.Hidden("MapCreationManager", "placeItemIndicatorObj"),
+            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "topTextBoxObj"),
+            ("CreativeSpaceSceneManager", "verifyQuestionBtnObj", (Func<Component, object>)CreativeSpaceScene.VerifyButton),
+            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "validatingSetupOverlayObj"),
+            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "relocatingModeGridObj"),
+            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "missionCreateSuccessOverlayObj"),
+            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "invalidSetupOverlayObj"),
+            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "additionalObjTypeIntroPanelObj") },
+        ["ARGameMode_CreativeSpace"] = CreativeSpaceScene.PlayValues(),
+        ["Classroom"] = ClassroomScenes.ClassroomValues,
+        ["ARGameMode_ClassroomCollab"] = ClassroomScenes.CollabValues(),
+    };
+
+    /// Roots that the scene file nests under another root (parent root name, or null) or keeps inactive at load.
+    public static readonly Dictionary<string, (string name, string parent, bool active)[]> Layout = new Dictionary<string, (string, string, bool)[]> {
+        // The scanner panel carries its manager, so the camera runs only while the panel is open.
+        ["VerifyAppData"] = new[] { ("qrScanner", (string)null, false) },
+        ["LearningKit"] = new[] {
+            ("ARBGSwiper", "LearningKitSceneManager", true), ("stageObjectContainerTransform", "ARBGSwiper", true),
+            ("arBGObj", "stageObjectContainerTransform", true), ("speedMatchObj", "stageObjectContainerTransform", true),
+            ("thunderGoObj", "stageObjectContainerTransform", true),
+            ("activationBannerObj", null, false), ("dimImageObj", null, false), ("timeToLearnPanelObj", null, false) },
+        ["ClassroomSelectLevel"] = new[] { ("QuestionDetailPanel", (string)null, false) },
+        ["Classroom"] = new[] { ("CollabQuestionSelectionPanel", (string)null, false),
+            ("playModeBtn_2P", "CollabQuestionSelectionPanel", true), ("playModeBtn_4P", "CollabQuestionSelectionPanel", true) },
+        ["ARGameMode_CreativeSpace"] = new[] { ("ResultPanel", (string)null, false) },
+        ["CreativeSpace"] = new[] {
+            ("QuestionDetailPanel", (string)null, false), ("CreatorInfoInputPanel", null, false), ("RelocationControlButtons", null, false) },
+        ["LearningCenterLevel"] = new[] {
+            ("levelSelectOverlay", (string)null, false), ("levelSelectParent", "levelSelectOverlay", true),
+            ("leftArrow", "chapterArrows", true), ("rightArrow", "chapterArrows", true),
+            ("stageDescriptionPanel", null, false), ("stageDescriptionPanelSmall", null, false) }.Concat(NetScenes.InvitationLayout).ToArray(),
+        ["ARGameMode_Collaboration"] = NetScenes.CollaborationLayout,
+        ["StageMap"] = new[] { ("stageDescriptionPanel", (string)null, false), ("stageDescriptionPanelSmall", null, false) },
+    };
+
+    /// GameObject fields that hold a prefab (field name -> the prefab's root components).
+    public static readonly Dictionary<string, Type[]> FieldPrefabs = new Dictionary<string, Type[]> {
+        ["pendingCmdObjTemplate"] = new[] { typeof(RectTransform), typeof(CRCollabPendingCommandBehaviour) },
+        ["lessonButtonPrefab"] = new[] { typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(LessonButtonController) },
+        ["lessonScrollRectPrefab"] = new[] { typeof(RectTransform), typeof(SelectChapterScrollManager) },
+        ["chapterPrefab"] = new[] { typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(ChapterInfo), typeof(ChapterInfoUI) },
+        ["bookPagePrefab"] = new[] { typeof(RectTransform), typeof(ScrollPageInfo) },
+        ["thumbnailPrefab"] = new[] { typeof(RectTransform), typeof(TextbookThumbnail) },
+        ["missionPrefab"] = new[] { typeof(RectTransform), typeof(MissionButtonController) },
+        ["directionCmdBlockTemplate"] = new[] { typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(BoxCollider), typeof(LCActionBlocksAnswer) },
+        ["actionCmdBlockTemplate"] = new[] { typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(BoxCollider), typeof(LCActionBlocksAnswer) },
+        ["userAndStatusPrefab"] = new[] { typeof(RectTransform), typeof(UserAndOnlineStatus) },
+        ["collaborationCoursePrefab"] = new[] { typeof(RectTransform), typeof(CollaborationCourseController) },
+        ["studentNamePrefab"] = new[] { typeof(RectTransform), typeof(SelectStudentNameController) },
+        ["missionPanelPrefabDrawer0"] = new[] { typeof(RectTransform), typeof(SelectQuestionPanel_Single) },
+        ["missionPanelPrefabDrawer1"] = new[] { typeof(RectTransform), typeof(SelectQuestionPanel_Collaboration) },
+        ["tileTemplateArray0"] = new[] { typeof(CSTileBehaviour) },
+        ["tileTemplateArray1"] = new[] { typeof(CSTileBehaviour) },
+        ["selectLevelBtnPrefab"] = new[] { typeof(RectTransform), typeof(SelectCreativeLevelInfo) },
+        ["levelSelectPrefab"] = new[] { typeof(RectTransform), typeof(LevelSelect) },
+        ["chapterPanelPrefab"] = new[] { typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(ChapterPanel) },
+        ["missionPanelPrefab_Single"] = new[] { typeof(RectTransform), typeof(SelectQuestionPanel_Single) },
+        ["missionPanelPrefab_Collaboration"] = new[] { typeof(RectTransform), typeof(SelectQuestionPanel_Collaboration) },
+        ["levelPrefab"] = new[] { typeof(RectTransform), typeof(LevelObject) },
+        ["levelButton"] = new[] { typeof(RectTransform), typeof(LevelDeveloperButton) },
+    };
+
+    /// Values that prefabs set in the inspector on their root's components: prefab name -> (field, value made from the component).
+    public static readonly Dictionary<string, (string field, Func<Component, object> value)[]> PrefabValues = new Dictionary<string, (string, Func<Component, object>)[]> {
+        ["ParentalGateCanvas"] = new (string, Func<Component, object>)[] { ("wholeParentalGateObject", c => c.gameObject) },
+        ["chapterPanelPrefab"] = LevelScene.ChapterPanelPrefabValues,
+    };
+
+    /// Transform fields whose object holds that many children, each with these components (field name -> children).
+    public static readonly Dictionary<string, (int count, Type[] components)> FieldChildren = new Dictionary<string, (int, Type[])> {
+        ["ansBtnContainer"] = (4, new[] { typeof(ParentalGateAnsBtn) }),
+    };
+
+    /// Array fields that the scene file fills with that many entries ("Class.field" -> count).
+    public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int> {
+        ["LCCommandUIManager.collaborationCanvasObjects"] = 2, ["LCMultiplayerManager.readyColor"] = 4, ["LCMultiplayerManager.playerColor"] = 8,
+        ["LCMultiplayerManager.resultPlayerNames"] = 4, ["CollaborationPauseMenu.frameColors"] = 4,
+        ["TeacherInvitation.missionTexts"] = 3, ["TeacherInvitation.waitingRoomMissionTexts"] = 3,
+        ["SelectStudentNameController.studentNameBtnSpriteDrawer"] = 2, ["SelectStudentNameController.studentNameColorDrawer"] = 2,
+        ["LKChapterPageManager.missionPanelPrefabDrawer"] = 2,
+        ["LearningKitSceneUIManager.sceneItemObjDrawer"] = 2,
+        ["LearningKitSceneUIManager.sceneItemSelectionBtnDrawer"] = 2,
+        ["CreativeSpaceMapCreationManager.tileTemplateArray"] = 2,
+        ["CSGameMapManager.tileTypes"] = 3,
+        ["CSPlayerController.sfxes"] = 2,
+        ["ClassroomCollaborationAllTagUIManager.heightRefObjects"] = 3,
+        ["CRCollabMissionDescriptionPanelManager.descImgSpriteArr"] = 3, ["ClassroomCollaborationResultPanelBehaviour.playerHeadObjArr"] = 4,
+        ["ClassroomCommandUIManager.collaborationCanvasObjects"] = 2, ["ClassroomCollaborationTagView.teamBaseSprites"] = 4,
+        ["LearningCenterLevelManager.planets"] = 4,
+        ["LearningCenterLevelManager.orderedGetFullVersionSpriteList"] = 4,
+        ["LearningCenterLevelUIManager.backgroundAuraColorsDrawer"] = 4,
+        ["SelectQuestionPanel_Single.stars"] = 3,
+        ["StageDescriptionPanel.localizedLabels"] = 6,
+        ["LevelMapManager.localizedLabels"] = 1,
+        ["LevelMapManager.levelScrollRect"] = 2,
+        ["EntireStageObject.routeProgressImages"] = 2,
+        ["LevelStageObject.stageStatusSprites"] = 3,
+        ["LevelStageObject.stars"] = 3,
     };
 
     /// Resources path -> the prefab's root components

@@ -473,8 +473,11 @@ namespace UnityEngine
             for (var t = src.GetType(); t != null && !engineBases.Contains(t) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    // Unity copies the serialized fields only: public or [SerializeField], not [NonSerialized].
-                    if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    // Unity copies the serialized fields only: public or [SerializeField], not [NonSerialized];
+                    // an engine component's own settings (isTrigger, size, text...) are plain values kept in properties.
+                    bool engineSetting = t.Assembly == typeof(Object).Assembly && f.Name.EndsWith("k__BackingField")
+                        && (f.FieldType.IsValueType || f.FieldType == typeof(string));
+                    if (!engineSetting && (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map));
                 }
             if (src is Behaviour sb && dst is Behaviour db) db.SetEnabledSilently(sb.enabled);

@@ -220,10 +220,13 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             var node = JsonNode.Parse(json, documentOptions: new JsonDocumentOptions { AllowTrailingCommas = true });
             if (!(node is JsonObject o)) throw new ArgumentException("JSON must represent an object type.");
-            var target = Activator.CreateInstance(type, true);
+            var target = NewObject(type);
             Fill(target, o);
             return target;
         }
+        // As Unity's serializer, a class without a parameterless constructor is made without running one.
+        static object NewObject(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+            ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         public static void FromJsonOverwrite(string json, object target)
         {
             if (JsonNode.Parse(json) is JsonObject o) Fill(target, o);
@@ -308,7 +311,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t)) return existing;
             if (n is JsonObject o)
             {
-                var target = existing ?? Activator.CreateInstance(t, true);
+                var target = existing ?? NewObject(t);
                 Fill(target, o);
                 return target;
             }

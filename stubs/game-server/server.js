@@ -149,7 +149,8 @@ function maxStars(body) {
 }
 function questionStatus(userId, qid) {
     const rs = resultsOf(userId).filter(r => String(r.body.questionId) === String(qid));
-    const done = rs.filter(r => String(r.body.status).toUpperCase() === 'SUCCESS');
+    // The game sends status "complete" or "incomplete" (LCStageResult.sendEntireTrialsStatusDict).
+    const done = rs.filter(r => String(r.body.status).toLowerCase() === 'complete');
     return { completed: done.length > 0, stars: done.reduce((m, r) => Math.max(m, maxStars(r.body)), 0), played: rs.length > 0 };
 }
 // The shape LCLevelManager.UpdateStatus reads: levels[].stages[]{id,unlocked,collectedStars,questions[]}.
@@ -213,6 +214,16 @@ let io = null;
 function socketsOfUser(userId) {
     return [...online.entries()].filter(([, v]) => v.userId === userId).map(([id]) => id);
 }
+// A teacher's LAN classroom that this server also plays (opened by POST /test/classroom/open): its roster is
+// what getStudentList gives, and a child logs in by picking their name (uuid, any password), as in that app.
+let lanClassroom = null;
+const lanRoster = () => [...accounts.values()].filter(a => lanClassroom && lanClassroom.students.includes(a.id));
+function lanStudent(a) {
+    const s = [...online.values()].find(v => v.userId === a.id);
+    return { uuid: a.uuid, amsID: a.amsId, name: a.displayName, studentID: String(a.id), deviceID: s ? s.deviceName || '' : '',
+        appVersion: s ? s.os || '' : '', online: !!s };
+}
+const emitLanOnline = () => lanClassroom && io.emit('list_selected_students', { studentList: lanRoster().map(lanStudent).filter(x => x.online) });
 
 // ---------------------------------------------------------------- API routes (path after /api/)
 function apiVersion(ctx) {
@@ -266,8 +277,9 @@ const routes = {
     },
     'POST user/login': (ctx) => {
         const { username = '', password = '', guestToken = '' } = ctx.body;
-        const acc = findByName(username);
-        if (!acc || acc.password !== password) return fail(ERR.WRONG_LOGIN, 'Incorrect username or password');
+        const lanAcc = lanRoster().find(a => a.uuid === username);
+        const acc = lanAcc || findByName(username);
+        if (!acc || (!lanAcc && acc.password !== password)) return fail(ERR.WRONG_LOGIN, 'Incorrect username or password');
         takeOverGuest(guestToken, acc);
         return ok(userInfo(acc, issueToken(acc)));
     },
@@ -301,20 +313,39 @@ const routes = {
         store.activationAttempts.push({ token: ctx.body.token || '', activationCode: ctx.body.activationCode, at: now() });
         return fail(ERR.CODE_INVALID, 'Invalid activation code');
     },
-    'POST user/report': (ctx) => needAuth(ctx, ({ acc }) => ok({
-        levelTabs: levelData.levels.map(l => {
-            const qs = l.stages.flatMap(s => s.questions.map(q => questionStatus(acc.id, q.id)));
-            const starTotal = l.stages.reduce((n, s) => n + s.totalStars, 0);
-            const starCollected = qs.reduce((n, s) => n + s.stars, 0);
-            const timeSpent = resultsOf(acc.id).reduce((n, r) => n + (Array.isArray(r.body.trialsList) ?
-                r.body.trialsList.reduce((m, t) => m + (Number(t.timeSpend) || 0), 0) : 0), 0);
-            return {
-                levelName: l.levelName.en_US, levelId: l.id, locked: false, played: qs.some(s => s.played),
-                report: { score: starTotal ? Math.round(100 * starCollected / starTotal) : 0, timeSpent,
-                    missionTotal: qs.length, missionPlayed: qs.filter(s => s.played).length, starTotal, starCollected },
-            };
-        }),
-    })),
+    // InAppReportJson: result is the list of level tabs; one knowledge point per chapter (its learning
+    // objective), scored by the stars collected in it. Grades are letters by score.
+    'POST user/report': (ctx) => needAuth(ctx, ({ acc }) => ok(levelData.levels.map(l => {
+        const grade = (score) => score >= 90 ? 'A' : score >= 75 ? 'B' : score >= 60 ? 'C' : score >= 40 ? 'D' : 'E';
+        const pct = (n, of) => (of ? Math.round(100 * n / of) : 0);
+        const qs = l.stages.flatMap(s => s.questions.map(q => questionStatus(acc.id, q.id)));
+        const starTotal = l.stages.reduce((n, s) => n + s.totalStars, 0);
+        const starCollected = qs.reduce((n, s) => n + s.stars, 0);
+        const ids = new Set(l.stages.flatMap(s => s.questions.map(q => String(q.id))));
+        const rs = resultsOf(acc.id).filter(r => ids.has(String(r.body.questionId)));
+        const timeSpent = rs.reduce((n, r) => n + (Array.isArray(r.body.trialsList) ?
+            r.body.trialsList.reduce((m, t) => m + (Number(t.timeSpend) || 0), 0) : 0), 0);
+        const kps = l.stages.map(s => {
+            const stars = s.questions.reduce((n, q) => n + questionStatus(acc.id, q.id).stars, 0);
+            const score = pct(stars, s.totalStars);
+            return { kpName: s.learningObjective.en_US || s.name, grade: grade(score), id: s.id, score };
+        });
+        const complete = qs.filter(s => s.completed).length, attempted = qs.filter(s => s.played && !s.completed).length;
+        const weakest = kps.reduce((w, k) => (k.score < w.score ? k : w), kps[0]);
+        const score = pct(starCollected, starTotal);
+        return {
+            levelName: l.levelName.en_US, levelId: l.id, locked: false, played: qs.some(s => s.played),
+            report: { grade: grade(score), score, timeSpent, missionTotal: qs.length, missionPlayed: qs.filter(s => s.played).length,
+                starTotal, starCollected, recommendation: 'Replay the missions with fewer stars to collect them all.',
+                kpTotal: kps.length, kpGained: kps.filter(k => k.score === 100).length, kps,
+                completeness: {
+                    complete: { numOfMission: complete, percentage: pct(complete, qs.length) },
+                    attempted: { numOfMission: attempted, percentage: pct(attempted, qs.length) },
+                    notPlayedYet: { numOfMission: qs.length - complete - attempted, percentage: pct(qs.length - complete - attempted, qs.length) } },
+                tryToImprove: { name: weakest ? weakest.kpName : '', description: 'Play this chapter again to collect more stars.' },
+                lastUpdateAt: rs.reduce((m, r) => Math.max(m, r.receivedAt), 0) },
+        };
+    }))),
     'POST user/question': (ctx) => needAuth(ctx, ({ acc }) => {
         store.arbgQuestions.push({ userId: acc.id, questions: ctx.body.questions || [], at: now() });
         return ok({});
@@ -393,7 +424,9 @@ const routes = {
         const m = lessonData.materials[ctx.body.uuid];
         if (!m) return fail(ERR.NOT_FOUND, 'Material not found');
         const { questions, ...detail } = m;
-        return ok(detail);
+        // Page images are files of the data folder's lessons/, served by this server.
+        const url = (f) => f && `http://${ctx.req.headers.host}/${f}`;
+        return ok(Object.assign(detail, { contentLists: (m.contentLists || []).map(c => Object.assign({}, c, { imageUrl: url(c.imageUrl), thumbnailUrl: url(c.thumbnailUrl) })) }));
     },
     'POST classroom/material/question': (ctx) => {
         const m = lessonData.materials[ctx.body.uuid];
@@ -415,7 +448,7 @@ const routes = {
         const g = store.groups[ctx.body.groupUniqueId];
         return g ? ok(g) : fail(ERR.NOT_FOUND, 'Group not found');
     }),
-    'GET getStudentList': () => ok([...new Set([...online.values()].map(v => v.userId).filter(Boolean))]
+    'GET getStudentList': () => lanClassroom ? ok(lanRoster().map(lanStudent)) : ok([...new Set([...online.values()].map(v => v.userId).filter(Boolean))]
         .map(id => accounts.get(id)).filter(a => a && a.role === 'student')
         .map(a => {
             const s = [...online.values()].find(v => v.userId === a.id);
@@ -503,11 +536,33 @@ const testRoutes = {
         if (!b.groupId) return fail(ERR.BAD_REQUEST, 'groupId is required');
         const g = { groupId: String(b.groupId), teacherDisplayName: b.teacherDisplayName || 'Teacher',
             questionDetails: b.questionDetails || {}, mission: b.mission || [], status: 'WAITING',
-            questionId: Number(b.questionId) || 0, members: [], ready: [], submissions: {} };
+            questionId: Number(b.questionId) || 0, members: [], ready: [], submissions: {},
+            observers: (b.observerIds || []).map(Number) }; // watch the game (LCGameSocket's role "observer"), play no part
         store.groups[g.groupId] = g;
         const targets = [...online.entries()].filter(([, v]) => v.userId && (!b.userIds || b.userIds.includes(v.userId)));
         for (const [sid] of targets) io.to(sid).emit('ask_for_join_room', invitation(g));
         return ok({ groupId: g.groupId, sentTo: targets.length });
+    },
+    // The teacher starts the invited group's game (what the teacher's portal does): start_game to its members.
+    'POST /test/room/start': (ctx) => {
+        const g = store.groups[ctx.body.groupId];
+        if (!g) return fail(ERR.NOT_FOUND, 'Group not found');
+        g.status = 'IN_GAME'; g.ready = []; g.submissions = {};
+        io.to(g.groupId).emit('start_game', roomDetails(g));
+        return ok({ groupId: g.groupId, members: g.members.length });
+    },
+    // A network drop: the user's socket connections are cut without a goodbye, so the client reconnects.
+    'POST /test/socket/drop': (ctx) => {
+        const ids = socketsOfUser(Number(ctx.body.userId));
+        for (const id of ids) { const s = io.sockets.sockets.get(id); if (s) s.conn.close(); }
+        return ok({ dropped: ids.length });
+    },
+    // Opens a teacher's LAN classroom with these students (usernames; all students when absent).
+    'POST /test/classroom/open': (ctx) => {
+        const names = Array.isArray(ctx.body.students) ? ctx.body.students : null;
+        lanClassroom = { teacher: ctx.body.teacher || 'Teacher', course: ctx.body.course || '',
+            students: [...accounts.values()].filter(a => a.role === 'student' && !a.guest && (!names || names.includes(a.username))).map(a => a.id) };
+        return ok({ students: lanClassroom.students.length });
     },
     'GET /test/state': () => ok({
         accounts: [...accounts.values()].map(({ password, ...a }) => a),
@@ -531,6 +586,10 @@ const server = http.createServer((req, res) => {
             res.writeHead(status, { 'Content-Type': type, 'Content-Length': body.length });
             res.end(body);
         };
+        if (req.method === 'GET' && /^\/lessons\/[\w.-]+$/.test(url.pathname)) {
+            const f = path.join(DATA, url.pathname);
+            return fs.existsSync(f) ? send(200, fs.readFileSync(f), 'image/png') : send(404, fail(ERR.NOT_FOUND, 'Not found'));
+        }
         if (req.method === 'GET' && url.pathname.startsWith('/content/')) {
             const p = packs[url.pathname.slice('/content/'.length)];
             return p ? send(200, p.bytes, 'application/zip') : send(404, fail(ERR.NOT_FOUND, 'Not found'));
@@ -572,7 +631,11 @@ function roomDetails(g) {
     return { roomID: g.groupId, roomInfo: { map: g.questionDetails.mapName || '', level: g.questionDetails.levelName || '' },
         roomStatus: g.status, roomNum: 1, questionID: g.questionId, missionNum: 1,
         playerList: g.members.map(id => { const a = accounts.get(id);
-            return { amsID: a.amsId, name: a.displayName, gender: a.gender, online: String(socketsOfUser(id).length > 0), role: a.role }; }) };
+            return { amsID: a.amsId, name: a.displayName, gender: a.gender, online: String(socketsOfUser(id).length > 0),
+                role: g.observers.includes(id) ? 'observer' : 'player' }; }) };
+}
+function playersOf(g) {
+    return g.members.filter(id => !g.observers.includes(id));
 }
 const onlineList = (g) => ({ playerList: g.members.filter(id => socketsOfUser(id).length).map(id => accounts.get(id).amsId) });
 
@@ -586,7 +649,7 @@ io.on('connection', (s) => {
         log('login', [token ? '<token>' : '', deviceName, os]);
         const userId = tokens.get(token);
         online.set(s.id, { userId: userId || null, deviceName, os });
-        if (userId) return s.emit('login_callback', String(userId));
+        if (userId) { emitLanOnline(); return s.emit('login_callback', String(userId)); }
         // No valid token: a classroom device waiting to be logged in by a scanned QR code.
         const code = 'classroom-login:' + newId(12);
         qrCodes.set(code, s.id);
@@ -602,7 +665,7 @@ io.on('connection', (s) => {
         if (!g || !uid) return false;
         const total = Number(g.questionDetails.totalPlayer) || Infinity;
         if (!g.members.includes(uid)) {
-            if (g.members.length >= total) { s.emit('room_full', g.groupId); return false; }
+            if (!g.observers.includes(uid) && playersOf(g).length >= total) { s.emit('room_full', g.groupId); return false; }
             g.members.push(uid);
             s.to(g.groupId).emit('new_user_arrived', userJSON(g, uid));
         }
@@ -666,8 +729,8 @@ io.on('connection', (s) => {
         g.submissions[uid] = { amsID: accounts.get(uid).amsId, answers: answers || [] };
         if (!g.ready.includes(uid)) g.ready.push(uid);
         io.to(g.groupId).emit('user_ready', { playerList: g.ready.map(id => accounts.get(id).amsId) });
-        if (g.members.every(id => g.ready.includes(id))) {
-            io.to(g.groupId).emit('simulation_start', { playerCommands: g.members.map(id => g.submissions[id]) });
+        if (playersOf(g).every(id => g.ready.includes(id))) {
+            io.to(g.groupId).emit('simulation_start', { playerCommands: playersOf(g).map(id => g.submissions[id]) });
             g.ready = []; g.submissions = {};
         }
     });
@@ -687,6 +750,7 @@ io.on('connection', (s) => {
         const g = roomOf(s);
         online.delete(s.id);
         if (g) io.to(g.groupId).emit('list_online_players', onlineList(g));
+        emitLanOnline();
     });
 });
 

@@ -21,6 +21,8 @@ namespace BestHTTP.SocketIO
         private readonly SocketOptions options;
         private volatile bool isClosed;
         private bool isOpenCalled;
+        // Set when the connection is lost (not closed): the next connect is BestHTTP's "reconnect".
+        private bool isReconnecting;
 
         public SocketManager(Uri uri, SocketOptions options)
         {
@@ -38,7 +40,7 @@ namespace BestHTTP.SocketIO
             // The client reads its namespace from the Uri's path, so it gets the bare server address.
             client = new SocketIOClient.SocketIO(new Uri(uri.GetLeftPart(UriPartial.Authority)), clientOptions);
             client.OnConnected += (sender, e) => SocketIODispatcher.Enqueue(OnConnected);
-            client.OnDisconnected += (sender, reason) => SocketIODispatcher.Enqueue(OnDisconnected);
+            client.OnDisconnected += (sender, reason) => SocketIODispatcher.Enqueue(() => { UnityEngine.Debug.Log("Socket.IO disconnected: " + reason); OnDisconnected(); });
             client.OnReconnected += (sender, attempt) => SocketIODispatcher.Enqueue(OnReconnected);
             client.OnError += (sender, error) => SocketIODispatcher.Enqueue(() => UnityEngine.Debug.LogWarning("Socket.IO error: " + error));
             client.OnAny((eventName, response) =>
@@ -129,6 +131,7 @@ namespace BestHTTP.SocketIO
             }
             Socket.IsOpen = true;
             Socket.Raise("connect", MakePacket("connect", null), new object[0]);
+            OnReconnected();
         }
 
         private void OnDisconnected()
@@ -138,15 +141,17 @@ namespace BestHTTP.SocketIO
                 return;
             }
             Socket.IsOpen = false;
+            isReconnecting = true;
             Socket.Raise("disconnect", MakePacket("disconnect", null), new object[0]);
         }
 
         private void OnReconnected()
         {
-            if (isClosed)
+            if (isClosed || !isReconnecting || !Socket.IsOpen)
             {
                 return;
             }
+            isReconnecting = false;
             Socket.Raise("reconnect", MakePacket("reconnect", null), new object[0]);
         }
 

@@ -180,13 +180,12 @@ namespace Dallatix.MathPlayground.Classroom.CoordinateGame
         public void OnPauseBtnClick()
         {
             List<AlertPopupButtonDetails> buttonDetailsList = new List<AlertPopupButtonDetails>();
-            AlertPopupButtonDetails cancelButtonDetails = new AlertPopupButtonDetails("CANCEL", StandardUIEnum.StandardButtonStyle.GeneralWhite_LC, true, true, delegate{ AudioManager.Instance.PlayGeneralConfirmSFX(); });
+            AlertPopupButtonDetails cancelButtonDetails = new AlertPopupButtonDetails("CANCEL", StandardUIEnum.StandardButtonStyle.GeneralWhite_LC, true, true, delegate{ codingGameManager.UnPause(); AudioManager.Instance.PlayGeneralConfirmSFX(); });
             buttonDetailsList.Add(cancelButtonDetails);
             AlertPopupButtonDetails setDefaultButtonDetail = new AlertPopupButtonDetails("QUIT", StandardUIEnum.StandardButtonStyle.GeneralYellow_LC, true, true, OnPauseMenuLevelBtnClick);
             buttonDetailsList.Add(setDefaultButtonDetail);
 
-            // The game is paused only after the popup is shown; Cancel just plays a sound and does
-            // not unpause.
+            // The game is paused only after the popup is shown; Cancel resumes it.
             AlertPopupDetails alertPopupDetails = AlertPopupDetails.CreateLocalizedAlertPopupDetails(titleKey:"SURE_TO_QUIT", contentKey:"PROGRESS_WILL_NOT_SAVE", buttonDetailsList);
             GameUtil.CreateAlertPopupInstance(alertPopupDetails, "Prefabs/LCGeneralPopupCanvas_Type2").Show();
             codingGameManager.Pause();

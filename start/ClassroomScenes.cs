@@ -1,0 +1,99 @@
+// The classroom scenes' inspector content that no code makes: the Classroom menu's play-mode and difficulty
+// buttons of the collaboration question panel, and the shared-screen game scene (ARGameMode_ClassroomCollab),
+// which has the single game's map and block prefabs with the classroom's spaceman (CRCollabPlayerController).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Dallatix.MathPlayground.Classroom.CoordinateGame;
+
+namespace Start
+{
+    public static class ClassroomScenes
+    {
+        public static readonly (string, string, object)[] ClassroomValues = {
+            ("playModeBtn_2P", "playMode", ClassroomCollabQuestionSelectionPanelManager.PlayMode.TwoPlayers),
+            ("playModeBtn_4P", "playMode", ClassroomCollabQuestionSelectionPanelManager.PlayMode.FourPlayers),
+            ("CollabQuestionSelectionPanel", "playModeBtnList", Make(c =>
+                UnityEngine.Object.FindObjectsOfType<ClassroomCollabPlayModeButtonController>(true).OrderBy(b => b.name).ToList())),
+            ("CollabQuestionSelectionPanel", "difficultyBtnList", Make(c => new[] { "easy", "inter", "hard", "random" }
+                .Select(n => Child(c.gameObject, "difficultyBtn_" + n).AddComponent<Button>()).ToList())),
+            ("CollabQuestionSelectionPanel", "difficultyBtnTextList", Make(c => {
+                var p = (ClassroomCollabQuestionSelectionPanelManager)c;
+                return new List<Text> { p.difficultyBtnText_easy, p.difficultyBtnText_inter, p.difficultyBtnText_hard }; })),
+        };
+
+        /// <summary>The single game's map and block content (not its scene manager's), with the classroom spaceman as the
+        /// player template.</summary>
+        public static (string, string, object)[] CollabValues() => GameScene.Values().Where(v => v.Item2 != "playerCtrlTemplate" && v.Item1 != "GameSceneManager")
+            .Concat(new (string, string, object)[] {
+                ("CodingGameManager", "playerCtrlTemplate", Make(c => Player())),
+                ("GameSceneManager", "leaveRoomPanel", Make(c => Hidden(((ClassroomGameSceneUIManager)c).leaveRoomPanel))),
+                // The retry button shows after a run that not every player finished.
+                ("GameSceneManager", "tryAgainButton", Make(c => Hidden(((ClassroomGameSceneUIManager)c).tryAgainButton))),
+                // The result panel opens at the end of a won round.
+                ("StageResult", "crCollabResultPanel", Make(c => { ((LCStageResult)c).crCollabResultPanel.gameObject.SetActive(false); return ((LCStageResult)c).crCollabResultPanel; })) })
+            .Concat(Enumerable.Range(1, 4).SelectMany(i => new (string, string, object)[] {
+                ("CommandManager_" + i, "joinBtn", Make(c => JoinButton((ClassroomCommandManager)c))),
+                ("CommandManager_" + i, "runButton_Collaboration", Make(c => Wired((ClassroomCommandUIManager)c, ((ClassroomCommandUIManager)c).runButton_Collaboration,
+                    c.GetComponent<ClassroomCommandManager>().OnClassroomModeReadyBtnClick))),
+                ("CommandManager_" + i, "stopButton", Make(c => Wired((ClassroomCommandUIManager)c, ((ClassroomCommandUIManager)c).stopButton,
+                    c.GetComponent<ClassroomCommandManager>().OnClassroomModeStopBtnClick))),
+                // The main panel sits in a scroll mask (the UI manager reads its parent's RectTransform).
+                ("CommandManager_" + i, "mainPanel", Make(c => {
+                    var ui = (ClassroomCommandUIManager)c;
+                    var mask = new GameObject("mainPanelMask", typeof(RectTransform)) { placeholder = true };
+                    mask.transform.SetParent(ui.commandUIObj.transform, false);
+                    ui.mainPanel.transform.SetParent(mask.transform, false);
+                    return ui.mainPanel; })),
+                // A player's panel opens when the game shows the command UI of the players in the question.
+                ("CommandManager_" + i, "commandUIObj", Make(c => Hidden(((ClassroomCommandUIManager)c).commandUIObj))) })).ToArray();
+
+        /// <summary>A player's hold-to-join button, on the player's panel inside the area that it hides once the
+        /// player has joined.</summary>
+        static CRCollabJoinButtonBehaviour JoinButton(ClassroomCommandManager manager)
+        {
+            // The filler gives every manager the first one's button: each player has a button of its own.
+            manager.joinBtn.gameObject.SetActive(false);
+            var button = Child(Child(manager.GetComponent<ClassroomCommandUIManager>().commandUIObj, "joinBtnArea"), "joinBtn");
+            button.AddComponent<Button>();
+            var join = button.AddComponent<CRCollabJoinButtonBehaviour>();
+            join.cmdManager = manager;
+            join.buttonImg = button.AddComponent<Image>();
+            join.buttonHandImg = Child(button, "buttonHandImg").AddComponent<Image>();
+            join.clickFillImg = Child(button, "clickFillImg").AddComponent<Image>();
+            join.glowEffectImg = Child(button, "glowEffectImg").AddComponent<Image>();
+            return join;
+        }
+
+        static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
+
+        /// <summary>The button on a panel object, with the handler that the scene wires to its click.</summary>
+        static GameObject Wired(ClassroomCommandUIManager ui, GameObject go, UnityEngine.Events.UnityAction onClick)
+        {
+            go.transform.SetParent(ui.commandUIObj.transform, false);
+            (go.GetComponent<Button>() ?? go.AddComponent<Button>()).onClick.AddListener(onClick);
+            return go;
+        }
+
+        static Func<Component, object> Make(Func<Component, object> make) => make;
+
+        static PlayerCtrlBase Player()
+        {
+            var root = Host.BuildPrefab("CRCollabPlayer", new[] { typeof(CRCollabPlayerController), typeof(BoxCollider) });
+            root.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+            var p = root.GetComponent<CRCollabPlayerController>();
+            p.genderSpaceman = new[] { Child(root, "boy"), Child(root, "girl") };
+            EngineHost.MakeAsset(root);
+            return p;
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+    }
+}
