@@ -16,23 +16,27 @@ namespace Game.Tests
         [Fact]
         public void AProgramIsBuiltFromThePaletteNestedReorderedRemovedAndFunctionPanelsOpenAndClose()
         {
-            var game = ToGame(1001);
+            var game = ToGame(1006);
             var cm = game.GetCurrentInUseCommandManager();
             var ui = Object.FindObjectOfType<LCCommandUIManager>();
-            // The palette holds the map's blocks in display order.
-            var palette = Object.FindObjectsOfType<LCActionBlocks>().ToList();
-            Assert.Equal(new[] { A.Forward, A.RotateLeft, A.RotateRight, A.Collect }, palette.Select(b => b.GetCommandAction()));
+            // The palette holds the map's blocks in display order; the main panel its preset loop of 2 around a Forward.
+            var palette = Object.FindObjectsOfType<LCActionBlocks>().ToDictionary(b => b.GetCommandAction());
+            Assert.Equal(new[] { A.Forward, A.RotateLeft, A.RotateRight, A.Collect, A.Loop, A.If, A.FunctionOne, A.FunctionTwo }, palette.Keys);
+            var loop = (LCActionBlocksAnswer)Assert.Single(Panel(cm).GetCommandStructureChildList());
+            Assert.Equal(2, loop.GetComponent<LCLoopActionBlock>().GetLoopCount());
+            Assert.Equal(2, cm.GetCurrentMainPanelCommandCount());
             // A drag from the palette onto the main panel, as the start program's `drag` does.
-            Start.Commands.Drag(palette[0].gameObject, ui.mainPanel);
+            Start.Commands.Drag(palette[A.RotateRight].gameObject, ui.mainPanel);
             Frames(0.2);
-            Assert.Equal(1, cm.GetCurrentMainPanelCommandCount());
+            Assert.Equal(3, cm.GetCurrentMainPanelCommandCount());
 
-            var loop = Drop(cm, A.Loop, Panel(cm));
-            var inLoop = Drop(cm, A.RotateRight, loop);
+            var inLoop = Drop(cm, A.RotateLeft, loop);
             var iff = Drop(cm, A.If, Panel(cm));
             Drop(cm, A.Collect, iff);
             Assert.Equal(2, inLoop.GetSelfInLevel());
-            Assert.Equal(new[] { A.Forward, A.Loop, A.If }, Panel(cm).GetCommandStructureChildList().Select(c => ((LCActionBlocksAnswer)c).GetCommandAction()));
+            // Palette limits: the map allows one if, so the used-up If is no longer draggable.
+            Assert.False(palette[A.If].CheckIsDraggable());
+            Assert.True(palette[A.Loop].CheckIsDraggable());
             // Loop count and if condition.
             loop.GetComponent<LCLoopActionBlock>().SetLoopCount(999);
             Assert.True(loop.GetComponent<LCLoopActionBlock>().GetIsCurrentlyLoopInfinitely());
@@ -45,12 +49,13 @@ namespace Game.Tests
             Assert.Equal(A.If, ((LCActionBlocksAnswer)Panel(cm).GetCommandStructureChildList()[0]).GetCommandAction());
             cm.ConfirmRemoveCommand(inLoop);
             Frames(0.1);
-            Assert.Empty(loop.GetCommandStructureChildList());
-            Assert.Equal(4, cm.GetCurrentMainPanelCommandCount());
+            Assert.Single(loop.GetCommandStructureChildList());
+            Assert.Equal(5, cm.GetCurrentMainPanelCommandCount());
 
-            // Function panel F1: opened, filled, closed.
-            cm.OpenNonMainPanel(P.FunctionOne);
+            // Function panel F1: opened by a click on its palette block, filled, closed.
+            Start.Commands.Click(palette[A.FunctionOne].gameObject);
             Frames(0.6);
+            Assert.Equal(P.FunctionOne, Get<P>(cm, "currentFocusPanel"));
             Drop(cm, A.Forward, Panel(cm, P.FunctionOne));
             Assert.Single(Panel(cm, P.FunctionOne).GetCommandStructureChildList());
             cm.OnCloseFunctionOnePanelBtnClick();
@@ -94,31 +99,37 @@ namespace Game.Tests
         [Fact]
         public void AProgramWithALoopAnIfAndFunctionsReachesItsEnd()
         {
-            var game = ToGame(1001);
+            var game = ToGame(1006);
             var cm = game.GetCurrentInUseCommandManager();
-            var loop = Drop(cm, A.Loop, Panel(cm));
-            Drop(cm, A.Forward, loop);
-            var iff = Drop(cm, A.If, Panel(cm));
+            // The preset loop of 2 around a Forward gets an if collecting where a crystal lies; F1 walks the rest.
+            var loop = (LCActionBlocksAnswer)Panel(cm).GetCommandStructureChildList()[0];
+            var iff = Drop(cm, A.If, loop);
             iff.GetComponent<LCIfActionBlock>().SetCondition((int)CommandDetails.IfTypeEnum.GoodCrystal);
             Drop(cm, A.Collect, iff);
             // An empty F2 called first is passed over.
             Drop(cm, A.FunctionTwo, Panel(cm), 0);
             Drop(cm, A.FunctionOne, Panel(cm));
-            Drop(cm, A.Forward, Panel(cm, P.FunctionOne));
+            foreach (var a in new[] { A.Forward, A.Collect, A.Forward }) Drop(cm, a, Panel(cm, P.FunctionOne));
             game.OnRunCommandBtnClick();
-            Assert.True(TestHost.RunUntil(() => game.GetIsGameFinished(), 20), "end point reached");
-            Assert.Equal(1, LCStageResult.instance.GetTotalStars());
+            Assert.True(TestHost.RunUntil(() => game.GetIsGameFinished(), 30), "end point reached");
+            Assert.Equal(2, LCStageResult.instance.GetTotalStars());
+            // Both crystals, but six blocks in the main panel where three stars allow five.
+            Assert.True(TestHost.RunUntil(() => LCStageResult.instance.resultPanel.resultPanel.activeSelf, 20), "result panel");
+            Assert.Equal(2, LCStageResult.instance.resultPanel.stars.Count(s => s.activeSelf));
         }
 
         [Fact]
-        public void StopPutsThePlayerBackResetEmptiesThePanelsSpeedIsKeptPauseResumesAndQuitLeaves()
+        public void StopPutsThePlayerBackResetRestoresThePresetBlocksSpeedIsKeptPauseResumesAndQuitLeaves()
         {
-            var game = ToGame(1001);
+            var game = ToGame(1006);
             var cm = game.GetCurrentInUseCommandManager();
             var scene = Object.FindObjectOfType<SingleModeGameSceneManager>();
             var player = Object.FindObjectOfType<LCPlayerController>();
             var start = player.GetCurrentPos().position;
-            Program(cm, A.Forward, A.Collect, A.RotateLeft);
+            var loop = (LCActionBlocksAnswer)Panel(cm).GetCommandStructureChildList()[0];
+            Drop(cm, A.Forward, Panel(cm), 0);
+            Drop(cm, A.Collect, Panel(cm), 1);
+            Drop(cm, A.Forward, Panel(cm, P.FunctionOne));
             game.OnRunCommandBtnClick();
             Assert.True(TestHost.RunUntil(() => LCStageResult.instance.GetTotalStars() == 1, 10), "crystal collected");
             game.OnStopCommandBtnClick();
@@ -128,9 +139,14 @@ namespace Game.Tests
             Assert.NotNull(GameMapManagerBase.Instance.GetCollectableItem(new Position(0, 1, 0)));
             Assert.Single(cm.GetEntireGameResult().trialsList);
 
+            // Reset puts the panels back to the map's preset blocks: the loop of 2 around a Forward, F1 empty.
+            loop.GetComponent<LCLoopActionBlock>().SetLoopCount(3);
             scene.OnResetCommandsBtnClick();
             Frames(0.2);
-            Assert.Equal(0, cm.GetCurrentMainPanelCommandCount());
+            Assert.Equal(2, cm.GetCurrentMainPanelCommandCount());
+            var preset = (LCActionBlocksAnswer)Assert.Single(Panel(cm).GetCommandStructureChildList());
+            Assert.Equal(2, preset.GetComponent<LCLoopActionBlock>().GetLoopCount());
+            Assert.Empty(Panel(cm, P.FunctionOne).GetCommandStructureChildList());
 
             scene.OnChangeAnimSpeedBtnClick(2);
             Assert.Equal(2, PlayerPrefs.GetInt("FAST_FORWARD_SPEED_LEVEL"));
