@@ -34,9 +34,10 @@ namespace Game.Tests
             var am = Singleton<AccountManager>.Instance;
             // The level and stage that hold the question, from the level details the game loaded.
             Assert.True(TestHost.RunUntil(() => am.GetLevelManager_LC().GetLevelDetailsList(am.LCSelectedProgramType) != null), "level details");
-            var (levelId, stageId, order) = am.GetLevelManager_LC().GetLevelDetailsList(am.LCSelectedProgramType)
+            var (levelId, stageId, order, tutorial) = am.GetLevelManager_LC().GetLevelDetailsList(am.LCSelectedProgramType)
                 .SelectMany(l => l.stages.SelectMany(s => s.questions.Select(q => (l.id, s.id, q))))
-                .Where(x => x.q.id == questionId).Select(x => (x.Item1, x.Item2, x.q.order)).First();
+                .Where(x => x.q.id == questionId).Select(x => (x.Item1, x.Item2, x.q.order, x.q.showTutorial)).First();
+            GameDataCtx.isShowTutorial = tutorial;
             am.ChosenLevelId = levelId;
             am.ChosenChapterId = stageId;
             am.ChosenStageId = questionId;

@@ -56,8 +56,11 @@ namespace Game.Tests
             Start.Commands.Click(palette[A.FunctionOne].gameObject);
             Frames(0.6);
             Assert.Equal(P.FunctionOne, Get<P>(cm, "currentFocusPanel"));
-            Drop(cm, A.Forward, Panel(cm, P.FunctionOne));
-            Assert.Single(Panel(cm, P.FunctionOne).GetCommandStructureChildList());
+            // A drop on the panels' base area goes to the panel in focus.
+            Start.Commands.Drag(palette[A.Forward].gameObject, ui.mainPanel);
+            Frames(0.2);
+            Assert.Equal(A.Forward, ((LCActionBlocksAnswer)Assert.Single(Panel(cm, P.FunctionOne).GetCommandStructureChildList())).GetCommandAction());
+            Assert.Equal(5, cm.GetCurrentMainPanelCommandCount());
             cm.OnCloseFunctionOnePanelBtnClick();
             Frames(0.6);
             Assert.Equal(P.MainPanel, Get<P>(cm, "currentFocusPanel"));
@@ -112,7 +115,7 @@ namespace Game.Tests
             foreach (var a in new[] { A.Forward, A.Collect, A.Forward }) Drop(cm, a, Panel(cm, P.FunctionOne));
             game.OnRunCommandBtnClick();
             Assert.True(TestHost.RunUntil(() => game.GetIsGameFinished(), 30), "end point reached");
-            Assert.Equal(2, LCStageResult.instance.GetTotalStars());
+            Assert.Equal(2, LCStageResult.instance.GetTotalStars()); // crystals collected
             // Both crystals, but six blocks in the main panel where three stars allow five.
             Assert.True(TestHost.RunUntil(() => LCStageResult.instance.resultPanel.resultPanel.activeSelf, 20), "result panel");
             Assert.Equal(2, LCStageResult.instance.resultPanel.stars.Count(s => s.activeSelf));
@@ -220,17 +223,12 @@ namespace Game.Tests
         [Fact]
         public void OnATutorialStageHintsShowAndStepOnAndTheGatesAllowAndRefuse()
         {
-            var game = ToGame(1001);
+            // Mission 289 is a tutorial stage (showTutorial in the level data): its first hint opens with the game.
+            var game = ToGame(289);
             var cm = game.GetCurrentInUseCommandManager();
             var ui = Object.FindObjectOfType<LCCommandUIManager>();
             var tutorial = LCInGameTutorial.instance;
-            // Stage 289 (Hour of Code mission 1 with its tutorial), as the game prepares it when the map is ready.
-            Singleton<AccountManager>.Instance.ChosenStageId = 289;
-            GameDataCtx.isShowTutorial = true;
-            tutorial.InitTutorial();
-            tutorial.StartTutorial();
-            Assert.True(TutorialManager.instance.overlay.activeSelf);
-            Frames(3);
+            Assert.True(TestHost.RunUntil(() => TutorialManager.instance.overlay.activeSelf && Get<bool>(TutorialManager.instance, "isShowAll"), 10), "first hint");
             Assert.Equal(LanguageManager.instance.GetWord("TUTORIAL_E_01_01_1"), TutorialManager.instance.tutorialText.text);
             Assert.Equal(1, tutorial.GetTutorialState());
             // Closing the hint lets the player act; only Forward may be taken first, and Run stays locked.

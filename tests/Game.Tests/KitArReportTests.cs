@@ -151,8 +151,8 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => !ui.generalLoadingScreen.activeSelf, 10));
             var tabs = Object.FindObjectsOfType<IARTabController>().Where(t => t.GetLevelTab() != null).OrderBy(t => t.transform.GetSiblingIndex()).ToList();
             Assert.Equal(new[] { "Level 1", "Level 2 - Moon" }, tabs.Select(t => t.tabNameTxt.text));
-            Assert.Equal(" / 4", ui.missionPlayedTotalTxt.text);
-            Assert.Equal(" / 12", ui.starCollectedTotalTxt.text);
+            Assert.Equal(" / 6", ui.missionPlayedTotalTxt.text);
+            Assert.Equal(" / 18", ui.starCollectedTotalTxt.text);
             Assert.Equal("E", ui.gradeTxt.text);
             Assert.Equal("100%", ui.notPlayedPerTxt.text);
             Assert.Equal(" / 3", ui.knowledgePointTotalTxt.text);

@@ -23,8 +23,8 @@ namespace Game.Tests
             Assert.True(Mission(1001).selectButton.interactable);
             Assert.False(Mission(1002).selectButton.interactable);
 
-            // Two missions finished on the server: coming back, the next chapter's mission is open.
-            PassOnServer(1001, 1002);
+            // The first chapter's three missions finished on the server: coming back, the next chapter's mission is open.
+            PassOnServer(1001, 1002, 289);
             Reload(m);
             Assert.True(MissionOrNull(1003)?.selectButton.interactable);
             Assert.True(Mission(1002).selectButton.interactable);
@@ -67,7 +67,7 @@ namespace Game.Tests
         public void Job2_PickedMissionShowsItsDescriptionThenTheGameBuildsItsMapFromTheQuestionJSON()
         {
             var m = Enter(LCEnum.ProgramType.HourOfCode);
-            PassOnServer(1001, 1002);
+            PassOnServer(1001, 1002, 289);
             Reload(m);
             Assert.True(MissionOrNull(1003)?.selectButton.interactable);
 
@@ -103,7 +103,7 @@ namespace Game.Tests
         {
             EnterMersLevelMap();
             var planet = Object.FindObjectsOfType<LevelObject>()[0];
-            Assert.Equal(new[] { "1", "Level 1", "0/12" }, new[] { planet.levelNumber.text, planet.levelName.text, planet.numberOfStars.text });
+            Assert.Equal(new[] { "1", "Level 1", "0/18" }, new[] { planet.levelNumber.text, planet.levelName.text, planet.numberOfStars.text });
 
             planet.SelectLevel();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "StageMap" && StageButton(1003) != null));
@@ -161,7 +161,7 @@ namespace Game.Tests
             Assert.True(m.cannotGetHOCCertPanel.activeSelf);
             m.OnHOCCannotGetCertPanelCrossBtnClick();
 
-            PassOnServer(1001, 1002, 1003, 1004);
+            PassOnServer(1001, 1002, 289, 1003, 1004, 1006);
             Reload(m);
             Assert.True(m.canGetHOCCertPanel.activeSelf);
             Assert.True(Account.LCHasShownCanGetHOCCertMessage);
@@ -251,10 +251,10 @@ namespace Game.Tests
             var dev = Object.FindObjectOfType<LevelDeveloperMode>();
             dev.LoadDeveloperMode();
             Assert.True(dev.allLevelsList.activeSelf);
-            Assert.True(TestHost.RunUntil(() => Object.FindObjectsOfType<LevelDeveloperButton>().Length == 5));
+            Assert.True(TestHost.RunUntil(() => Object.FindObjectsOfType<LevelDeveloperButton>().Length == 7));
             dev.levelDropdown.value = 1; // level "1"
             dev.FilterLevelList();
-            Assert.True(TestHost.RunUntil(() => Object.FindObjectsOfType<LevelDeveloperButton>().Length == 4));
+            Assert.True(TestHost.RunUntil(() => Object.FindObjectsOfType<LevelDeveloperButton>().Length == 6));
             var button = Object.FindObjectsOfType<LevelDeveloperButton>().First(b => b.questionId == 1003);
             Assert.Equal("question_1003.json", button.questionName.text);
 
@@ -272,7 +272,7 @@ namespace Game.Tests
             Enter(LCEnum.ProgramType.HourOfCode);
             // As the server sent them for a new guest: "stage,unlocked,stars" and "question,next,completed,stars".
             Assert.Equal("11,1,0|12,0,0|13,0,0|21,1,0", Account.StagesStatus_HOC);
-            Assert.Equal("1001,1,0,0|1002,0,0,0|1003,0,0,0|1004,0,0,0|1005,1,0,0", Account.QuestionsStatus_HOC);
+            Assert.Equal("1001,1,0,0|1002,0,0,0|289,0,0,0|1003,0,0,0|1004,0,0,0|1006,0,0,0|1005,1,0,0", Account.QuestionsStatus_HOC);
 
             var levels = Account.GetLevelManager_LC();
             levels.UpdateQuestionStatusAfterCompletedQuestion(3, 11, 1001, 2, LCEnum.ProgramType.HourOfCode);
