@@ -148,8 +148,8 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => !mgr.uIManager.generalLoadingScreen.gameObject.activeSelf));
             var newest = TestHost.ServerState()["missions"].AsArray.Last()["uniqueId"].Value;
             Assert.Equal("# " + newest, latest.selectLevelParent.GetChild(0).GetComponent<SelectCreativeLevelInfo>().missionIdText.text);
-            latest.OnQuestionListScrollRectValueChanged(new Vector2(0, 0));   // scrolled to the bottom: page 2 below
-            Assert.True(TestHost.RunUntil(() => latest.selectLevelParent.childCount > 10));
+            // Scrolled to the bottom (again, while the first page is still being laid out): page 2 below.
+            Assert.True(TestHost.RunUntil(() => { latest.OnQuestionListScrollRectValueChanged(new Vector2(0, 0)); return latest.selectLevelParent.childCount > 10; }));
             Assert.Equal(10, mgr.popularMissionScrollManager.selectLevelParent.childCount);
 
             var item = latest.selectLevelParent.GetChild(0).GetComponent<SelectCreativeLevelInfo>();
