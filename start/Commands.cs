@@ -142,6 +142,10 @@ namespace Start
             return Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
+        /// <summary>Where a finger drops on the target: the middle of its drop area (a UI block's collider), else its position.</summary>
+        static Vector2 DropPosition(GameObject go) =>
+            go.transform is RectTransform && go.GetComponents<BoxCollider>().FirstOrDefault() is BoxCollider box && box.enabled ? (Vector2)box.bounds.center : ScreenPosition(go);
+
         public static void Click(GameObject go)
         {
             var data = Pointer(go);
@@ -175,7 +179,7 @@ namespace Start
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
             data.dragging = true;
             var from = data.position;
-            var to = ScreenPosition(target);
+            var to = DropPosition(target);
             for (int i = 1; i <= 5; i++)
             {
                 var next = Vector2.Lerp(from, to, i / 5f);

@@ -37,14 +37,17 @@ namespace Start
             ("resultPanel", "resultPanel", Make(c => Hidden(((ResultPanel)c).resultPanel))),
             ("resultPanel", "stars", Make(c => new[] { 1, 2, 3 }.Select(i => Hidden(Child(c.gameObject, "star" + i))).ToArray())),
             // The panels' drop areas (layer 8): a panel's base ("CommandsParent") covers the panel on screen, its top
-            // ("1stChildCollider") sits above the first block. Here the main panel's base takes every drop; the
-            // function panels' areas lie off screen.
+            // ("1stChildCollider") sits above the first block. Here the main panel's base takes every drop that meets no
+            // block (it stands for the panel in focus); the function panels' areas lie off screen.
             ("CommandManager", "mainPanelBaseCollider", Make(c => DropArea(((LCCommandManager)c).mainPanelBaseCollider, "mainPanelCommandsParent", 1e6f))),
             ("CommandManager", "mainPanelTopCollider", Make(c => DropArea(((LCCommandManager)c).mainPanelTopCollider, "mainPanel1stChildCollider", -1e6f))),
             ("CommandManager", "functionOnePanelBaseCollider", Make(c => DropArea(((LCCommandManager)c).functionOnePanelBaseCollider, "functionOnePanelCommandsParent", -1e6f))),
             ("CommandManager", "functionOnePanelTopCollider", Make(c => DropArea(((LCCommandManager)c).functionOnePanelTopCollider, "functionOnePanel1stChildCollider", -1e6f))),
             ("CommandManager", "functionTwoPanelBaseCollider", Make(c => DropArea(((LCCommandManager)c).functionTwoPanelBaseCollider, "functionTwoPanelCommandsParent", -1e6f))),
             ("CommandManager", "functionTwoPanelTopCollider", Make(c => DropArea(((LCCommandManager)c).functionTwoPanelTopCollider, "functionTwoPanel1stChildCollider", -1e6f))),
+            // The camera the blocks are dragged with: it looks at the canvas plane 9.5 ahead (LCActionBlocksAnswer.Dragging),
+            // where the blocks are laid out in pixels, so a screen point is that point on the canvas.
+            ("GameSceneAssetRef", "cameraForInteraction", Make(c => InteractionCamera(c.transform))),
             ("CodingGameManager", "playerCtrlTemplate", Make(c => Player())),
             ("GameSceneAssetRef", "commandTypePrefabMappingList", Make(c => new List<CommandTypePrefabMapping> {
                 Blocks(CommandDetails.CommandType.Action, typeof(LCActionBlocks)),
@@ -122,6 +125,16 @@ namespace Start
             return box;
         }
 
+        static Camera InteractionCamera(Transform parent)
+        {
+            var camera = Child(parent.gameObject, "cameraForInteraction").AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = Screen.height / 2f;
+            camera.nearClipPlane = 0;
+            camera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, -9.5f);
+            return camera;
+        }
+
         static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
 
         static GameObject Child(GameObject parent, string name)
@@ -138,9 +151,19 @@ namespace Start
             var answer = new List<Type> { typeof(RectTransform), typeof(Image), typeof(BoxCollider), typeof(LCActionBlocksAnswer) };
             if (answerScript != null) answer.Add(answerScript);
             var answerBlock = Host.BuildPrefab(type + "AnswerBlock", answer.ToArray());
+            // A dragged block meets the blocks in the panels as triggers (LCActionBlocksAnswer.OnTriggerEnter).
+            answerBlock.GetComponent<BoxCollider>().isTrigger = true;
             // The tube lock sits in its own holder, which the lock state shows or hides.
             var tubeLock = answerBlock.GetComponent<LCActionBlocksAnswer>().tubeLock;
             tubeLock.transform.SetParent(Child(answerBlock, "tubeLockHolder").transform, false);
+            // A loop or if block's body starts below its header's drop area; its bottom drop area is a real collider, which
+            // has no block script of its own (LCCommandManager.SetLineIndicatorActive tells it from a block by that).
+            var withChild = answerBlock.GetComponent<IWithChildActionBlockAnswer>();
+            if (withChild != null)
+            {
+                withChild.GetChildParent().transform.localPosition = new Vector3(248, -110, 0);
+                withChild.GetBottomBoxCollider().gameObject.placeholder = false;
+            }
             var ifBlock = answerBlock.GetComponent<LCIfActionBlock>();
             if (ifBlock != null)
             {
