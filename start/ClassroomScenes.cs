@@ -30,6 +30,10 @@ namespace Start
             .Concat(new (string, string, object)[] {
                 ("CodingGameManager", "playerCtrlTemplate", Make(c => Player())),
                 ("GameSceneManager", "leaveRoomPanel", Make(c => Hidden(((ClassroomGameSceneUIManager)c).leaveRoomPanel))),
+                // The multiplayer manager's reconnect panel and menus block dragging while they show.
+                ("pauseMenu", "menuOverlay", NetScenes.Inactive("menuOverlay")),
+                ("observerMenu", "menuOverlay", NetScenes.Inactive("menuOverlay")),
+                ("MultiplayerManager", "reconnectingPanel", NetScenes.Inactive("reconnectingPanel")),
                 // The retry button shows after a run that not every player finished.
                 ("GameSceneManager", "tryAgainButton", Make(c => Hidden(((ClassroomGameSceneUIManager)c).tryAgainButton))),
                 // The result panel opens at the end of a won round.
@@ -47,8 +51,25 @@ namespace Start
                     mask.transform.SetParent(ui.commandUIObj.transform, false);
                     ui.mainPanel.transform.SetParent(mask.transform, false);
                     return ui.mainPanel; })),
-                // A player's panel opens when the game shows the command UI of the players in the question.
-                ("CommandManager_" + i, "commandUIObj", Make(c => Hidden(((ClassroomCommandUIManager)c).commandUIObj))) })).ToArray();
+                // A player's panel opens when the game shows the command UI of the players in the question. Each player
+                // has a column of the shared screen; a dropped block lies left of the point it is dropped at, so the main
+                // panel sits near the column's right edge.
+                ("CommandManager_" + i, "commandUIObj", Make(c => {
+                    var panel = Hidden(((ClassroomCommandUIManager)c).commandUIObj);
+                    panel.transform.position = new Vector3(i * Screen.width / 4f - Screen.width / 32f, Screen.height / 2f, 0);
+                    return panel; })),
+                // The panels' drop areas (layer 8, as in the single game): a player's main panel base sits in the middle of
+                // that player's column, where the player's dropped blocks lie and no other player's; the top and function
+                // panels' areas lie off screen.
+                ("CommandManager_" + i, "mainPanelBaseCollider", Make(c => {
+                    var box = GameScene.DropArea(((ClassroomCommandManager)c).mainPanelBaseCollider, "mainPanelCommandsParent", Screen.width / 8f);
+                    box.transform.position = new Vector3((i - 0.5f) * Screen.width / 4, Screen.height / 2f, 0);
+                    return box; })),
+                ("CommandManager_" + i, "mainPanelTopCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).mainPanelTopCollider, "mainPanel1stChildCollider", -1e6f))),
+                ("CommandManager_" + i, "functionOnePanelBaseCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionOnePanelBaseCollider, "functionOnePanelCommandsParent", -1e6f))),
+                ("CommandManager_" + i, "functionOnePanelTopCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionOnePanelTopCollider, "functionOnePanel1stChildCollider", -1e6f))),
+                ("CommandManager_" + i, "functionTwoPanelBaseCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionTwoPanelBaseCollider, "functionTwoPanelCommandsParent", -1e6f))),
+                ("CommandManager_" + i, "functionTwoPanelTopCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionTwoPanelTopCollider, "functionTwoPanel1stChildCollider", -1e6f))) })).ToArray();
 
         /// <summary>A player's hold-to-join button, on the player's panel inside the area that it hides once the
         /// player has joined.</summary>

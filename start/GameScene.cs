@@ -115,7 +115,7 @@ namespace Start
         static GameObject Asset(GameObject root) { EngineHost.MakeAsset(root); return root; }
 
         /// <summary>size > 0: a box of that size where it is; size < 0: a small box that far off.</summary>
-        static BoxCollider DropArea(BoxCollider box, string name, float size)
+        internal static BoxCollider DropArea(BoxCollider box, string name, float size)
         {
             box.name = name;
             box.gameObject.layer = 8;
