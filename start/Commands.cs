@@ -65,6 +65,7 @@ namespace Start
                     case "drag": { var (path, target) = SplitPath(rest); Drag(Find(path), Find(target)); break; }
                     case "hold": { var (path, seconds) = SplitPath(rest); Hold(Find(path), float.Parse(seconds, CultureInfo.InvariantCulture)); break; }
                     case "call": Call(rest); break;
+                    case "scan": output.WriteLine("scanned: " + Scan(Find(rest))); return true;
                     default: output.WriteLine("unknown command: " + parts[0]); return true;
                 }
             }
@@ -190,6 +191,14 @@ namespace Start
             EngineHost.Frame(); // frames pass while a finger drags: the dragged block's trigger meets what it is over
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+        }
+
+        /// <summary>What another device's camera reads from the QR code in the image at that object (a teacher's phone
+        /// scanning the screen).</summary>
+        public static string Scan(GameObject go)
+        {
+            var texture = go.GetComponent<RawImage>()?.texture as Texture2D ?? throw new ArgumentException("no image at " + go.name);
+            return ZXing.Color32BarcodeReaderExtensions.Decode(new ZXing.BarcodeReader(), texture.GetPixels32(), texture.width, texture.height)?.Text;
         }
 
         /// <summary>A handler that the scene wires to a UI event: Type.Method ARGS on the scene's object.</summary>
