@@ -89,21 +89,7 @@ public static class CommandMapping
     /// </summary>
     public static bool CheckIsPlayerActionType(CommandDetails.CommandActions commandAction)
     {
-        switch (commandAction)
-        {
-            case CommandDetails.CommandActions.Up:
-            case CommandDetails.CommandActions.Down:
-            case CommandDetails.CommandActions.Left:
-            case CommandDetails.CommandActions.Right:
-            case CommandDetails.CommandActions.Forward:
-            case CommandDetails.CommandActions.RotateLeft:
-            case CommandDetails.CommandActions.RotateRight:
-            case CommandDetails.CommandActions.Collect:
-            case CommandDetails.CommandActions.Jump:
-            case CommandDetails.CommandActions.Stop:
-                return true;
-            default:
-                return false;
-        }
+        CommandDetails.CommandType commandType;
+        return CommandTypeActionsDict.TryGetValue(commandAction, out commandType) && commandType == CommandDetails.CommandType.Action;
     }
 }

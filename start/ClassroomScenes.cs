@@ -15,11 +15,11 @@ namespace Start
         public static readonly (string, string, object)[] ClassroomValues = {
             ("playModeBtn_2P", "playMode", ClassroomCollabQuestionSelectionPanelManager.PlayMode.TwoPlayers),
             ("playModeBtn_4P", "playMode", ClassroomCollabQuestionSelectionPanelManager.PlayMode.FourPlayers),
-            ("CollabQuestionSelectionPanel", "playModeBtnList", Make(c =>
+            ("CollabQuestionSelectionPanel", "playModeBtnList", GameScene.Make(c =>
                 UnityEngine.Object.FindObjectsOfType<ClassroomCollabPlayModeButtonController>(true).OrderBy(b => b.name).ToList())),
-            ("CollabQuestionSelectionPanel", "difficultyBtnList", Make(c => new[] { "easy", "inter", "hard", "random" }
+            ("CollabQuestionSelectionPanel", "difficultyBtnList", GameScene.Make(c => new[] { "easy", "inter", "hard", "random" }
                 .Select(n => Child(c.gameObject, "difficultyBtn_" + n).AddComponent<Button>()).ToList())),
-            ("CollabQuestionSelectionPanel", "difficultyBtnTextList", Make(c => {
+            ("CollabQuestionSelectionPanel", "difficultyBtnTextList", GameScene.Make(c => {
                 var p = (ClassroomCollabQuestionSelectionPanelManager)c;
                 return new List<Text> { p.difficultyBtnText_easy, p.difficultyBtnText_inter, p.difficultyBtnText_hard }; })),
         };
@@ -28,24 +28,24 @@ namespace Start
         /// player template.</summary>
         public static (string, string, object)[] CollabValues() => GameScene.Values().Where(v => v.Item2 != "playerCtrlTemplate" && v.Item1 != "GameSceneManager")
             .Concat(new (string, string, object)[] {
-                ("CodingGameManager", "playerCtrlTemplate", Make(c => Player())),
-                ("GameSceneManager", "leaveRoomPanel", Make(c => Hidden(((ClassroomGameSceneUIManager)c).leaveRoomPanel))),
+                ("CodingGameManager", "playerCtrlTemplate", GameScene.Make(c => Player())),
+                ("GameSceneManager", "leaveRoomPanel", GameScene.Make(c => GameScene.Hidden(((ClassroomGameSceneUIManager)c).leaveRoomPanel))),
                 // The multiplayer manager's reconnect panel and menus block dragging while they show.
                 ("pauseMenu", "menuOverlay", NetScenes.Inactive("menuOverlay")),
                 ("observerMenu", "menuOverlay", NetScenes.Inactive("menuOverlay")),
                 ("MultiplayerManager", "reconnectingPanel", NetScenes.Inactive("reconnectingPanel")),
                 // The retry button shows after a run that not every player finished.
-                ("GameSceneManager", "tryAgainButton", Make(c => Hidden(((ClassroomGameSceneUIManager)c).tryAgainButton))),
+                ("GameSceneManager", "tryAgainButton", GameScene.Make(c => GameScene.Hidden(((ClassroomGameSceneUIManager)c).tryAgainButton))),
                 // The result panel opens at the end of a won round.
-                ("StageResult", "crCollabResultPanel", Make(c => { ((LCStageResult)c).crCollabResultPanel.gameObject.SetActive(false); return ((LCStageResult)c).crCollabResultPanel; })) })
+                ("StageResult", "crCollabResultPanel", GameScene.Make(c => { ((LCStageResult)c).crCollabResultPanel.gameObject.SetActive(false); return ((LCStageResult)c).crCollabResultPanel; })) })
             .Concat(Enumerable.Range(1, 4).SelectMany(i => new (string, string, object)[] {
-                ("CommandManager_" + i, "joinBtn", Make(c => JoinButton((ClassroomCommandManager)c))),
-                ("CommandManager_" + i, "runButton_Collaboration", Make(c => Wired((ClassroomCommandUIManager)c, ((ClassroomCommandUIManager)c).runButton_Collaboration,
+                ("CommandManager_" + i, "joinBtn", GameScene.Make(c => JoinButton((ClassroomCommandManager)c))),
+                ("CommandManager_" + i, "runButton_Collaboration", GameScene.Make(c => Wired((ClassroomCommandUIManager)c, ((ClassroomCommandUIManager)c).runButton_Collaboration,
                     c.GetComponent<ClassroomCommandManager>().OnClassroomModeReadyBtnClick))),
-                ("CommandManager_" + i, "stopButton", Make(c => Wired((ClassroomCommandUIManager)c, ((ClassroomCommandUIManager)c).stopButton,
+                ("CommandManager_" + i, "stopButton", GameScene.Make(c => Wired((ClassroomCommandUIManager)c, ((ClassroomCommandUIManager)c).stopButton,
                     c.GetComponent<ClassroomCommandManager>().OnClassroomModeStopBtnClick))),
                 // The main panel sits in a scroll mask (the UI manager reads its parent's RectTransform).
-                ("CommandManager_" + i, "mainPanel", Make(c => {
+                ("CommandManager_" + i, "mainPanel", GameScene.Make(c => {
                     var ui = (ClassroomCommandUIManager)c;
                     var mask = new GameObject("mainPanelMask", typeof(RectTransform)) { placeholder = true };
                     mask.transform.SetParent(ui.commandUIObj.transform, false);
@@ -54,22 +54,22 @@ namespace Start
                 // A player's panel opens when the game shows the command UI of the players in the question. Each player
                 // has a column of the shared screen; a dropped block lies left of the point it is dropped at, so the main
                 // panel sits near the column's right edge.
-                ("CommandManager_" + i, "commandUIObj", Make(c => {
-                    var panel = Hidden(((ClassroomCommandUIManager)c).commandUIObj);
+                ("CommandManager_" + i, "commandUIObj", GameScene.Make(c => {
+                    var panel = GameScene.Hidden(((ClassroomCommandUIManager)c).commandUIObj);
                     panel.transform.position = new Vector3(i * Screen.width / 4f - Screen.width / 32f, Screen.height / 2f, 0);
                     return panel; })),
                 // The panels' drop areas (layer 8, as in the single game): a player's main panel base sits in the middle of
                 // that player's column, where the player's dropped blocks lie and no other player's; the top and function
                 // panels' areas lie off screen.
-                ("CommandManager_" + i, "mainPanelBaseCollider", Make(c => {
+                ("CommandManager_" + i, "mainPanelBaseCollider", GameScene.Make(c => {
                     var box = GameScene.DropArea(((ClassroomCommandManager)c).mainPanelBaseCollider, "mainPanelCommandsParent", Screen.width / 8f);
                     box.transform.position = new Vector3((i - 0.5f) * Screen.width / 4, Screen.height / 2f, 0);
                     return box; })),
-                ("CommandManager_" + i, "mainPanelTopCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).mainPanelTopCollider, "mainPanel1stChildCollider", -1e6f))),
-                ("CommandManager_" + i, "functionOnePanelBaseCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionOnePanelBaseCollider, "functionOnePanelCommandsParent", -1e6f))),
-                ("CommandManager_" + i, "functionOnePanelTopCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionOnePanelTopCollider, "functionOnePanel1stChildCollider", -1e6f))),
-                ("CommandManager_" + i, "functionTwoPanelBaseCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionTwoPanelBaseCollider, "functionTwoPanelCommandsParent", -1e6f))),
-                ("CommandManager_" + i, "functionTwoPanelTopCollider", Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionTwoPanelTopCollider, "functionTwoPanel1stChildCollider", -1e6f))) })).ToArray();
+                ("CommandManager_" + i, "mainPanelTopCollider", GameScene.Make(c => GameScene.DropArea(((ClassroomCommandManager)c).mainPanelTopCollider, "mainPanel1stChildCollider", -1e6f))),
+                ("CommandManager_" + i, "functionOnePanelBaseCollider", GameScene.Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionOnePanelBaseCollider, "functionOnePanelCommandsParent", -1e6f))),
+                ("CommandManager_" + i, "functionOnePanelTopCollider", GameScene.Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionOnePanelTopCollider, "functionOnePanel1stChildCollider", -1e6f))),
+                ("CommandManager_" + i, "functionTwoPanelBaseCollider", GameScene.Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionTwoPanelBaseCollider, "functionTwoPanelCommandsParent", -1e6f))),
+                ("CommandManager_" + i, "functionTwoPanelTopCollider", GameScene.Make(c => GameScene.DropArea(((ClassroomCommandManager)c).functionTwoPanelTopCollider, "functionTwoPanel1stChildCollider", -1e6f))) })).ToArray();
 
         /// <summary>A player's hold-to-join button, on the player's panel inside the area that it hides once the
         /// player has joined.</summary>
@@ -88,8 +88,6 @@ namespace Start
             return join;
         }
 
-        static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
-
         /// <summary>The button on a panel object, with the handler that the scene wires to its click.</summary>
         static GameObject Wired(ClassroomCommandUIManager ui, GameObject go, UnityEngine.Events.UnityAction onClick)
         {
@@ -97,8 +95,6 @@ namespace Start
             (go.GetComponent<Button>() ?? go.AddComponent<Button>()).onClick.AddListener(onClick);
             return go;
         }
-
-        static Func<Component, object> Make(Func<Component, object> make) => make;
 
         static PlayerCtrlBase Player()
         {

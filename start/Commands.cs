@@ -86,7 +86,6 @@ namespace Start
         static IEnumerable<GameObject> Roots() =>
             EngineHost.AllGameObjects().Where(g => g.transform.parent == null && g.activeInHierarchy);
 
-        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
         /// <summary>An active object by its path of names (a path's tail is enough when it is unique).</summary>
         public static GameObject Find(string path)
@@ -94,7 +93,7 @@ namespace Start
             // PATH#N: the N-th active object at that path (1-based), e.g. a popup's second button of one template.
             int hash = path.LastIndexOf('#');
             if (hash > 0 && int.TryParse(path.Substring(hash + 1), out var nth))
-                return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g.transform)).EndsWith("/" + path.Substring(0, hash)))
+                return EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + Host.PathOf(g.transform)).EndsWith("/" + path.Substring(0, hash)))
                     .ElementAtOrDefault(nth - 1) ?? throw new ArgumentException("no active object #" + nth + " at " + path.Substring(0, hash));
             var parts = path.Split(new[] { '/' }, 2);
             foreach (var root in Roots().Where(r => r.name == parts[0]))
@@ -102,7 +101,7 @@ namespace Start
                 var t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
-            var matches = EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g.transform)).EndsWith("/" + path)).ToList();
+            var matches = EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && ("/" + Host.PathOf(g.transform)).EndsWith("/" + path)).ToList();
             if (matches.Count == 0) throw new ArgumentException("no active object at " + path);
             return matches[0];
         }
@@ -127,7 +126,7 @@ namespace Start
             if (Get<Slider>() is Slider s) bits.Add("[Slider " + s.value.ToString(CultureInfo.InvariantCulture) + "]");
             if (Get<RawImage>() is RawImage ri && ri.texture != null) bits.Add("[RawImage " + ri.texture.width + "x" + ri.texture.height + "]");
             if (Get<Dropdown>() is Dropdown d) bits.Add("[Dropdown " + d.value + "]");
-            if (bits.Count > 0) output.WriteLine(PathOf(t) + " " + string.Join(" ", bits));
+            if (bits.Count > 0) output.WriteLine(Host.PathOf(t) + " " + string.Join(" ", bits));
             foreach (Transform child in t) ShowTree(child);
         }
 

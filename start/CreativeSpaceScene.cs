@@ -93,15 +93,14 @@ namespace Start
         public static (string, string, object)[] PlayValues() => GameScene.Values().Where(v => v.Item1 == "CommandManager" || v.Item1 == "GameSceneAssetRef" || v.Item1 == "TutorialManager" || v.Item1 == "resultPanel").Concat(new (string, string, object)[] {
             ("CodingGameManager", "playerCtrlTemplate", (Func<Component, object>)PlayerTemplate),
             ("GameMapManager", "tileTypes", (Func<Component, object>)(c => new[] { "Blue", "White", "Player" }
-                .Select(n => new TileType { name = n, tileVisualPrefab = Asset(Host.BuildPrefab("Tile" + n, new[] { typeof(Animator) })) }).ToArray())),
+                .Select(n => new TileType { name = n, tileVisualPrefab = GameScene.Asset(Host.BuildPrefab("Tile" + n, new[] { typeof(Animator) })) }).ToArray())),
             ("GameMapManager", "starPrefab", (Func<Component, object>)(c => {
                 var crystal = Host.BuildPrefab("Crystal", new[] { typeof(CollectableItem) });
                 crystal.GetComponent<CollectableItem>().collectableType = GameMapGeneralInfo.CollectableType.GoodCrystal;
-                return Asset(crystal); })),
-            ("GameMapManager", "endObjectPrefab", (Func<Component, object>)(c => Asset(Host.BuildPrefab("Goal", new System.Type[0])))),
-            ("GameMapManager", "obstaclePrefab", (Func<Component, object>)(c => Asset(Host.BuildPrefab("Trap", new[] { typeof(Animator) })))),
+                return GameScene.Asset(crystal); })),
+            ("GameMapManager", "endObjectPrefab", (Func<Component, object>)(c => GameScene.Asset(Host.BuildPrefab("Goal", new System.Type[0])))),
+            ("GameMapManager", "obstaclePrefab", (Func<Component, object>)(c => GameScene.Asset(Host.BuildPrefab("Trap", new[] { typeof(Animator) })))),
         }).ToArray();
 
-        static GameObject Asset(GameObject root) { EngineHost.MakeAsset(root); return root; }
     }
 }

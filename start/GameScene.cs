@@ -59,7 +59,7 @@ namespace Start
                 .Select(a => new CommandUIMapping { commandAction = a, actionBlockButtonSprite = new Sprite { name = a + "Button" }, iconSprite = new Sprite { name = a + "Icon" } }).ToList())),
         };
 
-        static Func<Component, object> Make(Func<Component, object> make) => make;
+        internal static Func<Component, object> Make(Func<Component, object> make) => make;
 
         static GameObject WithTrigger(GameObject root, string colliderName, Transform parent = null)
         {
@@ -112,7 +112,7 @@ namespace Start
         }
 
         /// <summary>Objects added to a prefab after it was built are taken out of the live scene as well.</summary>
-        static GameObject Asset(GameObject root) { EngineHost.MakeAsset(root); return root; }
+        internal static GameObject Asset(GameObject root) { EngineHost.MakeAsset(root); return root; }
 
         /// <summary>size > 0: a box of that size where it is; size < 0: a small box that far off.</summary>
         internal static BoxCollider DropArea(BoxCollider box, string name, float size)
@@ -135,7 +135,7 @@ namespace Start
             return camera;
         }
 
-        static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
+        internal static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
 
         static GameObject Child(GameObject parent, string name)
         {

@@ -73,7 +73,7 @@ namespace Start
             return true;
         }
 
-        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        internal static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
         static GameObject BuildPrefab(string path) =>
             SceneTable.Prefabs.TryGetValue(path, out var components) ? BuildPrefab(path.Substring(path.LastIndexOf('/') + 1), components) : null;
