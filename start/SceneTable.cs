@@ -91,7 +91,7 @@ public static class SceneTable {
             MainCamera, EventSystem },
         ["Login"] = new[] {
             ("LoginManager", new[] { typeof(LoginManager) }, "Untagged"),
-            ("loginUI", new Type[0], "Untagged"),
+            ("loginUI", new Type[0], "Untagged"), ("chooseGenderUI", new Type[0], "Untagged"),
             MainCamera, EventSystem },
         ["LevelMap"] = new[] {
             ("ChooseLevelManager", new[] { typeof(ChooseLevelManager) }, "Untagged"),
@@ -221,8 +221,8 @@ public static class SceneTable {
     public static readonly Dictionary<string, (string name, string parent, bool active)[]> Layout = new Dictionary<string, (string, string, bool)[]> {
         // The scanner panel carries its manager, so the camera runs only while the panel is open.
         ["VerifyAppData"] = new[] { ("qrScanner", (string)null, false) },
-        // The login form shows once the version and token checks have answered.
-        ["Login"] = new[] { ("loginUI", (string)null, false) },
+        // The login form shows once the version and token checks have answered, the gender step after a login.
+        ["Login"] = new[] { ("loginUI", (string)null, false), ("chooseGenderUI", null, false) },
         ["LearningKit"] = new[] {
             ("ARBGSwiper", "LearningKitSceneManager", true), ("stageObjectContainerTransform", "ARBGSwiper", true),
             ("arBGObj", "stageObjectContainerTransform", true), ("speedMatchObj", "stageObjectContainerTransform", true),

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -38,8 +39,6 @@ namespace Game.Tests
         public static SelectQuestionPanel_Single Mission(int questionId) =>
             Object.FindObjectsOfType<SelectQuestionPanel_Single>().First(p => Field<int>(p, "questionId") == questionId);
 
-        public static T Field<T>(object o, string name) => AccountSteps.Field<T>(o, name);
-
         public static SelectQuestionPanel_Single MissionOrNull(int questionId) =>
             Object.FindObjectsOfType<SelectQuestionPanel_Single>().FirstOrDefault(p => Field<int>(p, "questionId") == questionId);
 
@@ -63,8 +62,9 @@ namespace Game.Tests
             TestHost.Fresh();
             TestHost.Boot("Modern Publisher Local", "Login");
             string name = AccountSteps.NewName();
-            RegisterOnServer(name, "secret1");
+            AccountSteps.Register(name, "secret1");
             var login = Object.FindObjectOfType<LoginManager>();
+            Assert.True(TestHost.RunUntil(() => login.loginUI.activeInHierarchy, 20));
             login.usernameField.text = name;
             login.passwordField.text = "secret1";
             login.OnLoginBtnClick();
@@ -73,15 +73,6 @@ namespace Game.Tests
             login.nicknameField.text = "Astro";
             login.OnConfirmGenderAndNicknameBtnClick();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "LevelMap" && Object.FindObjectsOfType<LevelObject>().Length == 2));
-        }
-
-        /// <summary>A MERS account made on the server as its sign-up would (the MERS login screen has none).</summary>
-        public static void RegisterOnServer(string username, string password)
-        {
-            using var client = new System.Net.Http.HttpClient();
-            var body = new System.Net.Http.StringContent("{\"username\":\"" + username + "\",\"password\":\"" + password + "\"}",
-                System.Text.Encoding.UTF8, "application/json");
-            Assert.True(client.PostAsync(TestHost.ServerURL + "/api/user/register", body).Result.IsSuccessStatusCode);
         }
 
         /// <summary>A text without its rich-text colour tags.</summary>
