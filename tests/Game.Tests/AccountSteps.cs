@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -18,20 +19,6 @@ namespace Game.Tests
     {
         /// <summary>A username the server takes (a letter, then letters and digits) that no other test used.</summary>
         public static string NewName() => "u" + Guid.NewGuid().ToString("N").Substring(0, 10);
-
-        public static JSONNode Post(string path, Dictionary<string, string> form)
-        {
-            using var client = new HttpClient();
-            var reply = client.PostAsync(TestHost.ServerURL + path, new FormUrlEncodedContent(form)).Result;
-            return JSON.Parse(reply.Content.ReadAsStringAsync().Result);
-        }
-
-        public static JSONNode PostJson(string path, string json)
-        {
-            using var client = new HttpClient();
-            var reply = client.PostAsync(TestHost.ServerURL + path, new StringContent(json, System.Text.Encoding.UTF8, "application/json")).Result;
-            return JSON.Parse(reply.Content.ReadAsStringAsync().Result);
-        }
 
         public static void Register(string username, string password = "password1", string loginType = "lc") =>
             Assert.True(Post("/api/user/register", new Dictionary<string, string> { ["username"] = username, ["password"] = password, ["loginType"] = loginType })["success"].AsBool);
@@ -98,20 +85,6 @@ namespace Game.Tests
             AcceptTerms();
             LogInAndWait(name);
             return name;
-        }
-
-        /// <summary>Runs a handler that the scene wires to a UI event (private ones too).</summary>
-        public static object Call(object target, string method, params object[] args) =>
-            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
-
-        public static T Field<T>(object o, string name)
-        {
-            for (var t = o.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) return (T)f.GetValue(o);
-            }
-            throw new MissingFieldException(name);
         }
 
         /// <summary>The parental gate's answer button with the right (or a wrong) answer.</summary>

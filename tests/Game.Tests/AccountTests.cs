@@ -6,6 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.AccountSteps;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {

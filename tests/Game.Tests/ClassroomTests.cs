@@ -22,12 +22,12 @@ namespace Game.Tests
             var panel = common.loginPanelCtrl;
             Assert.True(TestHost.RunUntil(() => panel.qrCodeRawImage.texture != null, 10), "QR shown");
             Assert.False(panel.loadingIndicatorObj.activeSelf);
-            var code = Scan((Texture2D)panel.qrCodeRawImage.texture);
+            var code = Start.Commands.Scan(panel.qrCodeRawImage.gameObject);
             Assert.StartsWith("classroom-login:", code);
 
             var name = "t" + System.Guid.NewGuid().ToString("N").Substring(0, 9);
-            var teacher = Post("/api/user/register", new() { ["username"] = name, ["password"] = "pass1234", ["userType"] = "teacher" })["result"];
-            Assert.True(Post("/api/classroom/auth/scanCode", new() { ["token"] = teacher["userToken"].Value, ["content"] = code })["success"].AsBool);
+            var teacher = TestHost.Post("/api/user/register", new() { ["username"] = name, ["password"] = "pass1234", ["userType"] = "teacher" })["result"];
+            Assert.True(TestHost.Post("/api/classroom/auth/scanCode", new() { ["token"] = teacher["userToken"].Value, ["content"] = code })["success"].AsBool);
             Assert.True(TestHost.RunUntil(() => !panel.gameObject.activeSelf, 10), "panel closed");
             var am = Singleton<AccountManager>.Instance;
             Assert.Equal(name, am.DisplayName);
@@ -108,19 +108,19 @@ namespace Game.Tests
             Wait(1);
             Assert.Equal("Slide 2 / 2", book.pageControllerSlideNumTxt.text);
             Assert.False(book.nextBtn.interactable);
-            Object.FindObjectsOfType<TextbookThumbnail>().First(t => Get<int>(t, "page") == 1).OnThumbnailBtnClick();
+            Object.FindObjectsOfType<TextbookThumbnail>().First(t => TestHost.Field<int>(t, "page") == 1).OnThumbnailBtnClick();
             Wait(1);
             Assert.Equal("Slide 1 / 2", book.pageControllerSlideNumTxt.text);
 
             book.OnMissionBtnClick();
-            Object.FindObjectsOfType<MissionButtonController>().First(b => Get<CRMaterialQuestionDetails>(b, "details").uuid == "2001").OnMissionBtnClick();
+            Object.FindObjectsOfType<MissionButtonController>().First(b => TestHost.Field<CRMaterialQuestionDetails>(b, "details").uuid == "2001").OnMissionBtnClick();
             book.OnStageDescPanelStartBtnClick();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == CollabScene, 10), "collab game");
             Assert.True(System.IO.File.Exists(TextbookDownloadManager.GetJsonFilResourcerPath("2001", "2001.json")));
             Assert.Equal(Mode.TwoPlayers, Singleton<AccountManager>.Instance.ClassroomCollabChosenPlayMode);
             Assert.Equal(ClassroomCollabQuestionSelectionPanelManager.Difficulty.easy, Singleton<AccountManager>.Instance.ClassroomCollabChosenDifficulty);
             var game = Object.FindObjectOfType<ClassroomCodingGameManager>();
-            Assert.True(TestHost.RunUntil(() => Get<System.Collections.IList>(game, "currentAllPlayerCtrlList").Count == 2, 10), "two players");
+            Assert.True(TestHost.RunUntil(() => TestHost.Field<System.Collections.IList>(game, "currentAllPlayerCtrlList").Count == 2, 10), "two players");
         }
 
         /// <summary>Job 6: the level screen's mission buttons for an account whose Explorer program the server says has
@@ -131,7 +131,7 @@ namespace Game.Tests
         {
             string name = AccountSteps.NewName();
             AccountSteps.Register(name);
-            Assert.True(AccountSteps.PostJson("/test/account/programs", "{\"username\":\"" + name
+            Assert.True(TestHost.PostJson("/test/account/programs", "{\"username\":\"" + name
                 + "\",\"programList\":[{\"type\":\"explorer-program\",\"remainingSecond\":\"0\"}]}")["success"].AsBool);
             TestHost.Fresh();
             AccountSteps.BootToMainPanel();
@@ -152,13 +152,13 @@ namespace Game.Tests
 
             // The server gives the account three more days: after a new login the first mission opens, the next stays
             // locked until the first is done, then shows its stars.
-            Assert.True(AccountSteps.PostJson("/test/account/programs", "{\"username\":\"" + name
+            Assert.True(TestHost.PostJson("/test/account/programs", "{\"username\":\"" + name
                 + "\",\"programList\":[{\"type\":\"explorer-program\",\"remainingSecond\":\"259200\"}]}")["success"].AsBool);
             m.OnBackToSelectProgramBtnClick();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "VerifyAppData"));
             AccountSteps.MainPanel();
             Singleton<AccountManager>.Instance.Logout(() => { }, _ => { });
-            TestHost.RunUntil(() => false, 1);
+            TestHost.Wait(1);
             AccountSteps.LogInAndWait(name);
             Object.FindObjectOfType<VerifyAppData>().programBtn_EP.OnBtnClick();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "LearningCenterLevel", 20));
@@ -166,8 +166,8 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => m.currentLevelInfo.stageId != 0, 20));
             collab = Object.FindObjectsOfType<SelectQuestionPanel_Collaboration>().Single();
             Assert.NotSame(collab.panelLockedSprite, collab.panelImage.sprite);
-            Assert.True(Get<bool>(Mission(1001), "isUnlocked"));
-            Assert.False(Get<bool>(Mission(1002), "isUnlocked"));
+            Assert.True(TestHost.Field<bool>(Mission(1001), "isUnlocked"));
+            Assert.False(TestHost.Field<bool>(Mission(1002), "isUnlocked"));
             LevelScreenSteps.PassOnServer(1001);
             LevelScreenSteps.Reload(m);
             Assert.Equal(3, Mission(1001).stars.Count(s => s.activeSelf));
@@ -193,9 +193,9 @@ namespace Game.Tests
             p1.OnClassroomModeReadyBtnClick();
             Assert.False(scene.uiManager.tryAgainButton.activeSelf);
             p2.OnClassroomModeReadyBtnClick();
-            Assert.Equal(3, Get<System.Collections.IList>(((ClassroomCommandUIManager)p1.uiManager).pendingCmdListCtrl, "pendingCmdList").Count);
+            Assert.Equal(3, TestHost.Field<System.Collections.IList>(((ClassroomCommandUIManager)p1.uiManager).pendingCmdListCtrl, "pendingCmdList").Count);
             Assert.True(TestHost.RunUntil(() => scene.stageResult.crCollabResultPanel.gameObject.activeSelf, 20), "won");
-            var players = Get<System.Collections.Generic.List<PlayerCtrlBase>>(Object.FindObjectOfType<ClassroomCodingGameManager>(), "currentAllPlayerCtrlList");
+            var players = TestHost.Field<System.Collections.Generic.List<PlayerCtrlBase>>(Object.FindObjectOfType<ClassroomCodingGameManager>(), "currentAllPlayerCtrlList");
             Assert.Equal(new[] { (0, 2), (2, 2) }, players.Select(p => (p.GetCurrentPos().position.x, p.GetCurrentPos().position.y)));
         }
 
@@ -234,13 +234,13 @@ namespace Game.Tests
             for (int i = 0; i < 3; i++) tags.PopUpPlayerIsReadyTag(i);
             var shown = Queue(tags);
             Assert.Equal(new[] { "Player 1 is ready!", "Player 2 is ready!", "Player 3 is ready!" }, shown.Select(t => t.GetComponentInChildren<ClassroomCollaborationTagView>().tagText.text));
-            var heights = Get<Transform[]>(tags.uiManager, "heightRefObjects");
+            var heights = TestHost.Field<Transform[]>(tags.uiManager, "heightRefObjects");
             Assert.Equal(shown.Select((t, i) => heights[i].localPosition.y), shown.Select(t => t.transform.localPosition.y));
             Wait(4);
             Assert.Empty(Queue(tags));
         }
 
         static ClassroomCollaborationTagController[] Queue(ClassroomCollaborationAllTagManager tags) =>
-            Get<System.Collections.Queue>(tags, "currentTagControllerQueue").Cast<ClassroomCollaborationTagController>().ToArray();
+            TestHost.Field<System.Collections.Queue>(tags, "currentTagControllerQueue").Cast<ClassroomCollaborationTagController>().ToArray();
     }
 }

@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -24,7 +25,7 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => System.IO.File.Exists(terms) && ui.mainPanel.activeSelf && ui.programBtnCanvasObj.activeSelf, 20));
             verify.programBtn_HOC.OnBtnClick();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "LearningCenterLevel", 20));
-            TestHost.RunUntil(() => false, 0.5);
+            TestHost.Wait(0.5);
         }
 
         /// <summary>The choice the level screen writes for an unlocked question, then its Play button.</summary>
@@ -55,7 +56,7 @@ namespace Game.Tests
             var game = Object.FindObjectOfType<SingleModeCodingGameManager>();
             Assert.True(TestHost.RunUntil(() => game.GetCurrentInUseCommandManager() != null
                 && game.GetCurrentInUseCommandManager().GetCurrentMainPanelCommandCount() >= 0, 10), "game ready");
-            TestHost.RunUntil(() => false, 0.3);
+            TestHost.Wait(0.3);
             return game;
         }
 
@@ -77,27 +78,8 @@ namespace Game.Tests
             if (a == CommandDetails.CommandActions.If) block.GetComponent<LCIfActionBlock>().InitIf(false, new SimpleJSON.JSONArray(), cm);
             var answer = block.GetComponent<LCActionBlocksAnswer>();
             Call(cm, "ConfirmAddCommand", answer, parent, index < 0 ? parent.GetCommandStructureChildList().Count : index, true);
-            TestHost.RunUntil(() => false, 0.05);
+            TestHost.Wait(0.05);
             return answer;
-        }
-
-        public static void Frames(double seconds) => TestHost.RunUntil(() => false, seconds);
-
-        public static object Call(object target, string method, params object[] args)
-        {
-            var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(x => x.Name == method && x.GetParameters().Length == args.Length);
-            return m.Invoke(target, args);
-        }
-
-        public static T Get<T>(object target, string field)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return (T)f.GetValue(target);
-            }
-            throw new System.MissingFieldException(field);
         }
     }
 }

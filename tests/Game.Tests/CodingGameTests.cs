@@ -6,6 +6,7 @@ using Xunit;
 using static Game.Tests.CodingGameSteps;
 using A = CommandDetails.CommandActions;
 using P = CommandManagerDetails.PanelType;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -27,7 +28,7 @@ namespace Game.Tests
             Assert.Equal(2, cm.GetCurrentMainPanelCommandCount());
             // A drag from the palette onto the main panel, as the start program's `drag` does.
             Start.Commands.Drag(palette[A.RotateRight].gameObject, ui.mainPanel);
-            Frames(0.2);
+            Wait(0.2);
             Assert.Equal(3, cm.GetCurrentMainPanelCommandCount());
 
             var inLoop = Drop(cm, A.RotateLeft, loop);
@@ -48,22 +49,22 @@ namespace Game.Tests
             Call(cm, "ConfirmAddCommand", iff, Panel(cm), 0, true);
             Assert.Equal(A.If, ((LCActionBlocksAnswer)Panel(cm).GetCommandStructureChildList()[0]).GetCommandAction());
             cm.ConfirmRemoveCommand(inLoop);
-            Frames(0.1);
+            Wait(0.1);
             Assert.Single(loop.GetCommandStructureChildList());
             Assert.Equal(5, cm.GetCurrentMainPanelCommandCount());
 
             // Function panel F1: opened by a click on its palette block, filled, closed.
             Start.Commands.Click(palette[A.FunctionOne].gameObject);
-            Frames(0.6);
-            Assert.Equal(P.FunctionOne, Get<P>(cm, "currentFocusPanel"));
+            Wait(0.6);
+            Assert.Equal(P.FunctionOne, Field<P>(cm, "currentFocusPanel"));
             // A drop on the panels' base area goes to the panel in focus.
             Start.Commands.Drag(palette[A.Forward].gameObject, ui.mainPanel);
-            Frames(0.2);
+            Wait(0.2);
             Assert.Equal(A.Forward, ((LCActionBlocksAnswer)Assert.Single(Panel(cm, P.FunctionOne).GetCommandStructureChildList())).GetCommandAction());
             Assert.Equal(5, cm.GetCurrentMainPanelCommandCount());
             cm.OnCloseFunctionOnePanelBtnClick();
-            Frames(0.6);
-            Assert.Equal(P.MainPanel, Get<P>(cm, "currentFocusPanel"));
+            Wait(0.6);
+            Assert.Equal(P.MainPanel, Field<P>(cm, "currentFocusPanel"));
         }
 
         [Fact]
@@ -77,7 +78,7 @@ namespace Game.Tests
 
             game.OnRunCommandBtnClick();
             // The door at (0,3) opens when the player passes the switch at (0,1).
-            var blocked = Get<List<Position>>(GameMapManagerBase.Instance, "nonWalkableTileList");
+            var blocked = Field<List<Position>>(GameMapManagerBase.Instance, "nonWalkableTileList");
             Assert.Contains(blocked, p => p.x == 0 && p.y == 3);
             Assert.True(TestHost.RunUntil(() => !blocked.Any(p => p.x == 0 && p.y == 3), 10), "door opened");
             Assert.True(TestHost.RunUntil(() => game.GetIsGameFinished(), 20), "end point reached");
@@ -94,7 +95,7 @@ namespace Game.Tests
             Program(game.GetCurrentInUseCommandManager(), A.RotateLeft, A.Forward, A.Forward);
             game.OnRunCommandBtnClick();
             Assert.True(game.GetIsRunningInControlPlayersCommands());
-            Frames(6);
+            Wait(6);
             Assert.False(game.GetIsGameFinished());
             Assert.False(Object.FindObjectOfType<LCStageResult>().resultPanel.resultPanel.activeSelf);
         }
@@ -145,7 +146,7 @@ namespace Game.Tests
             // Reset puts the panels back to the map's preset blocks: the loop of 2 around a Forward, F1 empty.
             loop.GetComponent<LCLoopActionBlock>().SetLoopCount(3);
             scene.OnResetCommandsBtnClick();
-            Frames(0.2);
+            Wait(0.2);
             Assert.Equal(2, cm.GetCurrentMainPanelCommandCount());
             var preset = (LCActionBlocksAnswer)Assert.Single(Panel(cm).GetCommandStructureChildList());
             Assert.Equal(2, preset.GetComponent<LCLoopActionBlock>().GetLoopCount());
@@ -228,7 +229,7 @@ namespace Game.Tests
             var cm = game.GetCurrentInUseCommandManager();
             var ui = Object.FindObjectOfType<LCCommandUIManager>();
             var tutorial = LCInGameTutorial.instance;
-            Assert.True(TestHost.RunUntil(() => TutorialManager.instance.overlay.activeSelf && Get<bool>(TutorialManager.instance, "isShowAll"), 10), "first hint");
+            Assert.True(TestHost.RunUntil(() => TutorialManager.instance.overlay.activeSelf && Field<bool>(TutorialManager.instance, "isShowAll"), 10), "first hint");
             Assert.Equal(LanguageManager.instance.GetWord("TUTORIAL_E_01_01_1"), TutorialManager.instance.tutorialText.text);
             Assert.Equal(1, tutorial.GetTutorialState());
             // Closing the hint lets the player act; only Forward may be taken first, and Run stays locked.
@@ -236,12 +237,12 @@ namespace Game.Tests
             Assert.False(TutorialManager.instance.overlay.activeSelf);
             var palette = Object.FindObjectsOfType<LCActionBlocks>().ToList();
             Start.Commands.Drag(palette[1].gameObject, ui.mainPanel);
-            Frames(0.3);
+            Wait(0.3);
             Assert.Equal(0, cm.GetCurrentMainPanelCommandCount());
             Assert.True(tutorial.CheckIsBlockedRunButton());
             // The Forward dropped on the empty panel is taken and steps the tutorial on (its hand plays the next move).
             Start.Commands.Drag(palette[0].gameObject, ui.mainPanel);
-            Frames(0.3);
+            Wait(0.3);
             Assert.Equal(1, cm.GetCurrentMainPanelCommandCount());
             Assert.Equal(2, tutorial.GetTutorialState());
             Assert.True(tutorial.levelOneTutorialHand.activeSelf);

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -10,8 +11,6 @@ namespace Game.Tests
     static class CreativeSpaceSteps
     {
         public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
-
-        public static void Wait(double seconds) => TestHost.RunUntil(() => false, seconds);
 
         /// <summary>Classroom menu, its creative-space button, then the mission list's create button.</summary>
         public static CreativeSpaceMapCreationManager ToEditor()
@@ -79,9 +78,6 @@ namespace Game.Tests
             Object.FindObjectsOfType<LCGeneralAlertPopupViewController>().SelectMany(p => p.GetComponentsInChildren<UnityEngine.UI.Button>())
                 .Where(b => b.GetComponentInChildren<UnityEngine.UI.Text>()?.text == Singleton<LanguageManager>.Instance.GetWord(key)).ToArray();
 
-        /// <summary>A private field's value.</summary>
-        public static T Get<T>(object target, string field) => CodingGameSteps.Get<T>(target, field);
-
         /// <summary>One frame of the mouse at a screen point (pressed this frame, held, or released).</summary>
         public static void Pointer(Vector3 screen, bool down = false, bool up = false)
         {
@@ -89,17 +85,12 @@ namespace Game.Tests
             Input.ButtonsDown.Clear(); Input.ButtonsUp.Clear();
             if (down) { Input.ButtonsDown.Add(0); Input.ButtonsHeld.Add(0); }
             if (up) { Input.ButtonsUp.Add(0); Input.ButtonsHeld.Remove(0); }
-            TestHost.RunUntil(() => false, 0.02);
+            TestHost.Wait(0.02);
             Input.ButtonsDown.Clear(); Input.ButtonsUp.Clear();
         }
 
         /// <summary>The detail panel's QR image read back with ZXing.</summary>
-        public static string DecodeQR(CreativeSpaceQuestionDetailPanelManager panel)
-        {
-            var texture = (Texture2D)panel.uiManager.qrCodeRawImg.texture;
-            var result = ZXing.Color32BarcodeReaderExtensions.Decode(new ZXing.BarcodeReader(), texture.GetPixels32(), texture.width, texture.height);
-            return result?.Text;
-        }
+        public static string DecodeQR(CreativeSpaceQuestionDetailPanelManager panel) => Start.Commands.Scan(panel.uiManager.qrCodeRawImg.gameObject);
 
         public static void TypeInto(UnityEngine.UI.InputField field, string text)
         {

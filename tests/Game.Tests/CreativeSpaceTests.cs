@@ -7,6 +7,7 @@ using Xunit;
 using static Game.Tests.CreativeSpaceSteps;
 using Cmd = CommandDetails.CommandActions;
 using PieceType = CreativeSpaceMapCreationManager.Type;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -16,7 +17,7 @@ namespace Game.Tests
         public void EditorAddsPiecesWithinTheirLimitsAndMovesRotatesRemovesAndConfirmsThemAndPansTheCamera()
         {
             var mgr = ToEditor();
-            var tiles = Get<Dictionary<Position, CSTileBehaviour>>(mgr, "posTileBehaviourDict");
+            var tiles = Field<Dictionary<Position, CSTileBehaviour>>(mgr, "posTileBehaviourDict");
             Assert.Equal(49, tiles.Count);
             Assert.Equal(new Vector3(5, 0, 5), tiles[new Position(5, 5)].transform.position);
 
@@ -86,7 +87,7 @@ namespace Game.Tests
             Assert.Null(Find<CSMapCreatorInfoInputPanelManager>());
 
             ui.SetInvalidSetupOverlayActive(false);
-            var tiles = Get<Dictionary<Position, CSTileBehaviour>>(mgr, "posTileBehaviourDict");
+            var tiles = Field<Dictionary<Position, CSTileBehaviour>>(mgr, "posTileBehaviourDict");
             tiles[new Position(6, 5)].GetPlacedAdditionalObject().OnPointerClick(null);
             Find<CSRelocationControlButtonManager>().OnRemoveBtnClick();
             Wait(0.05);
@@ -95,7 +96,7 @@ namespace Game.Tests
             Assert.NotNull(panel);
             // Start (6,6) faces Up; the way to (5,5) is through the freed tile (6,5).
             Assert.Equal(new[] { Cmd.RotateLeft, Cmd.RotateLeft, Cmd.Forward, Cmd.RotateRight, Cmd.Forward },
-                Get<SolutionSet>(panel, "solutionSet").GetSolutionCmdList());
+                Field<SolutionSet>(panel, "solutionSet").GetSolutionCmdList());
         }
 
         [Fact]
@@ -193,7 +194,7 @@ namespace Game.Tests
         {
             var game = ToGame();
             var map = Find<CSGameMapManager>();
-            var player = Get<List<PlayerCtrlBase>>(game, "currentAllPlayerCtrlList")[0];
+            var player = Field<List<PlayerCtrlBase>>(game, "currentAllPlayerCtrlList")[0];
             CodingGameSteps.Program((LCCommandManager)game.GetCurrentInUseCommandManager(), Cmd.Forward, Cmd.Collect, Cmd.Forward);
             game.OnRunCommandBtnClick();
             Assert.True(TestHost.RunUntil(() => map.GetCollectableItem(new Position(6, 5)) == null, 10), "crystal collected");
@@ -210,7 +211,7 @@ namespace Game.Tests
         {
             var game = ToGame(PieceType.Obstacle);
             var cm = (LCCommandManager)game.GetCurrentInUseCommandManager();
-            var player = Get<List<PlayerCtrlBase>>(game, "currentAllPlayerCtrlList")[0];
+            var player = Field<List<PlayerCtrlBase>>(game, "currentAllPlayerCtrlList")[0];
             CodingGameSteps.Program(cm, Cmd.Forward);
             game.OnRunCommandBtnClick();
             Assert.True(TestHost.RunUntil(() => game.CheckIsReachObstacle(), 10), "shock");
@@ -229,7 +230,7 @@ namespace Game.Tests
             game.OnRunCommandBtnClick();
             var result = Object.FindObjectOfType<CSResultPanelManager>(true);
             Assert.True(TestHost.RunUntil(() => result.gameObject.activeSelf, 30), "result panel");
-            Assert.Equal(GameMapGeneralInfo.Direction.Down, Get<List<PlayerCtrlBase>>(game, "currentAllPlayerCtrlList")[0].GetCurrentPos().direction);
+            Assert.Equal(GameMapGeneralInfo.Direction.Down, Field<List<PlayerCtrlBase>>(game, "currentAllPlayerCtrlList")[0].GetCurrentPos().direction);
             Assert.Equal(0, Find<CSGameResult>().GetTotalStars());
             Assert.True(TestHost.RunUntil(() => result.viewPresenter.solutionTypeText.text == "You can do better!", 5));
 

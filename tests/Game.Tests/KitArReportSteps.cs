@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -59,14 +60,5 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => Object.FindObjectsOfType<ChapterPanel>().Length > 0 && !GeneralLoadingScreen.instance.canvas.activeSelf, 20), "chapters");
             return Object.FindObjectOfType<LKChapterPageManager>();
         }
-
-        public static object Call(object target, string method, params object[] args) =>
-            (target as Type ?? target.GetType()).GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                .Invoke(target is Type ? null : target, args);
-
-        public static T Field<T>(object target, string field) =>
-            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-
-        public static void Wait(double seconds) => TestHost.RunUntil(() => false, seconds);
     }
 }

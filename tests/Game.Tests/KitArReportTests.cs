@@ -7,6 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.KitArReportSteps;
 using Object = UnityEngine.Object;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {

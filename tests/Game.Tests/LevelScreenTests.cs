@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.LevelScreenSteps;
+using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
@@ -206,7 +207,7 @@ namespace Game.Tests
         {
             string name = AccountSteps.NewName();
             AccountSteps.Register(name);
-            Assert.True(AccountSteps.PostJson("/test/account/programs", "{\"username\":\"" + name
+            Assert.True(PostJson("/test/account/programs", "{\"username\":\"" + name
                 + "\",\"programList\":[{\"type\":\"explorer-program\",\"remainingSecond\":\"259200\"},{\"type\":\"learning-centre\"}]}")["success"].AsBool);
             TestHost.Fresh();
             AccountSteps.BootToMainPanel();

@@ -15,19 +15,11 @@ namespace Game.Tests
     /// the server's API and /test paths, the second player as a plain Socket.IO client.
     static class OnlineAndLanSteps
     {
-        static readonly HttpClient http = new HttpClient();
-
-        public static JSONNode Post(string path, string json) => JSON.Parse(http.PostAsync(TestHost.ServerURL + path,
-            new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result)["result"];
+        public static JSONNode Post(string path, string json) => TestHost.PostJson(path, json)["result"];
 
         /// A new student account (a unique name, as the server lives through the whole run): its user info.
-        public static JSONNode Register(string prefix)
-        {
-            var name = prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
-            var form = new FormUrlEncodedContent(new[] { ("username", name), ("password", "pw12345"), ("userType", "student") }
-                .Select(p => new System.Collections.Generic.KeyValuePair<string, string>(p.Item1, p.Item2)));
-            return JSON.Parse(http.PostAsync(TestHost.ServerURL + "/api/user/register", form).Result.Content.ReadAsStringAsync().Result)["result"];
-        }
+        public static JSONNode Register(string prefix) => TestHost.Post("/api/user/register", new System.Collections.Generic.Dictionary<string, string> {
+            ["username"] = prefix + Guid.NewGuid().ToString("N").Substring(0, 6), ["password"] = "pw12345", ["userType"] = "student" })["result"];
 
         /// Runs frames until the server's state satisfies the condition (asked every few frames).
         public static bool UntilServer(Func<JSONNode, bool> condition, double seconds = 10)
@@ -54,9 +46,9 @@ namespace Game.Tests
         public static void SendUdp(string json)
         {
             var listener = UnityEngine.Object.FindObjectOfType<UDPReceive>();
-            Assert.True(TestHost.RunUntil(() => Get<UdpClient>(listener, "client") != null), "UDP listener");
+            Assert.True(TestHost.RunUntil(() => TestHost.Field<UdpClient>(listener, "client") != null), "UDP listener");
             // Past the listener's first expiry check (its second frame), which hides the button when no course is listed yet.
-            TestHost.RunUntil(() => false, 0.2);
+            TestHost.Wait(0.2);
             using var udp = new UdpClient();
             var bytes = Encoding.UTF8.GetBytes(json);
             udp.Send(bytes, bytes.Length, "127.0.0.1", 18475);
@@ -65,9 +57,6 @@ namespace Game.Tests
         /// Sets a private field (e.g. a course button's last announcement time).
         public static void Set(object target, string field, object value) =>
             target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
-
-        public static T Get<T>(object target, string field) =>
-            (T)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
     }
 
     /// The second player of a team game: a plain Socket.IO client logged in with the account's token.

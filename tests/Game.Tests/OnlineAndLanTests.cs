@@ -68,7 +68,7 @@ namespace Game.Tests
             var pause = UnityEngine.Object.FindObjectsOfType<CollaborationPauseMenu>().First(m => m.name == "pauseMenu");
             pause.gameObject.SetActive(false);
             pause.gameObject.SetActive(true);
-            TestHost.RunUntil(() => false, 0.1);
+            TestHost.Wait(0.1);
             var rows = pause.userListParent.Cast<Transform>().Select(t => t.GetComponent<UserAndOnlineStatus>()).ToList();
             Assert.Equal(new[] { obs["displayName"].Value, ben["displayName"].Value }, rows.Select(r => r.usernameText.text));
             var row = rows[1];
@@ -141,7 +141,7 @@ namespace Game.Tests
             foreach (var (port, course) in new[] { (3000, "P3"), (3000, "P3"), (3001, "P4") })
                 SendUdp("{\"ip\":\"10.0.0.5\",\"port\":" + port + ",\"teacher\":\"Ms Li\",\"course\":\"" + course + "\"}");
             Assert.True(TestHost.RunUntil(() => dict.Count == 2), "two classrooms");
-            TestHost.RunUntil(() => false, 1);
+            TestHost.Wait(1);
             Assert.Equal(new[] { "http://10.0.0.5:3000", "http://10.0.0.5:3001" }, dict.Keys.OrderBy(k => k));
             Assert.Equal("http://10.0.0.5:3001/socket.io/", dict["http://10.0.0.5:3001"].GetCourseDetails().socketUrl);
 
