@@ -372,10 +372,10 @@ public class LKChapterPageManager : MonoBehaviour
             if(string.IsNullOrEmpty(stageInfo.imagesAndText[0].image.GetCurrentLangValue())
                 && !string.IsNullOrEmpty(stageInfo.imagesAndText[0].text.GetCurrentLangValue())) {
                 
-                descriptionPanel = stageDescriptionPanel.GetComponentInChildren<StageDescriptionPanel>();
+                descriptionPanel = stageDescriptionPanel.GetComponentInChildren<StageDescriptionPanel>(true);
                 stageDescriptionPanel.SetActive(true);
             } else {
-                descriptionPanel = stageDescriptionPanel.GetComponentInChildren<StageDescriptionPanel>();
+                descriptionPanel = stageDescriptionPanel.GetComponentInChildren<StageDescriptionPanel>(true);
                 stageDescriptionPanel.SetActive(true);
             }
 
@@ -415,7 +415,7 @@ public class LKChapterPageManager : MonoBehaviour
 
     void SetNoImageTextDescriptionPanel(string objective, bool isRootLanguage = false) {
             print("no image and text ");
-            StageDescriptionPanel descriptionPanel = stageDescriptionPanel.GetComponentInChildren<StageDescriptionPanel>();
+            StageDescriptionPanel descriptionPanel = stageDescriptionPanel.GetComponentInChildren<StageDescriptionPanel>(true);
             stageDescriptionPanel.SetActive(true);
 
             //objective set 

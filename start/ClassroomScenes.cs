@@ -22,6 +22,11 @@ namespace Start
             ("CollabQuestionSelectionPanel", "difficultyBtnTextList", GameScene.Make(c => {
                 var p = (ClassroomCollabQuestionSelectionPanelManager)c;
                 return new List<Text> { p.difficultyBtnText_easy, p.difficultyBtnText_inter, p.difficultyBtnText_hard }; })),
+            // The QR login panel's button to the Edmodo group dialogue.
+            ("loginPanelCtrl", "joinEdmodoGroupBtnText", GameScene.Make(c => {
+                var panel = (ClassroomLoginPanelController)c;
+                GameScene.WiredButton(panel.gameObject, "joinEdmodoGroupBtn", panel.joinEdmodoGroupBtnText, panel.OnJoinEdmodoGroupBtnClick);
+                return panel.joinEdmodoGroupBtnText; })),
         };
 
         /// <summary>The single game's map and block content (not its scene manager's), with the classroom spaceman as the
@@ -35,7 +40,17 @@ namespace Start
                 ("observerMenu", "menuOverlay", NetScenes.Inactive("menuOverlay")),
                 ("MultiplayerManager", "reconnectingPanel", NetScenes.Inactive("reconnectingPanel")),
                 // The retry button shows after a run that not every player finished.
-                ("GameSceneManager", "tryAgainButton", GameScene.Make(c => GameScene.Hidden(((ClassroomGameSceneUIManager)c).tryAgainButton))),
+                ("GameSceneManager", "tryAgainButton", GameScene.Make(c => {
+                    var button = GameScene.Hidden(((ClassroomGameSceneUIManager)c).tryAgainButton);
+                    button.AddComponent<Button>().onClick.AddListener(UnityEngine.Object.FindObjectOfType<ClassroomCodingGameManager>(true).OnTryAgainBtnClick);
+                    return button; })),
+                // The mission intro's start button closes it.
+                ("playModeDescriptionOverlayObj", "startBtn", GameScene.Make(c => {
+                    var intro = (CRCollabMissionDescriptionPanelManager)c;
+                    intro.startBtn.onClick.AddListener(intro.OnStartBtnClick);
+                    return intro.startBtn; })),
+                // A tag fades in, and out on its trigger; the fade-out clip's end calls the tag's animation event, which removes it.
+                ("TagManager", "tagControllerTemplate", GameScene.Make(c => Tag())),
                 // The result panel opens at the end of a won round.
                 ("StageResult", "crCollabResultPanel", GameScene.Make(c => { ((LCStageResult)c).crCollabResultPanel.gameObject.SetActive(false); return ((LCStageResult)c).crCollabResultPanel; })) })
             .Concat(Enumerable.Range(1, 4).SelectMany(i => new (string, string, object)[] {
@@ -58,6 +73,12 @@ namespace Start
                     var panel = GameScene.Hidden(((ClassroomCommandUIManager)c).commandUIObj);
                     panel.transform.position = new Vector3(i * Screen.width / 4f - Screen.width / 32f, Screen.height / 2f, 0);
                     return panel; })),
+                // The player's palette lies at the bottom of the player's column, so a block dragged to the player's panel
+                // crosses no other player's drop area.
+                ("CommandManager_" + i, "answerBlockContainer", GameScene.Make(c => {
+                    var palette = ((ClassroomCommandUIManager)c).answerBlockContainer;
+                    palette.transform.position = new Vector3((i - 0.5f) * Screen.width / 4f, Screen.height / 8f, 0);
+                    return palette; })),
                 // The panels' drop areas (layer 8, as in the single game): a player's main panel base sits in the middle of
                 // that player's column, where the player's dropped blocks lie and no other player's; the top and function
                 // panels' areas lie off screen.
@@ -94,6 +115,19 @@ namespace Start
             go.transform.SetParent(ui.commandUIObj.transform, false);
             (go.GetComponent<Button>() ?? go.AddComponent<Button>()).onClick.AddListener(onClick);
             return go;
+        }
+
+        /// <summary>The tag prefab: its animator on its root, whose controller plays FadeOut on the "fadeOut" trigger.</summary>
+        static ClassroomCollaborationTagController Tag()
+        {
+            var root = Host.BuildPrefab("Tag", new[] { typeof(RectTransform), typeof(Animator), typeof(ClassroomCollaborationTagController) });
+            var tag = root.GetComponent<ClassroomCollaborationTagController>();
+            tag.animator = root.GetComponent<Animator>();
+            tag.animator.runtimeAnimatorController = new RuntimeAnimatorController {
+                animationClips = new[] { new AnimationClip { name = "FadeIn" },
+                    new AnimationClip { name = "FadeOut", events = new[] { new AnimationEvent { functionName = nameof(tag.OnFinishedFadeOutAnimEvent) } } } },
+                TriggerStates = { ["fadeOut"] = "FadeOut" } };
+            return tag;
         }
 
         static PlayerCtrlBase Player()

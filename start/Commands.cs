@@ -62,19 +62,30 @@ namespace Start
                     case "quit": return false;
                     case "click": Click(Find(rest)); break;
                     case "type": { var (path, text) = SplitPath(rest); Type(Find(path), text); break; }
-                    case "drag": { var (path, target) = SplitPath(rest); Drag(Find(path), Find(target)); break; }
+                    case "drag": { var (path, target) = SplitPath(rest); var go = Find(path); Drag(go, Offset(target) is Vector2 by ? Pointer(go).position + by : DropPosition(Find(target))); break; }
                     case "hold": { var (path, seconds) = SplitPath(rest); Hold(Find(path), float.Parse(seconds, CultureInfo.InvariantCulture)); break; }
                     case "call": Call(rest); break;
                     case "scan": output.WriteLine("scanned: " + Scan(Find(rest))); return true;
                     default: output.WriteLine("unknown command: " + parts[0]); return true;
                 }
             }
+            catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException ?? e); }
             catch (Exception e) when (e is ArgumentException || e is FormatException || e is MissingMemberException || e is InvalidOperationException)
             {
                 output.WriteLine("! " + e.Message);
             }
+            // As in the player, an exception in the game's code that a command ran is logged and the game goes on.
+            catch (Exception e) { UnityEngine.Debug.LogException(e); }
             Wait(0.2f);
             return true;
+        }
+
+        /// <summary>DX,DY: a drag by that many screen pixels (a finger on a list, a page or the map); null for a path.</summary>
+        static Vector2? Offset(string target)
+        {
+            var xy = target.Split(',');
+            return xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
+                && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var y) ? new Vector2(x, y) : (Vector2?)null;
         }
 
         static (string, string) SplitPath(string rest)
@@ -146,12 +157,25 @@ namespace Start
         static Vector2 DropPosition(GameObject go) =>
             go.transform is RectTransform && go.GetComponents<BoxCollider>().FirstOrDefault() is BoxCollider box && box.enabled ? (Vector2)box.bounds.center : ScreenPosition(go);
 
+        /// <summary>One frame with the finger at that screen position, as the engine's Input reports it: pressed
+        /// this frame, held, or released this frame.</summary>
+        static void PointerFrame(Vector2 position, bool down = false, bool up = false)
+        {
+            Input.mousePosition = position;
+            if (down) { Input.ButtonsDown.Add(0); Input.ButtonsHeld.Add(0); }
+            if (up) { Input.ButtonsUp.Add(0); Input.ButtonsHeld.Remove(0); }
+            EngineHost.Frame();
+            Input.ButtonsDown.Clear(); Input.ButtonsUp.Clear();
+        }
+
         public static void Click(GameObject go)
         {
             var data = Pointer(go);
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
+            PointerFrame(data.position, down: true);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+            PointerFrame(data.position, up: true);
         }
 
         /// <summary>Presses the object, keeps it pressed for that much game time, then releases it.</summary>
@@ -159,8 +183,10 @@ namespace Start
         {
             var data = Pointer(go);
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
+            PointerFrame(data.position, down: true);
             Wait(seconds);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            PointerFrame(data.position, up: true);
         }
 
         public static void Type(GameObject go, string text)
@@ -172,24 +198,28 @@ namespace Start
             field.DeactivateInputField();
         }
 
-        public static void Drag(GameObject go, GameObject target)
+        public static void Drag(GameObject go, GameObject target) => Drag(go, DropPosition(target));
+
+        static void Drag(GameObject go, Vector2 to)
         {
             var data = Pointer(go);
             data.pointerDrag = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler) ?? go;
+            PointerFrame(data.position, down: true);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
             data.dragging = true;
             var from = data.position;
-            var to = DropPosition(target);
             for (int i = 1; i <= 5; i++)
             {
                 var next = Vector2.Lerp(from, to, i / 5f);
                 data.delta = next - data.position;
                 data.position = next;
                 ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
+                PointerFrame(next); // frames pass while a finger drags: the dragged block's trigger meets what it is over
             }
-            EngineHost.Frame(); // frames pass while a finger drags: the dragged block's trigger meets what it is over
-            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
+            // As the player's input module releases a finger: pointer up, then the end of the drag.
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
+            PointerFrame(to, up: true);
         }
 
         /// <summary>What another device's camera reads from the QR code in the image at that object (a teacher's phone
@@ -215,8 +245,9 @@ namespace Start
                 ?? throw new ArgumentException("no type " + typeName);
             var target = Object.FindObjectsOfType(type, true).ElementAtOrDefault(nth - 1) ?? throw new ArgumentException("no " + typeName + " #" + nth + " in the scene");
             var args = parts.Skip(1).ToArray();
-            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)
+            // A scene file wires public methods to UI events; property accessors and non-public methods are not reachable.
+            var method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == methodName && !m.IsSpecialName && m.GetParameters().Length == args.Length)
                 ?? throw new MissingMethodException(typeName, methodName);
             var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             var result = method.Invoke(target, values);

@@ -78,6 +78,51 @@ namespace Start
             return go;
         }
 
+        /// The map camera looks down on the board's middle from the rig that a drag pans.
+        public static object MapCamera(Component c)
+        {
+            var editor = (CreativeSpaceMapCreationManager)c;
+            editor.mapCamera.transform.SetParent(editor.mapCamMovementParent, false);
+            editor.mapCamera.transform.localPosition = new Vector3(8, 20, 8);
+            editor.mapCamera.transform.localRotation = Quaternion.Euler(90, 0, 0);
+            return editor.mapCamMovementParent;
+        }
+
+        /// A mission list: its rows' parent is the content of the list's scroll view (500 high, the content's top at the
+        /// view's top, as tall as its rows), whose moves go to the list's handler (a drag to the end loads the next page),
+        /// as the scene file wires them.
+        public static (string, string, object) MissionList(string path) => (path, "quesitonScrollRect", (Func<Component, object>)(c =>
+        {
+            var scroll = ((SelectCreativeLevelScrollUIManager)c).quesitonScrollRect;
+            var list = c.GetComponent<SelectCreativeLevelScrollManager>();
+            UnityEngine.Object.DestroyImmediate(list.selectLevelParent.gameObject);
+            ((RectTransform)scroll.transform).sizeDelta = new Vector2(400, 500);
+            var content = new GameObject("selectLevelParent", typeof(RectTransform), typeof(Rows));
+            content.transform.SetParent(scroll.transform, false);
+            ((RectTransform)content.transform).pivot = new Vector2(0.5f, 1);
+            content.transform.localPosition = new Vector3(0, 250, 0);
+            list.selectLevelParent = content.transform;
+            scroll.content = (RectTransform)content.transform;
+            scroll.onValueChanged.AddListener(list.OnQuestionListScrollRectValueChanged);
+            return scroll;
+        }));
+
+        /// Stands for the list content's vertical layout group and content size fitter (the engine stand-in's layout
+        /// components are inert): the content is as tall as its rows, 100 each.
+        class Rows : MonoBehaviour
+        {
+            void LateUpdate() => ((RectTransform)transform).sizeDelta = new Vector2(400, transform.childCount * 100);
+        }
+
+        /// The invalid-setup dialogue, hidden, with its texts and its confirm button, which closes it.
+        public static object InvalidSetupOverlay(Component c)
+        {
+            var ui = (CSMapEditingSceneUIManager)c;
+            var overlay = (GameObject)GameScene.HiddenHolding("invalidSetupOverlayObj", "invalidSetup*")(c);
+            GameScene.WiredButton(overlay, "invalidSetupConfirmBtn", ui.invalidSetupConfirmBtnText, () => ui.SetInvalidSetupOverlayActive(false));
+            return overlay;
+        }
+
         /// A GameObject field's object that the scene file keeps inactive at load.
         public static (string, string, object) Hidden(string path, string field) => (path, field, (Func<Component, object>)(c =>
         {

@@ -22,24 +22,34 @@ namespace Start
             ("StageMapManager", "starPrefab", Make(c => Crystal("Crystal", "collectable", GameMapGeneralInfo.CollectableType.GoodCrystal))),
             ("StageMapManager", "badCrystalPrefab", Make(c => Crystal("BadCrystal", "badCrystal", GameMapGeneralInfo.CollectableType.BadCrystal))),
             ("StageMapManager", "switchAndTargetPrefab", Make(c => Enumerable.Range(0, 4).Select(i => SwitchAndDoor(i)).ToArray())),
-            // The main panel sits in a scroll mask (LCCommandUIManager reads its parent's RectTransform).
+            // The main panel sits at the top of its scroll mask (LCCommandUIManager reads its parent's RectTransform), which
+            // fills the command panel's area; the palette stays at the screen's bottom left, outside it.
             ("CommandManager", "mainPanel", Make(c => {
                 var panel = ((LCCommandUIManager)c).mainPanel;
                 var mask = new GameObject("mainPanelMask", typeof(RectTransform)) { placeholder = true };
                 mask.transform.SetParent(c.transform, false);
+                mask.transform.position = PanelArea.center;
+                ((RectTransform)mask.transform).sizeDelta = PanelArea.size;
                 panel.transform.SetParent(mask.transform, false);
+                panel.transform.localPosition = new Vector3(0, PanelArea.height / 2 - 50, 0);
                 return panel; })),
+            // The run button holds its label and image (its fades reach them as its children).
+            ("CommandManager", "runButton_Single", Make(c => Holding(c, "runButton_Single", "runButtonText_Single", "runButtonImage_Single"))),
             // The tutorial's dimming overlay shows only while a hint is open (blocks cannot be dragged under it).
             ("TutorialManager", "overlay", Make(c => Hidden(((TutorialManager)c).overlay))),
             // The pause panel opens on pause.
             ("GameSceneManager", "leaveRoomPanel", Make(c => Hidden(((SingleModeGameSceneUIManager)c).leaveRoomPanel))),
-            // The result panel opens at the end of a game, with three star objects that light up.
-            ("resultPanel", "resultPanel", Make(c => Hidden(((ResultPanel)c).resultPanel))),
-            ("resultPanel", "stars", Make(c => new[] { 1, 2, 3 }.Select(i => Hidden(Child(c.gameObject, "star" + i))).ToArray())),
+            // The result panel opens at the end of a game, holding its texts and buttons and three star objects that light up.
+            ("resultPanel", "resultPanel", HiddenHolding("resultPanel", "*")),
+            ("resultPanel", "stars", Make(c => new[] { 1, 2, 3 }.Select(i => Hidden(Child(((ResultPanel)c).resultPanel, "star" + i))).ToArray())),
             // The panels' drop areas (layer 8): a panel's base ("CommandsParent") covers the panel on screen, its top
             // ("1stChildCollider") sits above the first block. Here the main panel's base takes every drop that meets no
-            // block (it stands for the panel in focus); the function panels' areas lie off screen.
-            ("CommandManager", "mainPanelBaseCollider", Make(c => DropArea(((LCCommandManager)c).mainPanelBaseCollider, "mainPanelCommandsParent", 1e6f))),
+            // block (it stands for the panel in focus) and covers the panel's area; the function panels' areas lie off screen.
+            ("CommandManager", "mainPanelBaseCollider", Make(c => {
+                var box = DropArea(((LCCommandManager)c).mainPanelBaseCollider, "mainPanelCommandsParent", 1);
+                box.transform.position = PanelArea.center;
+                box.size = new Vector3(PanelArea.width, PanelArea.height, 10);
+                return box; })),
             ("CommandManager", "mainPanelTopCollider", Make(c => DropArea(((LCCommandManager)c).mainPanelTopCollider, "mainPanel1stChildCollider", -1e6f))),
             ("CommandManager", "functionOnePanelBaseCollider", Make(c => DropArea(((LCCommandManager)c).functionOnePanelBaseCollider, "functionOnePanelCommandsParent", -1e6f))),
             ("CommandManager", "functionOnePanelTopCollider", Make(c => DropArea(((LCCommandManager)c).functionOnePanelTopCollider, "functionOnePanel1stChildCollider", -1e6f))),
@@ -60,6 +70,9 @@ namespace Start
         };
 
         internal static Func<Component, object> Make(Func<Component, object> make) => make;
+
+        /// <summary>The command panel's area on screen: the right half.</summary>
+        static readonly Rect PanelArea = new Rect(Screen.width / 2f, 0, Screen.width / 2f, Screen.height);
 
         static GameObject WithTrigger(GameObject root, string colliderName, Transform parent = null)
         {
@@ -136,6 +149,46 @@ namespace Start
         }
 
         internal static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
+
+        /// <summary>A panel that the scene file keeps hidden (Holding, hidden).</summary>
+        internal static Func<Component, object> HiddenHolding(string field, params string[] parts) => c => Hidden(Holding(c, field, parts));
+
+        /// <summary>The panel object of the field, with the objects of the named fields (of any component on the same object)
+        /// that were made under that object moved inside it; a name ending in '*' takes every field that begins so ("*": all
+        /// of them).</summary>
+        internal static GameObject Holding(Component c, string field, params string[] parts)
+        {
+            var panel = (GameObject)c.GetType().GetField(field).GetValue(c);
+            foreach (var owner in c.GetComponents<Component>())
+                foreach (var f in owner.GetType().GetFields())
+                {
+                    if (!parts.Any(p => p.EndsWith("*") ? f.Name.StartsWith(p.TrimEnd('*')) : p == f.Name)) continue;
+                    var inside = f.GetValue(owner) is Component part ? part.gameObject : f.GetValue(owner) as GameObject;
+                    if (inside != null && inside != panel && inside.transform.parent == c.transform) inside.transform.SetParent(panel.transform, false);
+                }
+            return panel;
+        }
+
+        /// <summary>A button of the scene file under the parent, holding its label, its click wired to the handler.</summary>
+        internal static Button WiredButton(GameObject parent, string name, Text label, UnityEngine.Events.UnityAction onClick)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            label.transform.SetParent(go.transform, false);
+            var button = go.AddComponent<Button>();
+            button.onClick.AddListener(onClick);
+            return button;
+        }
+
+        /// <summary>A description panel's caption text sits in a box of its own, which SetImageText hides when there is no caption.</summary>
+        internal static object Caption(Component panel)
+        {
+            var box = new GameObject("captionBox", typeof(RectTransform));
+            box.transform.SetParent(panel.transform, false);
+            var text = new GameObject("stageImageText", typeof(RectTransform));
+            text.transform.SetParent(box.transform, false);
+            return text.AddComponent<Text>();
+        }
 
         static GameObject Child(GameObject parent, string name)
         {

@@ -1,6 +1,8 @@
 // Scene content of the LearningKit scene's AR board game carousel that a scene file would set: the scroll
 // view's content and viewport and their sizes (the layout group is inert here, so the content's width is
-// what its padding, cards and spacing add up to).
+// what its padding, cards and spacing add up to); the in-app report's pages.
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,13 +25,18 @@ static class KitScenes {
         return content;
     }
 
-    /// The description panel's image text sits in its own holder (SetImageText hides the holder).
-    public static object ImageTextInHolder(Component c)
+    /// The report's pages (IARManager's maxPage), each holding the texts and images of its page's fields, as the
+    /// UI manager's inspector groups them under "Page N" headers.
+    public static object ReportPages(Component c)
     {
-        var holder = new GameObject("stageImageHolder", typeof(RectTransform));
-        holder.transform.SetParent(c.transform, false);
-        var text = new GameObject("stageImageText", typeof(RectTransform));
-        text.transform.SetParent(holder.transform, false);
-        return text.AddComponent<Text>();
+        var pages = Enumerable.Range(1, 4).Select(i => { var page = new GameObject("page" + i, typeof(RectTransform)); page.transform.SetParent(c.transform, false); return page; }).ToArray();
+        GameObject current = null;
+        foreach (var f in typeof(IARUIManager).GetFields())
+        {
+            var header = f.GetCustomAttribute<HeaderAttribute>()?.header;
+            if (header != null) current = header.StartsWith("Page ") && int.TryParse(header.Substring(5), out var n) ? pages[n - 1] : null;
+            if (current != null && f.GetValue(c) is Component part) part.transform.SetParent(current.transform, false);
+        }
+        return pages;
     }
 }}

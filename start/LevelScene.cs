@@ -11,35 +11,23 @@ namespace Start
     public static class LevelScene
     {
         public static (string, string, object)[] Values() => NetScenes.InvitationValues.Concat(new (string, string, object)[] {
-            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)Caption),
-            ("stageDescriptionPanelSmall", "stageImageText", (Func<Component, object>)Caption),
-            ("LearningCenterLevelManager", "cannotGetHOCCertPanel", HiddenHolding("cannotGetHOCCertPanel", "cannotGetHoCCertPanelTitleText", "cannotGetHoCCertPanelContentText")),
-            ("LearningCenterLevelManager", "canGetHOCCertPanel", HiddenHolding("canGetHOCCertPanel", "canGetHoCCertPanelTitleText", "canGetHoCCertPanelContentText", "canGetHoCCertPanelBtnText")),
-            ("LearningCenterLevelManager", "cannotGetCPCertPanel", HiddenHolding("cannotGetCPCertPanel")),
-            ("LearningCenterLevelManager", "canGetCPCertPanel", HiddenHolding("canGetCPCertPanel")),
-            ("LearningCenterLevelManager", "collaborationPanel", HiddenHolding("collaborationPanel", "startCollaborationTitleText", "startCollaborationDescriptionText")),
-            ("LearningCenterLevelManager", "explorerProgramWelcomeMessageObject", HiddenHolding("explorerProgramWelcomeMessageObject", "explorerProgramWelcomeTitleText",
+            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)GameScene.Caption),
+            ("stageDescriptionPanelSmall", "stageImageText", (Func<Component, object>)GameScene.Caption),
+            ("LearningCenterLevelManager", "cannotGetHOCCertPanel", GameScene.HiddenHolding("cannotGetHOCCertPanel", "cannotGetHoCCertPanelTitleText", "cannotGetHoCCertPanelContentText")),
+            ("LearningCenterLevelManager", "canGetHOCCertPanel", GameScene.HiddenHolding("canGetHOCCertPanel", "canGetHoCCertPanelTitleText", "canGetHoCCertPanelContentText", "canGetHoCCertPanelBtnText")),
+            ("LearningCenterLevelManager", "cannotGetCPCertPanel", GameScene.HiddenHolding("cannotGetCPCertPanel")),
+            ("LearningCenterLevelManager", "canGetCPCertPanel", GameScene.HiddenHolding("canGetCPCertPanel")),
+            ("LearningCenterLevelManager", "collaborationPanel", GameScene.HiddenHolding("collaborationPanel", "startCollaborationTitleText", "startCollaborationDescriptionText")),
+            ("LearningCenterLevelManager", "explorerProgramWelcomeMessageObject", GameScene.HiddenHolding("explorerProgramWelcomeMessageObject", "explorerProgramWelcomeTitleText",
                 "explorerProgramWelcomeMessageText", "explorerProgramWelcomeStartBtnText", "explorerProgramWelcomeLearnMoreBtnText", "explorerProgramWelcomeClassMindURLText")),
-            ("LearningCenterLevelManager", "enrollCodingPartyPanel", HiddenHolding("enrollCodingPartyPanel", "schoolNameField", "studentNameField")),
+            ("LearningCenterLevelManager", "enrollCodingPartyPanel", GameScene.HiddenHolding("enrollCodingPartyPanel", "schoolNameField", "studentNameField")),
         }).ToArray();
 
         /// <summary>Chapter panel prefab: the upsell, expiry and collaboration messages hold their texts and start hidden.</summary>
         public static readonly (string, Func<Component, object>)[] ChapterPanelPrefabValues = {
-            ("getFullVersionMessage", HiddenHolding("getFullVersionMessage", "getFullVersionMessageText")),
-            ("subscriptionExpiredMessage", HiddenHolding("subscriptionExpiredMessage", "subscriptionExpiredMessageText")),
-            ("collaborationMessage", HiddenHolding("collaborationMessage", "collaborationMessageText")) };
-
-        /// <summary>A panel that the scene file keeps hidden, with the texts and fields (of any component on the same
-        /// object) that it holds moved inside it.</summary>
-        static Func<Component, object> HiddenHolding(string field, params string[] parts) => c =>
-        {
-            var panel = (GameObject)c.GetType().GetField(field).GetValue(c);
-            foreach (var part in parts)
-                foreach (var owner in c.GetComponents<Component>())
-                    if (owner.GetType().GetField(part)?.GetValue(owner) is Component inside) inside.transform.SetParent(panel.transform, false);
-            panel.SetActive(false);
-            return panel;
-        };
+            ("getFullVersionMessage", GameScene.HiddenHolding("getFullVersionMessage", "getFullVersionMessageText")),
+            ("subscriptionExpiredMessage", GameScene.HiddenHolding("subscriptionExpiredMessage", "subscriptionExpiredMessageText")),
+            ("collaborationMessage", GameScene.HiddenHolding("collaborationMessage", "collaborationMessageText")) };
 
         /// <summary>The MERS LevelMap scene: the retry message starts hidden.</summary>
         public static (string, string, object)[] LevelMapValues() => new[] {
@@ -58,8 +46,8 @@ namespace Start
         /// <summary>The MERS StageMap scene: each level's stage container holds its pages (one per chapter) built in
         /// the scene file, each page holding its stage buttons, hidden until SetStageValues fills them.</summary>
         public static (string, string, object)[] StageMapValues() => new (string, string, object)[] {
-            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)Caption),
-            ("stageDescriptionPanelSmall", "stageImageText", (Func<Component, object>)Caption),
+            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)GameScene.Caption),
+            ("stageDescriptionPanelSmall", "stageImageText", (Func<Component, object>)GameScene.Caption),
             ("LevelMapManager", "levelOneStageContainer", (Func<Component, object>)(c => StageContainer(c, "levelOneStageContainer"))),
             ("LevelMapManager", "levelTwoStageContainer", (Func<Component, object>)(c => StageContainer(c, "levelTwoStageContainer"))),
             CreativeSpaceScene.Hidden("LevelMapManager", "generalErrorMessage"),
@@ -95,15 +83,6 @@ namespace Start
                 }
             }
             return container;
-        }
-
-        static object Caption(Component panel)
-        {
-            var box = new GameObject("captionBox", typeof(RectTransform));
-            box.transform.SetParent(panel.transform, false);
-            var text = new GameObject("stageImageText", typeof(RectTransform));
-            text.transform.SetParent(box.transform, false);
-            return text.AddComponent<Text>();
         }
     }
 }

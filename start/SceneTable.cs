@@ -122,6 +122,7 @@ public static class SceneTable {
             ("InteractiveLessonsManager", new[] { typeof(InteractiveLessonsManager), typeof(InteractiveLessonsUIManager) }, "Untagged"),
             ("TextbookCanvasController", new[] { typeof(TextbookCanvasController), typeof(TextbookEditModeController) }, "Untagged"),
             ("TextbookDownloadManager", new[] { typeof(TextbookDownloadManager) }, "Untagged"),
+            ("TextbookTouchController", new[] { typeof(RectTransform), typeof(TextbookTouchController) }, "Untagged"),
             LoadingScreen, MainCamera, EventSystem },
         ["CreativeSpace"] = new[] {
             ("CreativeSpaceSceneManager", new[] { typeof(CreativeSpaceSceneManager), typeof(CSMapEditingSceneUIManager) }, "Untagged"),
@@ -178,6 +179,9 @@ public static class SceneTable {
             GameCamera, EventSystem },
     };
 
+    /// The settings panel opens from its button, holding its texts and buttons (declared before Values, which uses it).
+    static readonly (string, string, object) SettingsPanel = ("SettingsPanel", "settingsBasePanel", GameScene.HiddenHolding("settingsBasePanel", "*"));
+
     /// Values that the scene files set in the inspector: scene -> (object path tail, field, value)
     public static readonly Dictionary<string, (string path, string field, object value)[]> Values = new Dictionary<string, (string, string, object)[]> {
         ["ARGameMode_Single_Vuforia"] = GameScene.Values(),
@@ -187,31 +191,54 @@ public static class SceneTable {
             ("programBtn_EP", "programType", LCEnum.ProgramType.Explorer),
             ("programBtn_Full", "programType", LCEnum.ProgramType.FullVersion),
             ("programBtn_LK", "programType", LCEnum.ProgramType.LearningKit),
-            ("UDPReceive", "collaborativeClassroomSceneManager", NetScenes.None("collaborativeClassroomSceneManager")) },
+            ("UDPReceive", "collaborativeClassroomSceneManager", NetScenes.None("collaborativeClassroomSceneManager")),
+            ("VerifyAppData", "timeToExplorePanelObj", GameScene.HiddenHolding("timeToExplorePanelObj", "timeToExplore*")),
+            ("LoginManager", "loginPanel", GameScene.HiddenHolding("loginPanel", "*")),
+            ("tncPanelManager/view", "wholePanelObject", GameScene.HiddenHolding("wholePanelObject", "*")),
+            ("SelectCollaborativeClassroomPanel", "panel", GameScene.HiddenHolding("panel", "*")),
+            SettingsPanel },
         ["ARGameMode_Collaboration"] = NetScenes.CollaborationValues(),
         ["CollaborativeClassroom"] = new (string, string, object)[] { ("UDPReceive", "verifyAppData", NetScenes.None("verifyAppData")) },
-        ["LearningCenterLevel"] = LevelScene.Values(),
+        ["LearningCenterLevel"] = LevelScene.Values().Append(SettingsPanel).ToArray(),
+        ["ClassroomSelectLevel"] = new[] { CreativeSpaceScene.MissionList("latestMissionScrollManager"), CreativeSpaceScene.MissionList("popularMissionScrollManager") },
+        ["InteractiveLessons"] = new (string, string, object)[] {
+            // The touch area lies over the book view (its middle at the screen's); its drags move the book view's pages.
+            ("TextbookTouchController", "bookViewScrollRect", GameScene.Make(c => {
+                c.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+                return UnityEngine.Object.FindObjectOfType<TextbookEditModeController>(true).bookViewScrollRect; })),
+            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)GameScene.Caption),
+            // A mission's description opens when the mission is tapped.
+            ("TextbookCanvasController", "stageDescriptionPanel", GameScene.Make(c => {
+                var panel = ((TextbookEditModeController)c).stageDescriptionPanel;
+                panel.gameObject.SetActive(false);
+                return panel; })) },
+        ["InAppReport"] = new (string, string, object)[] {
+            ("IARManager", "pageObjsDrawer", (Func<Component, object>)KitScenes.ReportPages),
+            // A page slides in from the right to its place.
+            ("IARManager", "pageSlideAnchoredPoses", new[] { new Vector2(200, 0), Vector2.zero }) },
         ["LevelMap"] = LevelScene.LevelMapValues(),
         ["StageMap"] = LevelScene.StageMapValues(),
         ["LearningKit"] = new (string, string, object)[] {
             ("speedMatchObj", "isLocked", true), ("thunderGoObj", "isLocked", true),
             ("ARBGSwiper", "stageObjectContainerTransform", (Func<Component, object>)KitScenes.CarouselContainer),
-            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)KitScenes.ImageTextInHolder) },
+            ("stageDescriptionPanel", "stageImageText", (Func<Component, object>)GameScene.Caption), SettingsPanel },
         ["CreativeSpace"] = new (string, string, object)[] {
             ("MapCreationManager", "tileTemplateArray", (Func<Component, object>)CreativeSpaceScene.TileTemplates),
             ("MapCreationManager", "typeInGameTemplatePairList", (Func<Component, object>)CreativeSpaceScene.PieceTemplates),
             ("MapCreationManager", "typeAdditionalBtnPairList", (Func<Component, object>)CreativeSpaceScene.ButtonPairs),
+            ("MapCreationManager", "mapCamMovementParent", (Func<Component, object>)CreativeSpaceScene.MapCamera),
             ("CreativeSpaceSceneManager", "ADD_OBJ_TYPE_INTRO_SPRITE_REFERENCE_LIST", (Func<Component, object>)CreativeSpaceScene.IntroSprites),
             ("CreativeSpaceSceneManager", "buildYourMissionPanel", (Func<Component, object>)CreativeSpaceScene.BuildYourMissionPanel),
             ("CreatorInfoInputPanel", "nameInputField", (Func<Component, object>)CreativeSpaceScene.NameInputField),
             CreativeSpaceScene.Hidden("MapCreationManager", "placeItemIndicatorObj"),
-            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "topTextBoxObj"),
+            ("CreativeSpaceSceneManager", "topTextBoxObj", GameScene.HiddenHolding("topTextBoxObj", "topTextBox*")),
             ("CreativeSpaceSceneManager", "verifyQuestionBtnObj", (Func<Component, object>)CreativeSpaceScene.VerifyButton),
-            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "validatingSetupOverlayObj"),
+            ("CreativeSpaceSceneManager", "validatingSetupOverlayObj", GameScene.HiddenHolding("validatingSetupOverlayObj", "validatingSetup*")),
             CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "relocatingModeGridObj"),
-            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "missionCreateSuccessOverlayObj"),
-            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "invalidSetupOverlayObj"),
-            CreativeSpaceScene.Hidden("CreativeSpaceSceneManager", "additionalObjTypeIntroPanelObj") },
+            ("CreativeSpaceSceneManager", "missionCreateSuccessOverlayObj", GameScene.HiddenHolding("missionCreateSuccessOverlayObj", "createSuccess*")),
+            ("CreativeSpaceSceneManager", "invalidSetupOverlayObj", (Func<Component, object>)CreativeSpaceScene.InvalidSetupOverlay),
+            ("CreativeSpaceSceneManager", "additionalObjTypeIntroPanelObj", GameScene.HiddenHolding("additionalObjTypeIntroPanelObj", "additionalObj*")),
+            ("CreativeSpaceSceneManager", "buildYourMissionOverlayObj", GameScene.Make(c => GameScene.Holding(c, "buildYourMissionOverlayObj", "buildYourMission*"))) },
         ["ARGameMode_CreativeSpace"] = CreativeSpaceScene.PlayValues(),
         ["Classroom"] = ClassroomScenes.ClassroomValues,
         ["ARGameMode_ClassroomCollab"] = ClassroomScenes.CollabValues(),
@@ -227,7 +254,7 @@ public static class SceneTable {
             ("ARBGSwiper", "LearningKitSceneManager", true), ("stageObjectContainerTransform", "ARBGSwiper", true),
             ("arBGObj", "stageObjectContainerTransform", true), ("speedMatchObj", "stageObjectContainerTransform", true),
             ("thunderGoObj", "stageObjectContainerTransform", true),
-            ("activationBannerObj", null, false), ("dimImageObj", null, false), ("timeToLearnPanelObj", null, false) },
+            ("activationBannerObj", null, false), ("dimImageObj", null, false), ("timeToLearnPanelObj", null, false), ("stageDescriptionPanel", null, false) },
         ["ClassroomSelectLevel"] = new[] { ("QuestionDetailPanel", (string)null, false) },
         ["Classroom"] = new[] { ("CollabQuestionSelectionPanel", (string)null, false),
             ("playModeBtn_2P", "CollabQuestionSelectionPanel", true), ("playModeBtn_4P", "CollabQuestionSelectionPanel", true) },
@@ -296,7 +323,7 @@ public static class SceneTable {
         ["CRCollabMissionDescriptionPanelManager.descImgSpriteArr"] = 3, ["ClassroomCollaborationResultPanelBehaviour.playerHeadObjArr"] = 4,
         ["ClassroomCommandUIManager.collaborationCanvasObjects"] = 2, ["ClassroomCollaborationTagView.teamBaseSprites"] = 4,
         ["LearningCenterLevelManager.planets"] = 4,
-        ["LearningCenterLevelManager.orderedGetFullVersionSpriteList"] = 4,
+        ["LearningCenterLevelManager.orderedGetFullVersionSpriteList"] = 4, ["VerifyAppData.orderedExplorerProgramSpriteList"] = 4,
         ["LearningCenterLevelUIManager.backgroundAuraColorsDrawer"] = 4,
         ["SelectQuestionPanel_Single.stars"] = 3,
         ["StageDescriptionPanel.localizedLabels"] = 6,

@@ -134,13 +134,22 @@ namespace UnityEngine
         public float requestedFPS { get; set; }
         public int requestedWidth { get; set; }
         public int requestedHeight { get; set; }
-        public WebCamTexture() { width = 16; height = 16; }
+        Texture2D frame;
+        int frameNumber = -1;
+        public WebCamTexture() { }
         public WebCamTexture(string deviceName) : this() { this.deviceName = deviceName; }
         public WebCamTexture(int w, int h) : this() { requestedWidth = w; requestedHeight = h; }
         public WebCamTexture(string deviceName, int w, int h) : this(deviceName) { requestedWidth = w; requestedHeight = h; }
         public WebCamTexture(string deviceName, int w, int h, int fps) : this(deviceName, w, h) { }
-        Texture2D Frame() { var f = FrameSource?.Invoke(); if (f != null) { width = f.width; height = f.height; } return f; }
-        public void Play() { isPlaying = true; Frame(); }
+        /// <summary>The camera's picture of this engine frame: width, height and pixels all come from it.</summary>
+        Texture2D Frame()
+        {
+            if (isPlaying && frameNumber != Time.frameCount) { frame = FrameSource?.Invoke() ?? frame; frameNumber = Time.frameCount; }
+            return frame;
+        }
+        public override int width { get => Frame()?.width ?? 16; set { } }
+        public override int height { get => Frame()?.height ?? 16; set { } }
+        public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
         public Color32[] GetPixels32() => Frame()?.GetPixels32() ?? new Color32[width * height];
@@ -240,8 +249,19 @@ namespace UnityEngine
         public void RecalculateBounds() { }
     }
 
-    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; }
-    public class AnimationClip : Object { public float length { get; set; } = 1f; }
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        /// <summary>The controller's transitions that a trigger takes: trigger -> the state it plays (a clip of that name).
+        /// The host declares them with the scene content.</summary>
+        public Dictionary<string, string> TriggerStates { get; set; } = new Dictionary<string, string>();
+    }
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+    public class AnimationEvent { public string functionName { get; set; } }
 
     public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 

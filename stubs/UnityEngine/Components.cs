@@ -147,7 +147,18 @@ namespace UnityEngine
         public static int StringToHash(string name) { unchecked { int h = 17; foreach (var c in name) h = h * 31 + c; return h; } }
         public void Play(string stateName) => Play(stateName, 0, 0f);
         public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
-        public void Play(string stateName, int layer, float normalizedTime) => layers[layer < 0 ? 0 : layer] = (stateName, Time.time - normalizedTime);
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            int l = layer < 0 ? 0 : layer;
+            var entry = (stateName, Time.time - normalizedTime);
+            layers[l] = entry;
+            // The state's clip, played to its end, calls its animation events on the animator's object.
+            var clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == stateName);
+            if (clip == null || clip.events.Length == 0) return;
+            bool playing() => !destroyed && layers.TryGetValue(l, out var now) && now == entry;
+            EngineHost.WhenDone(() => !playing() || GetCurrentAnimatorStateInfo(l).normalizedTime >= 1,
+                () => { if (playing()) foreach (var e in clip.events) gameObject.SendMessage(e.functionName); });
+        }
         public void Play(int hash) { }
         public void CrossFade(string stateName, float duration) => Play(stateName);
         public void CrossFade(string stateName, float duration, int layer) => Play(stateName, layer);
@@ -165,7 +176,12 @@ namespace UnityEngine
         public int GetInteger(string name) => Parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float v) => Parameters[name] = v;
         public float GetFloat(string name) => Parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetTrigger(string name) => Parameters[name] = true;
+        public void SetTrigger(string name)
+        {
+            Parameters[name] = true;
+            // A transition of the controller takes the trigger and plays its state.
+            if (runtimeAnimatorController != null && runtimeAnimatorController.TriggerStates.TryGetValue(name, out var state)) { Parameters.Remove(name); Play(state); }
+        }
         public void ResetTrigger(string name) => Parameters.Remove(name);
         public void Rebind() { layers.Clear(); }
         public void Update(float deltaTime) { }

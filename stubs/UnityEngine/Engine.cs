@@ -348,7 +348,7 @@ namespace UnityEngine
                 if (inv.repeat > 0) inv.at += inv.repeat; else invocations.Remove(inv);
                 Messages.Call(inv.target, inv.method);
             }
-            foreach (var w in waiters.ToArray()) if (w.cond()) { waiters.Remove(w); w.act(); }
+            foreach (var w in waiters.ToArray()) if (w.cond()) { waiters.Remove(w); try { w.act(); } catch (Exception e) { Debug.LogException(e); } }
             CallAll("LateUpdate");
             inEndOfFrame = true;
             RunCoroutines("end");
@@ -474,9 +474,9 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     // Unity copies the serialized fields only: public or [SerializeField], not [NonSerialized];
-                    // an engine component's own settings (isTrigger, size, text...) are plain values kept in properties.
+                    // an engine component's own settings (isTrigger, size, text, its sprite or controller...) are kept in properties.
                     bool engineSetting = t.Assembly == typeof(Object).Assembly && f.Name.EndsWith("k__BackingField")
-                        && (f.FieldType.IsValueType || f.FieldType == typeof(string));
+                        && (f.FieldType.IsValueType || f.FieldType == typeof(string) || typeof(Object).IsAssignableFrom(f.FieldType));
                     if (!engineSetting && (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map));
                 }

@@ -78,17 +78,6 @@ namespace Game.Tests
             Object.FindObjectsOfType<LCGeneralAlertPopupViewController>().SelectMany(p => p.GetComponentsInChildren<UnityEngine.UI.Button>())
                 .Where(b => b.GetComponentInChildren<UnityEngine.UI.Text>()?.text == Singleton<LanguageManager>.Instance.GetWord(key)).ToArray();
 
-        /// <summary>One frame of the mouse at a screen point (pressed this frame, held, or released).</summary>
-        public static void Pointer(Vector3 screen, bool down = false, bool up = false)
-        {
-            Input.mousePosition = screen;
-            Input.ButtonsDown.Clear(); Input.ButtonsUp.Clear();
-            if (down) { Input.ButtonsDown.Add(0); Input.ButtonsHeld.Add(0); }
-            if (up) { Input.ButtonsUp.Add(0); Input.ButtonsHeld.Remove(0); }
-            TestHost.Wait(0.02);
-            Input.ButtonsDown.Clear(); Input.ButtonsUp.Clear();
-        }
-
         /// <summary>The detail panel's QR image read back with ZXing.</summary>
         public static string DecodeQR(CreativeSpaceQuestionDetailPanelManager panel) => Start.Commands.Scan(panel.uiManager.qrCodeRawImg.gameObject);
 

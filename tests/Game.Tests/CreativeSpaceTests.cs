@@ -38,11 +38,8 @@ namespace Game.Tests
             Button(PieceType.EndPoint).OnBtnClick();   // refused while a piece is selected
             Assert.False(mgr.GetIsEndPointAdded());
 
-            // Drag the selected start onto (8,9) with the pointer, then confirm.
-            mgr.mapCamera.transform.position = new Vector3(8, 20, 8);
-            mgr.mapCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
-            Pointer(mgr.mapCamera.WorldToScreenPoint(new Vector3(8, 0, 9)), down: true);
-            Pointer(mgr.mapCamera.WorldToScreenPoint(new Vector3(8, 0, 9)), up: true);
+            // Drag the selected start from its tile onto (8,9) with the pointer, then confirm.
+            Start.Commands.Drag(start.GetParentTile().gameObject, tiles[new Position(8, 9)].gameObject);
             Assert.Equal(PieceType.StartPoint, tiles[new Position(8, 9)].GetPlacedAdditionalType());
             reloc.OnConfirmBtnClick();
             Assert.False(mgr.GetIsAdditionalObjectSelected());
@@ -57,11 +54,10 @@ namespace Game.Tests
 
             // Nothing selected: a pointer drag pans the camera opposite to the finger; the reset button zeroes it.
             var cam = mgr.mapCamMovementParent;
-            var from = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0);
-            Pointer(from, down: true);
-            Pointer(from + new Vector3(Screen.width * 0.1f, 0, 0));
-            Pointer(from, up: true);
-            Assert.Equal(-0.4f, cam.localPosition.x, 3);
+            var from = mgr.mapCamera.WorldToScreenPoint(tiles[new Position(6, 8)].transform.position);
+            var to = mgr.mapCamera.WorldToScreenPoint(tiles[new Position(10, 8)].transform.position);
+            Start.Commands.Drag(tiles[new Position(6, 8)].gameObject, tiles[new Position(10, 8)].gameObject);
+            Assert.Equal(-4 * (to.x - from.x) / Screen.width, cam.localPosition.x, 3);
             mgr.OnResetCamPosBtnClick();
             Assert.Equal(Vector3.zero, cam.localPosition);
 

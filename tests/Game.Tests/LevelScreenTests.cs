@@ -182,7 +182,7 @@ namespace Game.Tests
             TestHost.Fresh();
             TestHost.Boot("Learning Center Local", "VerifyAppData");
             AccountSteps.MainPanel();
-            new Start.Commands(System.IO.TextWriter.Null, false).Call("VerifyAppData.OnProgramBtnClick CodingParty");
+            Call(Object.FindObjectOfType<VerifyAppData>(), "OnProgramBtnClick", LCEnum.ProgramType.CodingParty);
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "LearningCenterLevel"));
             var m = Object.FindObjectOfType<LearningCenterLevelManager>();
             Assert.True(TestHost.RunUntil(() => m.currentLevelInfo.stageId != 0));

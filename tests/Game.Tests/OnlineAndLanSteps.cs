@@ -36,6 +36,7 @@ namespace Game.Tests
         /// Logs in on the login panel of VerifyAppData, and waits for the socket's login on the server.
         public static void LogIn(JSONNode user)
         {
+            UnityEngine.Object.FindObjectOfType<LCLoginManager>().OnOpenLoginPanelBtnClick();
             Commands.Type(Commands.Find("usernameField"), user["username"].Value);
             Commands.Type(Commands.Find("passwordField"), "pw12345");
             UnityEngine.Object.FindObjectOfType<LCLoginManager>().OnLoginBtnClick();
