@@ -132,6 +132,9 @@ public class ClassroomCodingGameManager : CodingGameManagerBase
         else
         {
             isGameFinished = true;
+            // The won run ends here: its trial is saved at game end, so a later pause must not stop
+            // it and save it again.
+            isRunningInControlPlayersCommands = false;
             Singleton<AudioManager>.instance.PlayWinningAnimation();
             foreach (PlayerCtrlBase playerCtrl in currentAllPlayerCtrlList)
             {

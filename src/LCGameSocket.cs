@@ -114,7 +114,8 @@ public class LCGameSocket : Singleton<LCGameSocket>
             }
 
             // Looked up on every non-classroom scene load, so it is null in scenes without a
-            // TeacherInvitation; listeners that touch it assume one is present.
+            // TeacherInvitation, the game scenes among them; listeners that touch it assume one is
+            // present, and those that also run in a game scene leave it alone there.
             teacherInvitation = FindObjectOfType<TeacherInvitation>();
         }
     }
@@ -662,7 +663,12 @@ public class LCGameSocket : Singleton<LCGameSocket>
             //check the count
             print("saved user list count:::" + savedUserJsonList.Count);
 
-            teacherInvitation.SetUsersInRoom();
+            // The waiting room's slots are on the menus; a game scene rejoining the room after a
+            // reconnect only keeps the saved list.
+            if (!GameManager.CheckIsCurrentSceneGameScene())
+            {
+                teacherInvitation.SetUsersInRoom();
+            }
         }
     }
 

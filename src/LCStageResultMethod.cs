@@ -483,6 +483,10 @@ public partial class LCStageResult : MonoBehaviour {
                 AccountManager.instance.SendClassroomResultToServer(entireTrialJSON, onSuccess, errorCallback);
             }
         }
+        else {
+            // MERS: the plain send, whose network errors get the retry popup above.
+            AccountManager.instance.SendResultToServer(entireTrialJSON, onSuccess, errorCallback);
+        }
     }
 
     public void SendCreativeSpaceEntireTrialsToServer(string uniqueId, string playerName, bool isDelayLoadingCanvas, Action onFinished = null) {

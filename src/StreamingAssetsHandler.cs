@@ -7,9 +7,9 @@ using static Dallatix.Database.DBEnum;
 
 /// <summary>
 /// Added at runtime by the first scene to prepare what ships in StreamingAssets before anything
-/// reads it: the local databases, the bundled level details (not in MERS mode) and the
-/// Vuforia data sets. Each step runs after the previous one has succeeded, and onFinished
-/// reports whether all of them did.
+/// reads it: the local databases, the bundled level details and the Vuforia data sets. Each
+/// step runs after the previous one has succeeded, and onFinished reports whether all of them
+/// did.
 /// </summary>
 public class StreamingAssetsHandler : MonoBehaviour
 {
@@ -38,8 +38,9 @@ public class StreamingAssetsHandler : MonoBehaviour
         }
 
         // The bundled level details are copied once; later updates are downloaded into the same
-        // folder and must not be overwritten. The older MERS flow reads its levels from the server.
-        if (isSuccess && GameConfig.GameMode != GameConfigEnum.GameMode.MERS && LCLevelManager.CheckIsNeedToCopyStreamingAssets())
+        // folder and must not be overwritten. MERS lists its levels from the server, but its result
+        // still takes the question's details (qiqg_id) from here.
+        if (isSuccess && LCLevelManager.CheckIsNeedToCopyStreamingAssets())
         {
             yield return StartCoroutine(WaitForStep(LCLevelManager.CopyFilesFromStreamingAssets, result => isSuccess = result));
             if (!isSuccess)

@@ -33,14 +33,20 @@ const ERR = {
 };
 
 // ---------------------------------------------------------------- data folder
-const levelData = readJSON('levelstage_full_version.json', LEVELS);
+// Each program's own levels (LCLevelManager's levelstage_<program>.json), by the product that the game's level and
+// progress calls send (GameConfig.GetRuntimeGameModeStringForAPI); any other product (mers, none) has the Full Version's.
+const programLevels = Object.fromEntries(Object.entries({ lc: 'full_version', 'lc-explorer-program': 'explorer',
+    'lc-hour-of-code': 'hour_of_code', 'lc-learning-kit': 'learning_kit', 'coding-party-2019': 'coding_party_2019' })
+    .map(([product, program]) => [product, readJSON(`levelstage_${program}.json`, LEVELS).levels]));
+const levelsOf = (ctx) => programLevels[ctx.body.product] || programLevels.lc;
 const contentData = readJSON('content.json');
 const lessonData = readJSON('lessons.json');
 const questionMaps = {};
 for (const f of fs.readdirSync(LEVELS)) {
     if (f.startsWith('question_')) questionMaps[path.basename(f, '.json').slice(9)] = readJSON(f, LEVELS);
 }
-const allQuestions = () => levelData.levels.flatMap(l => l.stages.flatMap(s => s.questions.map(q => ({ level: l, stage: s, q }))));
+Object.assign(questionMaps, readJSON('collaboration.json')); // the shared-screen classroom game's maps, by uuid
+const allQuestions = () => programLevels.lc.flatMap(l => l.stages.flatMap(s => s.questions.map(q => ({ level: l, stage: s, q }))));
 
 // ---------------------------------------------------------------- content packs (zip, built from data)
 const CRC_TABLE = Array.from({ length: 256 }, (_, n) => {
@@ -154,8 +160,8 @@ function questionStatus(userId, qid) {
     return { completed: done.length > 0, stars: done.reduce((m, r) => Math.max(m, maxStars(r.body)), 0), played: rs.length > 0 };
 }
 // The shape LCLevelManager.UpdateStatus reads: levels[].stages[]{id,unlocked,collectedStars,questions[]}.
-function levelsStatus(userId) {
-    return levelData.levels.map(l => {
+function levelsStatus(userId, levels) {
+    return levels.map(l => {
         let prevDone = true;
         return {
             id: l.id,
@@ -313,9 +319,11 @@ const routes = {
         store.activationAttempts.push({ token: ctx.body.token || '', activationCode: ctx.body.activationCode, at: now() });
         return fail(ERR.CODE_INVALID, 'Invalid activation code');
     },
-    // InAppReportJson: result is the list of level tabs; one knowledge point per chapter (its learning
-    // objective), scored by the stars collected in it. Grades are letters by score.
-    'POST user/report': (ctx) => needAuth(ctx, ({ acc }) => ok(levelData.levels.map(l => {
+    // InAppReportJson: result is the list of level tabs, the Full Version's and the learning kit's (IARManager
+    // hides the kit's in this build), locked where the account's programList lacks that program; one knowledge
+    // point per chapter (its learning objective), scored by the stars collected in it. Grades are letters by score.
+    'POST user/report': (ctx) => needAuth(ctx, ({ acc }) => ok([['lc', 'learning-centre'], ['lc-learning-kit', 'learning-kit']]
+        .flatMap(([product, program]) => programLevels[product].map(l => {
         const grade = (score) => score >= 90 ? 'A' : score >= 75 ? 'B' : score >= 60 ? 'C' : score >= 40 ? 'D' : 'E';
         const pct = (n, of) => (of ? Math.round(100 * n / of) : 0);
         const qs = l.stages.flatMap(s => s.questions.map(q => questionStatus(acc.id, q.id)));
@@ -334,7 +342,7 @@ const routes = {
         const weakest = kps.reduce((w, k) => (k.score < w.score ? k : w), kps[0]);
         const score = pct(starCollected, starTotal);
         return {
-            levelName: l.levelName.en_US, levelId: l.id, locked: false, played: qs.some(s => s.played),
+            levelName: l.levelName.en_US, levelId: l.id, locked: !acc.programList.some(p => p.type === program), played: qs.some(s => s.played),
             report: { grade: grade(score), score, timeSpent, missionTotal: qs.length, missionPlayed: qs.filter(s => s.played).length,
                 starTotal, starCollected, recommendation: 'Replay the missions with fewer stars to collect them all.',
                 kpTotal: kps.length, kpGained: kps.filter(k => k.score === 100).length, kps,
@@ -345,7 +353,7 @@ const routes = {
                 tryToImprove: { name: weakest ? weakest.kpName : '', description: 'Play this chapter again to collect more stars.' },
                 lastUpdateAt: rs.reduce((m, r) => Math.max(m, r.receivedAt), 0) },
         };
-    }))),
+    })))),
     'POST user/question': (ctx) => needAuth(ctx, ({ acc }) => {
         store.arbgQuestions.push({ userId: acc.id, questions: ctx.body.questions || [], at: now() });
         return ok({});
@@ -377,24 +385,24 @@ const routes = {
     // progress and levels
     'POST global/userProgress': (ctx) => needAuth(ctx, ({ acc, token }) => {
         storeResultList(acc.id, ctx.body.resultList, 'progress');
-        return ok(Object.assign(userInfo(acc, token), { product: ctx.body.product || '', levels: levelsStatus(acc.id) }));
+        return ok(Object.assign(userInfo(acc, token), { product: ctx.body.product || '', levels: levelsStatus(acc.id, levelsOf(ctx)) }));
     }),
     'POST global/main': (ctx) => needAuth(ctx, ({ acc, token }) =>
-        ok(Object.assign(userInfo(acc, token), { levels: levelsStatus(acc.id) }))),
+        ok(Object.assign(userInfo(acc, token), { levels: levelsStatus(acc.id, levelsOf(ctx)) }))),
     'POST question/detail': (ctx) => needAuth(ctx, () => {
         const map = questionMaps[String(ctx.body.questionId)];
         return map ? ok(map) : fail(ERR.NOT_FOUND, 'Question not found');
     }),
-    'POST question/level/list': (ctx) => needAuth(ctx, ({ acc }) => ok(levelsStatus(acc.id).map((ls, i) => {
-        const l = levelData.levels[i];
+    'POST question/level/list': (ctx) => needAuth(ctx, ({ acc }) => ok(levelsStatus(acc.id, levelsOf(ctx)).map((ls, i) => {
+        const l = levelsOf(ctx)[i];
         return { id: l.id, levelName: String(l.order), levelNickname: l.levelName.en_US,
             collectedStars: String(ls.stages.reduce((n, s) => n + s.collectedStars, 0)),
             totalStars: String(l.stages.reduce((n, s) => n + s.totalStars, 0)), imagePath: '' };
     }))),
     'POST question/stage/list': (ctx) => needAuth(ctx, ({ acc }) => {
-        const i = levelData.levels.findIndex(l => String(l.id) === String(ctx.body.levelId));
+        const levels = levelsOf(ctx), i = levels.findIndex(l => String(l.id) === String(ctx.body.levelId));
         if (i < 0) return fail(ERR.NOT_FOUND, 'Level not found');
-        const l = levelData.levels[i], ls = levelsStatus(acc.id)[i];
+        const l = levels[i], ls = levelsStatus(acc.id, levels)[i];
         return ok(l.stages.map((s, j) => ({
             stageId: s.id, stageName: s.name, learningObjective: s.learningObjective.en_US, unlocked: ls.stages[j].unlocked,
             stages: s.questions.map((q, k) => {
@@ -407,7 +415,7 @@ const routes = {
             }),
         })));
     }),
-    'GET level/all': () => ok(levelData.levels),
+    'GET level/all': () => ok(programLevels.lc),
     'POST privateUse/getAllQuestions': (ctx) => needAuth(ctx, () => ok(allQuestions()
         .filter(x => (!ctx.body.levelId || String(x.level.id) === String(ctx.body.levelId)) &&
             (!ctx.body.stageId || String(x.stage.id) === String(ctx.body.stageId)))
@@ -437,10 +445,13 @@ const routes = {
         return map ? ok({ materialQuestionDetail: Object.assign({ uuid: String(ctx.body.uuid) }, map) })
             : fail(ERR.NOT_FOUND, 'Question not found');
     },
+    // The selection panel sends players 2 or 4 and difficulty easy, intermediate, hard or random (any; the game
+    // then reads the map's own difficulty).
     'POST classroom/collaboration/questionDetail': (ctx) => {
-        const players = Number(ctx.body.players) || 1;
-        const hit = Object.entries(questionMaps).find(([, m]) => (m.players || []).length === players &&
-            (!ctx.body.difficulty || !m.difficulty || String(m.difficulty).toLowerCase() === String(ctx.body.difficulty).toLowerCase()));
+        const players = Number(ctx.body.players) || 1, difficulty = String(ctx.body.difficulty || 'random').toLowerCase();
+        const hits = Object.entries(questionMaps).filter(([, m]) => (m.players || []).length === players &&
+            (difficulty === 'random' || !m.difficulty || String(m.difficulty).toLowerCase() === difficulty));
+        const hit = hits[Math.floor(Math.random() * hits.length)];
         if (!hit) return fail(ERR.NOT_FOUND, `No question for ${players} players`);
         return ok({ collaobrationQuestionDetail: Object.assign({ questionUuid: hit[0] }, hit[1]) });
     },
@@ -505,7 +516,9 @@ const routes = {
         store.missionAnswers.push(rec);
         if (b.status === 'complete') {
             m.compltedCount++;
-            const times = (Array.isArray(b.trialsList) ? b.trialsList : []).map(t => Number(t.timeSpend)).filter(t => t > 0);
+            // Only won plays: CSGameResult.GetResultStarCount gives an unfinished trial 0 stars, a finished one 1 to 3.
+            const times = (Array.isArray(b.trialsList) ? b.trialsList : []).filter(t => Number(t.starCollected) > 0)
+                .map(t => Number(t.timeSpend)).filter(t => t > 0);
             const best = times.length ? Math.min(...times) : 0;
             if (best && (!m.bestPlayer.timeSpend || best < m.bestPlayer.timeSpend)) m.bestPlayer = { name: b.name || '', timeSpend: best };
         }
@@ -607,7 +620,7 @@ const server = http.createServer((req, res) => {
             handler = routes[`${req.method} ${rel}`];
             const lv = /^level\/(\d+)$/.exec(rel); // GameDataConstant.GetLevelURL + level
             if (!handler && req.method === 'GET' && lv) {
-                const l = levelData.levels.find(x => String(x.id) === lv[1]);
+                const l = Object.values(programLevels).flat().find(x => String(x.id) === lv[1]);
                 handler = () => (l ? ok(l) : fail(ERR.NOT_FOUND, 'Level not found'));
             }
         }

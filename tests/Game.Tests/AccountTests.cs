@@ -299,7 +299,7 @@ namespace Game.Tests
             settings.ChangeLanguage(LanguageManager.LangType.SimplifiedChinese);
             Assert.Equal(LanguageManager.LangType.SimplifiedChinese, Singleton<LanguageManager>.Instance.Lang);
             Assert.Equal((int)LanguageManager.LangType.SimplifiedChinese, PlayerPrefs.GetInt("SETTING_LANG"));
-            Assert.Equal("Settings", view.mainPanelTitleText.text);
+            Assert.Equal("设置", view.mainPanelTitleText.text);
             settings.ChangeLanguage(LanguageManager.LangType.English);
 
             settings.OnAboutUsBtnClick();

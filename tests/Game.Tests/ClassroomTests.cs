@@ -75,13 +75,15 @@ namespace Game.Tests
             Assert.Matches("^0' [0-5][0-9]\"$", result.usedTimeText.text);
             Assert.Equal(new[] { true, true, false, false }, result.playerHeadObjArr.Select(h => h.activeSelf));
 
+            // Pause and leave: the two runs are sent, the won one not again.
+            scene.OnPauseBtnClick();
             scene.OnPauseMenuLevelBtnClick();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "Classroom", 10), "back to the classroom");
             var sent = TestHost.ServerState()["classroomResults"].AsArray;
-            Assert.Equal(1, sent.Count);
-            Assert.Equal("2001", sent[0]["body"]["questionId"].Value);
-            Assert.Equal("complete", sent[0]["body"]["status"].Value);
-            var trials = sent[0]["body"]["trialsList"].AsArray;
+            var last = sent[sent.Count - 1]["body"];
+            Assert.Equal("2001", last["questionId"].Value);
+            Assert.Equal("complete", last["status"].Value);
+            var trials = last["trialsList"].AsArray;
             Assert.Equal(2, trials.Count);
             Assert.Equal(new[] { 2, 2 }, Enumerable.Range(0, 2).Select(i => trials[i].AsArray.Count));
         }

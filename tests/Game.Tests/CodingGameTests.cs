@@ -205,6 +205,33 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void InMersAWonGameSendsItsResultShowsTheResultPanelAndNextSendsTheDifficulty()
+        {
+            LevelScreenSteps.EnterMersLevelMap();
+            Object.FindObjectsOfType<LevelObject>()[0].SelectLevel();
+            Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "StageMap" && LevelScreenSteps.StageButton(1001) != null));
+            EngineHost.Frame(); // the stage buttons find the stage map manager before a tap
+            LevelScreenSteps.StageButton(1001).SetStageLevel();
+            Object.FindObjectOfType<LevelMapManager>().GoToGame();
+            var game = WaitReady();
+            var result = Object.FindObjectOfType<LCStageResult>();
+            Program(game.GetCurrentInUseCommandManager(), A.Forward, A.Collect, A.Forward);
+            game.OnRunCommandBtnClick();
+            Assert.True(TestHost.RunUntil(() => result.resultPanel.resultPanel.activeSelf, 20), "result panel");
+            Assert.Equal(3, result.resultPanel.stars.Count(s => s.activeSelf));
+            var am = Singleton<AccountManager>.Instance;
+            var sent = TestHost.ServerState()["results"].AsArray.Single(r => r["userId"].AsInt == am.UserId);
+            Assert.Equal("1001", sent["body"]["questionId"].Value);
+            Assert.Equal("complete", sent["body"]["status"].Value);
+
+            result.resultPanel.SetDifficulty(3);
+            result.resultPanel.OnClickNextButton();
+            Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "StageMap", 15), "stage map");
+            Assert.Equal(1002, am.ChosenStageId);
+            Assert.Equal("hard", TestHost.ServerState()["results"].AsArray.Single(r => r["resultId"].AsInt == sent["resultId"].AsInt)["difficulty"].Value);
+        }
+
+        [Fact]
         public void WithTheServerStoppedTheResultIsQueuedOnTheDevice()
         {
             var game = ToGame(1001);

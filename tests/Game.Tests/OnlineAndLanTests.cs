@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -78,11 +79,16 @@ namespace Game.Tests
             mate.Emit("user_reconnect_to_game", group);
             Assert.True(TestHost.RunUntil(() => row.onlineStatusImage.color == GameDataConstant.onlineGreenColor), "teammate back");
 
-            // Our own connection drops: the reconnecting panel shows until the socket is back in the room.
+            // Our own connection drops: the reconnecting panel shows until the socket is back in the room, whose user list
+            // the game scene takes in without an exception.
             var multiplayer = UnityEngine.Object.FindObjectOfType<LCMultiplayerManager>();
+            var log = new List<string>();
+            var sink = Debug.Sink;
+            Debug.Sink = s => { sink(s); lock (log) log.Add(s); };
             Post("/test/socket/drop", "{\"userId\":" + amy["userId"] + "}");
             Assert.True(TestHost.RunUntil(() => multiplayer.reconnectingPanel.activeSelf), "reconnecting");
-            Assert.True(TestHost.RunUntil(() => !multiplayer.reconnectingPanel.activeSelf, 20), "reconnected");
+            Assert.True(TestHost.RunUntil(() => { lock (log) return !multiplayer.reconnectingPanel.activeSelf && log.Contains("sync all users in the list"); }, 20), "reconnected");
+            lock (log) Assert.DoesNotContain(log, l => l.StartsWith("Exception: "));
             Assert.True(UntilServer(s => s["groups"][group]["members"].Count == 3 && s["online"].AsArray.Count(o => o["userId"].AsInt == amy["userId"].AsInt) == 1));
 
             // Try again: both programs reach the goal, and the mission is complete.
