@@ -51,8 +51,5 @@ public partial class LCInGameTutorial : MonoBehaviour {
         return MicroBehaviourEnum.Tutorial.None;
     }
 
-    /// <summary>
-    /// Every tutorial step counter starts at 1, the first step.
-    /// </summary>
     private bool specificLoopLock = true;
 }

@@ -158,13 +158,6 @@ public class TNCPanelView : MonoBehaviour
 				}
 			case ViewType.UIText:
 				{
-					// The text view shows the terms file's words without its HTML tags.
-					string tncFilePath = new System.Uri(tncHTMLPath).LocalPath;
-					if (System.IO.File.Exists(tncFilePath))
-					{
-						string html = System.IO.File.ReadAllText(tncFilePath);
-						uiTextViewRectTransform.GetComponentInChildren<Text>().text = System.Text.RegularExpressions.Regex.Replace(html, "<[^>]*>", "").Trim();
-					}
 					CommonPageLoadedAction();
 					break;
 				}

@@ -1,5 +1,5 @@
 // The host's part of the Unity player: builds scenes and prefabs from the tables in SceneTable.cs, filling
-// their serialized fields as the scene files would have (see ../shared/DESIGN.md, "Serialized references").
+// their serialized fields as the scene files would have.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -195,6 +195,11 @@ public static class SceneTable {
             ("VerifyAppData", "timeToExplorePanelObj", GameScene.HiddenHolding("timeToExplorePanelObj", "timeToExplore*")),
             ("LoginManager", "loginPanel", GameScene.HiddenHolding("loginPanel", "*")),
             ("tncPanelManager/view", "wholePanelObject", GameScene.HiddenHolding("wholePanelObject", "*")),
+            // The terms panel's text view holds the terms text.
+            ("tncPanelManager/view", "uiTextViewRectTransform", GameScene.Make(c => {
+                var view = ((TNCPanelView)c).uiTextViewRectTransform;
+                view.gameObject.AddComponent<UnityEngine.UI.Text>().text = "Terms of use and privacy policy\nStand-in terms for local runs and tests. Nothing is collected beyond this machine.";
+                return view; })),
             ("SelectCollaborativeClassroomPanel", "panel", GameScene.HiddenHolding("panel", "*")),
             SettingsPanel },
         ["ARGameMode_Collaboration"] = NetScenes.CollaborationValues(),

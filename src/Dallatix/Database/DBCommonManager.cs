@@ -336,13 +336,6 @@ namespace Dallatix.Database
         /// </summary>
         private static void PrepareDB(DBType dbType, Action onFinished)
         {
-            // No database file ships in StreamingAssets: a missing one starts empty at version 0,
-            // so the upgrade scripts under LocalDBUpdateSql create its tables.
-            if (!IsDBExistInLocal(dbType))
-            {
-                File.WriteAllBytes(GetDBPersistentPath(dbType), new byte[0]);
-            }
-
             // Existence is checked before copying, because after the copy the file exists and
             // would wrongly take the upgrade path.
             bool isDBAlreadyExist = IsDBExistInLocal(dbType);
