@@ -86,7 +86,8 @@ namespace Game.Tests
             var sink = Debug.Sink;
             Debug.Sink = s => { sink(s); lock (log) log.Add(s); };
             Post("/test/socket/drop", "{\"userId\":" + amy["userId"] + "}");
-            Assert.True(TestHost.RunUntil(() => multiplayer.reconnectingPanel.activeSelf), "reconnecting");
+            // (a quick reconnect may arrive in the same frame as the drop, so the panel may already be gone)
+            Assert.True(TestHost.RunUntil(() => { lock (log) return multiplayer.reconnectingPanel.activeSelf || log.Contains("reconnect"); }), "reconnecting");
             Assert.True(TestHost.RunUntil(() => { lock (log) return !multiplayer.reconnectingPanel.activeSelf && log.Contains("sync all users in the list"); }, 20), "reconnected");
             lock (log) Assert.DoesNotContain(log, l => l.StartsWith("Exception: "));
             Assert.True(UntilServer(s => s["groups"][group]["members"].Count == 3 && s["online"].AsArray.Count(o => o["userId"].AsInt == amy["userId"].AsInt) == 1));
