@@ -25,7 +25,7 @@ namespace Start
             // The QR login panel's button to the Edmodo group dialogue.
             ("loginPanelCtrl", "joinEdmodoGroupBtnText", GameScene.Make(c => {
                 var panel = (ClassroomLoginPanelController)c;
-                GameScene.WiredButton(panel.gameObject, "joinEdmodoGroupBtn", panel.joinEdmodoGroupBtnText, panel.OnJoinEdmodoGroupBtnClick);
+                GameScene.WiredButton(panel.gameObject, "joinEdmodoGroupBtn", panel.OnJoinEdmodoGroupBtnClick, panel.joinEdmodoGroupBtnText);
                 return panel.joinEdmodoGroupBtnText; })),
         };
 

@@ -119,7 +119,7 @@ namespace Start
         {
             var ui = (CSMapEditingSceneUIManager)c;
             var overlay = (GameObject)GameScene.HiddenHolding("invalidSetupOverlayObj", "invalidSetup*")(c);
-            GameScene.WiredButton(overlay, "invalidSetupConfirmBtn", ui.invalidSetupConfirmBtnText, () => ui.SetInvalidSetupOverlayActive(false));
+            GameScene.WiredButton(overlay, "invalidSetupConfirmBtn", () => ui.SetInvalidSetupOverlayActive(false), ui.invalidSetupConfirmBtnText);
             return overlay;
         }
 

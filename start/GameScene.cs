@@ -169,12 +169,13 @@ namespace Start
             return panel;
         }
 
-        /// <summary>A button of the scene file under the parent, holding its label, its click wired to the handler.</summary>
-        internal static Button WiredButton(GameObject parent, string name, Text label, UnityEngine.Events.UnityAction onClick)
+        /// <summary>A button of the scene file under the parent, holding its label (if the code reaches one), its click wired
+        /// to the handler.</summary>
+        internal static Button WiredButton(GameObject parent, string name, UnityEngine.Events.UnityAction onClick, Text label = null)
         {
             var go = new GameObject(name, typeof(RectTransform));
             go.transform.SetParent(parent.transform, false);
-            label.transform.SetParent(go.transform, false);
+            label?.transform.SetParent(go.transform, false);
             var button = go.AddComponent<Button>();
             button.onClick.AddListener(onClick);
             return button;

@@ -15,12 +15,27 @@ namespace Start
             ("stageDescriptionPanelSmall", "stageImageText", (Func<Component, object>)GameScene.Caption),
             ("LearningCenterLevelManager", "cannotGetHOCCertPanel", GameScene.HiddenHolding("cannotGetHOCCertPanel", "cannotGetHoCCertPanelTitleText", "cannotGetHoCCertPanelContentText")),
             ("LearningCenterLevelManager", "canGetHOCCertPanel", GameScene.HiddenHolding("canGetHOCCertPanel", "canGetHoCCertPanelTitleText", "canGetHoCCertPanelContentText", "canGetHoCCertPanelBtnText")),
-            ("LearningCenterLevelManager", "cannotGetCPCertPanel", GameScene.HiddenHolding("cannotGetCPCertPanel")),
-            ("LearningCenterLevelManager", "canGetCPCertPanel", GameScene.HiddenHolding("canGetCPCertPanel")),
+            // The Coding Party certificate panels, each with the button that closes it.
+            ("LearningCenterLevelManager", "cannotGetCPCertPanel", GameScene.Make(c => {
+                var panel = (GameObject)GameScene.HiddenHolding("cannotGetCPCertPanel")(c);
+                GameScene.WiredButton(panel, "crossBtn", ((LearningCenterLevelManager)c).OnCPCannotGetCertPanelCrossBtnClick);
+                return panel; })),
+            ("LearningCenterLevelManager", "canGetCPCertPanel", GameScene.Make(c => {
+                var panel = (GameObject)GameScene.HiddenHolding("canGetCPCertPanel")(c);
+                GameScene.WiredButton(panel, "confirmBtn", ((LearningCenterLevelManager)c).OnCPCanGetCertPanelConfirmBtnClick);
+                return panel; })),
             ("LearningCenterLevelManager", "collaborationPanel", GameScene.HiddenHolding("collaborationPanel", "startCollaborationTitleText", "startCollaborationDescriptionText")),
             ("LearningCenterLevelManager", "explorerProgramWelcomeMessageObject", GameScene.HiddenHolding("explorerProgramWelcomeMessageObject", "explorerProgramWelcomeTitleText",
                 "explorerProgramWelcomeMessageText", "explorerProgramWelcomeStartBtnText", "explorerProgramWelcomeLearnMoreBtnText", "explorerProgramWelcomeClassMindURLText")),
-            ("LearningCenterLevelManager", "enrollCodingPartyPanel", GameScene.HiddenHolding("enrollCodingPartyPanel", "schoolNameField", "studentNameField")),
+            // The enrolment panel's fields check their info as they change, and its button enrols.
+            ("LearningCenterLevelManager", "enrollCodingPartyBtn", GameScene.Make(c => {
+                var ui = (LearningCenterLevelUIManager)c;
+                var level = c.GetComponent<LearningCenterLevelManager>();
+                ui.schoolNameField.onValueChanged.AddListener(level.OnEnrollInfoFieldValueChanged);
+                ui.studentNameField.onValueChanged.AddListener(level.OnEnrollInfoFieldValueChanged);
+                ui.enrollCodingPartyBtn.onClick.AddListener(level.OnEnrollCodingPartyBtnClick);
+                return ui.enrollCodingPartyBtn; })),
+            ("LearningCenterLevelManager", "enrollCodingPartyPanel", GameScene.HiddenHolding("enrollCodingPartyPanel", "schoolNameField", "studentNameField", "enrollCodingPartyBtn")),
         }).ToArray();
 
         /// <summary>Chapter panel prefab: the upsell, expiry and collaboration messages hold their texts and start hidden.</summary>

@@ -191,6 +191,11 @@ public static class SceneTable {
             ("programBtn_EP", "programType", LCEnum.ProgramType.Explorer),
             ("programBtn_Full", "programType", LCEnum.ProgramType.FullVersion),
             ("programBtn_LK", "programType", LCEnum.ProgramType.LearningKit),
+            // The Coding Party entry, shown while the campaign runs, is that program's button.
+            ("VerifyAppData", "codingPartyEntry", GameScene.Make(c => {
+                var entry = ((VerifyAppDataUIManager)c).codingPartyEntry;
+                entry.AddComponent<ProgramButtonController>().programType = LCEnum.ProgramType.CodingParty;
+                return entry; })),
             ("UDPReceive", "collaborativeClassroomSceneManager", NetScenes.None("collaborativeClassroomSceneManager")),
             ("VerifyAppData", "timeToExplorePanelObj", GameScene.HiddenHolding("timeToExplorePanelObj", "timeToExplore*")),
             ("LoginManager", "loginPanel", GameScene.HiddenHolding("loginPanel", "*")),

@@ -182,7 +182,10 @@ namespace Game.Tests
             TestHost.Fresh();
             TestHost.Boot("Learning Center Local", "VerifyAppData");
             AccountSteps.MainPanel();
-            Call(Object.FindObjectOfType<VerifyAppData>(), "OnProgramBtnClick", LCEnum.ProgramType.CodingParty);
+            // The server lists the campaign as active: its entry shows, and it opens the program.
+            var entry = Object.FindObjectOfType<VerifyAppDataUIManager>().codingPartyEntry;
+            Assert.True(entry.activeInHierarchy);
+            entry.GetComponent<ProgramButtonController>().OnBtnClick();
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "LearningCenterLevel"));
             var m = Object.FindObjectOfType<LearningCenterLevelManager>();
             Assert.True(TestHost.RunUntil(() => m.currentLevelInfo.stageId != 0));
