@@ -73,11 +73,12 @@ namespace Start
                     var panel = GameScene.Hidden(((ClassroomCommandUIManager)c).commandUIObj);
                     panel.transform.position = new Vector3(i * Screen.width / 4f - Screen.width / 32f, Screen.height / 2f, 0);
                     return panel; })),
-                // The player's palette lies at the bottom of the player's column, so a block dragged to the player's panel
-                // crosses no other player's drop area.
+                // The player's palette lies at the top of the player's column, above the program: a dragged block hangs
+                // left of and just above the finger, and a placed block reaches right into the next column below its
+                // panel's top, so a block dragged down to the panel meets no other player's blocks or drop area.
                 ("CommandManager_" + i, "answerBlockContainer", GameScene.Make(c => {
                     var palette = ((ClassroomCommandUIManager)c).answerBlockContainer;
-                    palette.transform.position = new Vector3((i - 0.5f) * Screen.width / 4f, Screen.height / 8f, 0);
+                    palette.transform.position = new Vector3((i - 0.5f) * Screen.width / 4f, Screen.height * 7 / 8f, 0);
                     return palette; })),
                 // The panels' drop areas (layer 8, as in the single game): a player's main panel base sits in the middle of
                 // that player's column, where the player's dropped blocks lie and no other player's; the top and function

@@ -198,6 +198,7 @@ public static class SceneTable {
                 return entry; })),
             ("UDPReceive", "collaborativeClassroomSceneManager", NetScenes.None("collaborativeClassroomSceneManager")),
             ("VerifyAppData", "timeToExplorePanelObj", GameScene.HiddenHolding("timeToExplorePanelObj", "timeToExplore*")),
+            ("LoginManager", "loginFailedMessageObject", GameScene.Make(c => GameScene.Holding(c, "loginFailedMessageObject", "loginFailedText"))),
             ("LoginManager", "loginPanel", GameScene.HiddenHolding("loginPanel", "*")),
             ("tncPanelManager/view", "wholePanelObject", GameScene.HiddenHolding("wholePanelObject", "*")),
             // The terms panel's text view holds the terms text.
