@@ -309,7 +309,12 @@ public static class SceneTable {
 
     /// Values that prefabs set in the inspector on their root's components: prefab name -> (field, value made from the component).
     public static readonly Dictionary<string, (string field, Func<Component, object> value)[]> PrefabValues = new Dictionary<string, (string, Func<Component, object>)[]> {
-        ["ParentalGateCanvas"] = new (string, Func<Component, object>)[] { ("wholeParentalGateObject", c => c.gameObject) },
+        ["ParentalGateCanvas"] = new (string, Func<Component, object>)[] { ("wholeParentalGateObject", c => c.gameObject),
+            // Each answer button's click goes to the controller with that button.
+            ("ansBtnContainer", c => {
+                foreach (var answer in ((ParentalGateView)c).ansBtnContainer.GetComponentsInChildren<ParentalGateAnsBtn>(true))
+                    answer.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(c.GetComponent<ParentalGateController>(), nameof(ParentalGateController.AnswerBtnClicked), answer);
+                return ((ParentalGateView)c).ansBtnContainer; }) },
         ["chapterPanelPrefab"] = LevelScene.ChapterPanelPrefabValues,
     };
 

@@ -1,7 +1,9 @@
 // Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent / UnityEvent<T0>
-// (runtime listeners: AddListener, RemoveListener, RemoveAllListeners, Invoke).
+// (runtime listeners: AddListener, RemoveListener, RemoveAllListeners, Invoke; and the persistent listeners that a
+// scene or prefab file holds).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -15,6 +17,32 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] List<Delegate> calls;
+        [SerializeField] List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        /// <summary>A listener that the scene or prefab file holds: a public method of an object, with an object argument
+        /// or none. It is copied with the event, its target and argument pointing into the copy.</summary>
+        [Serializable]
+        class PersistentCall
+        {
+            [SerializeField] internal Object target;
+            [SerializeField] internal string methodName;
+            [SerializeField] internal Object argument;
+        }
+
+        /// <summary>The host's part: a listener as the scene or prefab file wires it (the editor's persistent listener).</summary>
+        public void AddPersistentListener(Object target, string methodName, Object argument = null) =>
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+
+        /// <summary>The persistent listeners run first, as in Unity.</summary>
+        protected void InvokePersistent()
+        {
+            foreach (var call in persistentCalls.ToArray())
+            {
+                if (!call.target) continue;
+                var args = call.argument ? new object[] { call.argument } : new object[0];
+                call.target.GetType().GetMethods().First(m => m.Name == call.methodName && m.GetParameters().Length == args.Length).Invoke(call.target, args);
+            }
+        }
 
         List<Delegate> Calls => calls ?? (calls = new List<Delegate>());
 
@@ -44,6 +72,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke()
         {
+            InvokePersistent();
             foreach (var call in Snapshot()) ((UnityAction)call)();
         }
     }
