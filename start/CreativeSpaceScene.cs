@@ -124,12 +124,7 @@ namespace Start
         }
 
         /// A GameObject field's object that the scene file keeps inactive at load.
-        public static (string, string, object) Hidden(string path, string field) => (path, field, (Func<Component, object>)(c =>
-        {
-            var go = (GameObject)c.GetType().GetField(field).GetValue(c);
-            go.SetActive(false);
-            return go;
-        }));
+        public static (string, string, object) Hidden(string path, string field) => (path, field, GameScene.HiddenHolding(field));
 
         public static object PlayerTemplate(Component c) => Template<CSPlayerController>(c, "playerCtrlTemplate");
 

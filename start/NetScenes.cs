@@ -11,12 +11,7 @@ namespace Start
     public static class NetScenes
     {
         /// The object that the field holds, hidden at load (a panel or overlay that opens later).
-        public static Func<Component, object> Inactive(string field) => c =>
-        {
-            var go = (GameObject)c.GetType().GetField(field).GetValue(c);
-            go.SetActive(false);
-            return go;
-        };
+        public static Func<Component, object> Inactive(string field) => GameScene.HiddenHolding(field);
 
         /// A reference that the scene file leaves empty (the filler's stand-in for it is taken away).
         public static Func<Component, object> None(string field) => c =>
