@@ -431,7 +431,7 @@ public class ARBoardGameModeObjectSwiper : MonoBehaviour, IBeginDragHandler, IEn
     {
         totalContentWidth = stageObjectScrollRect.content.GetComponent<RectTransform>().sizeDelta.x;
         // Width is read once and cached; later layout changes are not picked up.
-        totalScrollViewCountWidth = totalContentWidth - (2f * totalViewportWidth);
+        totalScrollViewCountWidth = totalContentWidth - totalViewportWidth;
         isSetScrollRectDetails = true;
     }
 
