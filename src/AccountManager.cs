@@ -2472,7 +2472,7 @@ public class AccountManager : Singleton<AccountManager> {
         Action<ErrorResponse> onCallingAPIFailed = delegate (ErrorResponse errorResponse) {
             print("Server error");
             if (onFailure != null) {
-                onFailure(ErrorType.None);
+                onFailure(ErrorType.NetworkError);
             }
         };
 
@@ -2505,7 +2505,7 @@ public class AccountManager : Singleton<AccountManager> {
         Action<ErrorResponse> onCallingAPIFailed = delegate (ErrorResponse errorResponse) {
             Debug.LogWarning("Server error");
             if (onFailure != null) {
-                onFailure(ErrorType.None);
+                onFailure(ErrorType.NetworkError);
             }
         };
 
