@@ -35,7 +35,7 @@ public class ChapterInfoUI : MonoBehaviour
                 bookBtns[i].interactable = false;
             }
         }
-        if (backGroundSprites != null && backGroundSprites.Length > lessonId && (backGroundSprites[lessonId - 1] != null))
+        if (backGroundSprites != null && backGroundSprites.Length > lessonId && (backGroundSprites[lessonId] != null))
         {
             GetComponent<Image>().sprite = backGroundSprites[lessonId];
         }
