@@ -45,8 +45,8 @@ public class CollaborationGameSceneManager : CodingGameSceneManagerBase
             ? twoPlayerPositionArray
             : fourPlayerPositionArray;
 
-        // The seat index is the user's position in the room list, counting every entry before it,
-        // not only players.
+        // The seat index is the user's position among the players in the room list, skipping
+        // other roles.
         foreach (var usersInRoomJson in Singleton<LCGameSocket>.instance.GetUsersInRoomJson())
         {
             if (usersInRoomJson.amsID == Singleton<AccountManager>.instance.AmsId &&
@@ -57,7 +57,8 @@ public class CollaborationGameSceneManager : CodingGameSceneManagerBase
                 return;
             }
 
-            positionIndex++;
+            if (usersInRoomJson.role.Contains("player"))
+                positionIndex++;
         }
     }
 

@@ -162,13 +162,14 @@ public class LCARModeManager : MonoBehaviour
         var Positions = LCGameSocket.instance.GetUserInRoomCount() == 2 ? twoPlayerPositionArray : fourPlayerPositionArray;
         foreach (var user in LCGameSocket.instance.GetUsersInRoomJson())
         {
-            // index counts every user, not only players, so seats follow the user's position in
-            // the room list.
+            // index counts only players, skipping other roles, so seats follow the user's position
+            // among the players in the room list.
             if (user.amsID == AccountManager.instance.AmsId && user.role.Contains("player"))
             {
                 middlePosition = Positions[index];
             }
-            index++;
+            if (user.role.Contains("player"))
+                index++;
         }
     }
 
