@@ -80,6 +80,7 @@ public class CreativeSpaceQuestionDetailPanelUIManager : MonoBehaviour
         SetQrCodeImage(qrCode);
         SetPanelBasicInfo(details, playLink, createInfos);
 
+        closeBtn.gameObject.SetActive(true);
         afterCreatedBtnsHolder.gameObject.SetActive(false);
         startBtn.gameObject.SetActive(true);
 
