@@ -273,10 +273,9 @@ namespace Dallatix.Core
 
         private static string GetBeforeUnzipTempFilePath()
         {
-            // The temp name comes from a timestamp at second resolution, so two unzip copies or
-            // downloads started in the same second get the same temp path and overwrite each
-            // other's archive.
-            var dateStr = ConvertDateTimeToTimestampMillisecondLong(System.DateTime.Now).ToString();
+            // The temp name comes from a timestamp plus a unique suffix, so unzip copies or
+            // downloads started in the same second each get their own temp path.
+            var dateStr = ConvertDateTimeToTimestampMillisecondLong(System.DateTime.Now).ToString() + "_" + Guid.NewGuid().ToString("N");
             var output = CPStringReplace(FrameworkConstant.LocalTempFilePath_Template, dateStr);
             return output;
         }
