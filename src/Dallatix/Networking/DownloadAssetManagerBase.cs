@@ -276,10 +276,11 @@ namespace Dallatix.Networking
                 switch (resultType)
                 {
                     case DownloadEnum.DownloadResultType.Success:
-                        // The checksum is recorded before PostUpdateAction runs. A false result
-                        // from that action still fails the whole run.
-                        this.UpdateChecksum(item);
+                        // The checksum is recorded only after PostUpdateAction succeeds. A false
+                        // result from that action fails the whole run.
                         this.isUpdateFailed = !this.PostUpdateAction(item);
+                        if (!this.isUpdateFailed)
+                            this.UpdateChecksum(item);
                         break;
 
                     case DownloadEnum.DownloadResultType.Failure:
