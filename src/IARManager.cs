@@ -64,7 +64,10 @@ public class IARManager : MonoBehaviour
             // shown.
             var firstTabController = CreateTabs(this.inAppReportJson);
             uiManager.Init();
-            ShowAndCreateSingleTabContent(firstTabController);
+            if (firstTabController != null)
+            {
+                ShowAndCreateSingleTabContent(firstTabController);
+            }
             uiManager.generalLoadingScreen.SetActive(false);
         });
 
@@ -140,9 +143,8 @@ public class IARManager : MonoBehaviour
             iARTabControllers.Add(instance);
         }
 
-        // Throws when every tab has been filtered out, because ReorderTabs sets selectedIndex to 0
-        // on an empty list.
-        return iARTabControllers[selectedIndex];
+        // Returns null when every tab has been filtered out, because there is no tab to select.
+        return iARTabControllers.Count > 0 ? iARTabControllers[selectedIndex] : null;
     }
 
     /// <summary>
