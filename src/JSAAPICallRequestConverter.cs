@@ -531,9 +531,10 @@ public class JSAAPICallRequestConverter : APICallRequestConverterBase {
         Action<ErrorResponse> onLevelDetailsJSONDownloadFailure = delegate(ErrorResponse errorResponse){
             Debug.LogError("GetClassFromWebGLStreamingJSONFile failure :: " + errorResponse.message);
 
-            // A download failure re-issues the same request with the same arguments. The caller is
-            // notified only by a later success.
-            GetLevelDetailsJSONByProgramType(programType, onFinished);
+            // A download failure is reported to the caller with a null collection.
+            if(onFinished != null){
+                onFinished(null);
+            }
         };
 
         networkManager.GetRequest(GameDataConstant.ManagerType.Unknown, fullPath, null,
