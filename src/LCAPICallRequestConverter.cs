@@ -540,9 +540,9 @@ public class LCAPICallRequestConverter : APICallRequestConverterBase
         {
             Debug.LogError("GetClassFromWebGLStreamingJSONFile failure :: " + errorResponse.message);
 
-            // On a network failure, the same request is issued again through a new call to this
-            // method.
-            GetLevelDetailsJSONByProgramType(programType, onFinished);
+            // On a network failure, onFinished is called with null so the caller can decide
+            // whether to request again.
+            onFinished?.Invoke(null);
         };
 
         // The final false is passed through to GetRequest for this static-file fetch. The other
