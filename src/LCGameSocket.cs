@@ -161,8 +161,8 @@ public class LCGameSocket : Singleton<LCGameSocket>
         if (Manager != null && Manager.Socket.IsOpen && !isRegistered)
         {
             RegisterSocket();
-            // Reset only by a new app instance; after the manager is rebuilt this flag stays true,
-            // so "connection" is not emitted again for the new socket.
+            // Reset whenever a new manager is built, so "connection" is emitted once for each new
+            // socket.
             isRegistered = true;
         }
     }
@@ -208,6 +208,7 @@ public class LCGameSocket : Singleton<LCGameSocket>
 
         //manager with initial socket path with url
         Manager = new SocketManager(new System.Uri(socketUrl), socketOptions);
+        isRegistered = false;
 
         //all listener
         Manager.Socket.On("login_callback", SaveUserIdListener);
