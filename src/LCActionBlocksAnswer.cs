@@ -519,7 +519,8 @@ public class LCActionBlocksAnswer : CommandStructureBase, IPointerDownHandler, I
                     // after the hit block) and then deleted.
                     int currentPositionInPanel = 0;
                     MicroBehaviourEnum.Panel targetPanel = MicroBehaviourEnum.Panel.NotInPanel;
-                    GameObject containerObj = commandManager.GetLastHitCollider().gameObject;
+                    var lastHitCollider = commandManager.GetLastHitCollider();
+                    GameObject containerObj = lastHitCollider != null ? lastHitCollider.gameObject : null;
                     if (containerObj != null)
                     {
                         GameObject containerParentObj = containerObj;
@@ -619,7 +620,8 @@ public class LCActionBlocksAnswer : CommandStructureBase, IPointerDownHandler, I
     {
         // True only when the last hit collider sits on an action block of the given action, e.g. a
         // tutorial checking a drop onto a Loop block.
-        GameObject containerObj = commandManager.GetLastHitCollider().gameObject;
+        var lastHitCollider = commandManager.GetLastHitCollider();
+        GameObject containerObj = lastHitCollider != null ? lastHitCollider.gameObject : null;
         
         if (containerObj != null)
         {

@@ -354,7 +354,8 @@ public partial class LCInGameTutorial : MonoBehaviour
                 (chosen_stageID == 119 && currPanel_ActionBlockCnt == 1 && GetLevelOneStageThirtyFiveState() == 1) || 
                 (chosen_stageID == 181 && currPanel_ActionBlockCnt == 1 && GetLevelOneStageThirtyFiveState() == 1))
             {
-                GameObject lastHitObject = commandManager.GetLastHitCollider().gameObject;
+                var lastHitCollider = commandManager.GetLastHitCollider();
+                GameObject lastHitObject = lastHitCollider != null ? lastHitCollider.gameObject : null;
                 if (lastHitObject != null)
                 {
                     LCActionBlocksAnswer actionBlockAswer = lastHitObject.GetComponent<LCActionBlocksAnswer>();
