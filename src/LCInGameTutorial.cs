@@ -468,5 +468,40 @@ public partial class LCInGameTutorial : MonoBehaviour
 					break;
 			}
 		}
+		else if (GameConfig.GameMode == GameConfigEnum.GameMode.MERS)
+		{
+			if (AccountManager.instance.ChosenLevelKey == (int) GameConfigEnum.LevelKey.EXPLORER)
+			{
+				switch(AccountManager.instance.ChosenStageId)
+				{
+					case 50:
+					case 86:
+					case 87:
+					case 97:
+					case 102:
+					case 105:
+					case 119:
+						resetButton.SetActive(false);
+						break;
+				}
+			}
+			else if (AccountManager.instance.ChosenLevelKey == (int) GameConfigEnum.LevelKey.HOC)
+			{
+				switch(AccountManager.instance.ChosenStageId)
+				{
+					case 155:
+					case 156:
+					case 157:
+					case 161:
+					case 163:
+					case 164:
+					case 181:
+					case 182:
+					case 206:
+						resetButton.SetActive(false);
+						break;
+				}
+			}
+		}
 	}
 }
