@@ -90,12 +90,13 @@ public class LKChapterPageManager : MonoBehaviour
             
             if(errorType != AccountManager.ErrorType.None) {
                     
-                // Network and request errors only hide the loading screen and do not rebuild the
-                // chapters, so onFinished is not called.
+                // Network and request errors hide the loading screen and show the existing chapters
+                // again without rebuilding them, so onFinished is not called.
                 if(errorType == AccountManager.ErrorType.NoInternet 
                     || errorType == AccountManager.ErrorType.RequestFailed
                     || errorType == AccountManager.ErrorType.ResponsedWithError ) 
                 {
+                    chapterParent.gameObject.SetActive(true);
                     GeneralLoadingScreen.instance.HideLoadingScreen();
                 }
                 else if(AccountManager.Instance.GetLevelManager_LC().ApplyCachedStatus(AccountManager.Instance.LCSelectedProgramType)) {
