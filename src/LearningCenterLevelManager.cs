@@ -407,7 +407,7 @@ public class LearningCenterLevelManager : MonoBehaviour {
 			// Runs even when the list is empty; ChosenLevelKey is then used as the level name,
 			// e.g. key 2 gives "2".
 			SetCurrentLevelInfo(levelId: Singleton<AccountManager>.instance.ChosenLevelId, levelName: Singleton<AccountManager>.instance.ChosenLevelKey.ToString());
-			SetLevelDetails(levelDetailsList);
+			SetLevelDetails(levelDetailsList ?? new List<LCLevelDetails>());
 			GetStageList_LC(false, currentLevelInfo.levelId, currentLevelInfo.levelName,true);
 		};
 
