@@ -48,8 +48,8 @@ public class LoginManager : MonoBehaviour
 	string appUpdateURL = "";
 
 	/// <summary>
-	/// Records which request TryAgainCallAPI repeats. Only token check, login and nickname confirm
-	/// set it, so a failed version check retries the token check instead.
+	/// Records which request TryAgainCallAPI repeats. Version check, token check, login and
+	/// nickname confirm set it.
 	/// </summary>
 	APIType currentAPIType;
 
@@ -62,7 +62,8 @@ public class LoginManager : MonoBehaviour
 	{
 		VerifyToken,
 		ConfirmGenderAndNickname,
-		Login
+		Login,
+		VersionCheck
 	}
 
 	// Use this for initialization
@@ -130,9 +131,8 @@ public class LoginManager : MonoBehaviour
 					bool isNeedToUpdate = node["neeedToUpdate"].AsBool;
 					if (isNeedToUpdate)
 					{
-						// ToString() on a SimpleJSON string node returns it quoted, so this URL
-						// keeps its quote marks.
-						appUpdateURL = node["appUrl"].ToString();
+						// Value returns the raw string, without the quote marks ToString() adds.
+						appUpdateURL = node["appUrl"].Value;
 
 						// isForce 0 shows the skip button. Any other value leaves only the update
 						// button, so a forced update never reaches VerifyToken.
@@ -167,6 +167,7 @@ public class LoginManager : MonoBehaviour
 			ShowErrorMessage();
 		};
 
+		currentAPIType = APIType.VersionCheck;
 		APICallHandler.Instance.VersionCheck(onSuccess, onError);
     }
 
@@ -314,6 +315,9 @@ public class LoginManager : MonoBehaviour
 
 		switch(currentAPIType)
 		{
+			case APIType.VersionCheck:
+				CheckVersionUpdate();
+				break;
 			case APIType.VerifyToken:
 				VerifyToken();
 				break;
