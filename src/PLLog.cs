@@ -87,9 +87,9 @@ public class PLLog : Singleton<PLLog> {
 		System.DateTime epochStart = new System.DateTime(1970, 1, 1, 8, 0, 0, System.DateTimeKind.Utc);
 		ulong timestamp = (ulong) (System.DateTime.UtcNow - epochStart).TotalSeconds;
 
-		// Values are concatenated without JSON escaping, so a quote in any argument yields invalid
-		// JSON in the data column.
-		string data = "{\"Event\" : \""+Event + "\", \"TouchEvent\" : \""+(int)touchEvent+"\", \"Category\" : \""+category+"\", \"Label\" : \""+label+"\"}";
+		// String values go through EscapeJsonValue so quotes and backslashes keep the data column
+		// valid JSON.
+		string data = "{\"Event\" : \""+EscapeJsonValue (Event) + "\", \"TouchEvent\" : \""+(int)touchEvent+"\", \"Category\" : \""+EscapeJsonValue (category)+"\", \"Label\" : \""+EscapeJsonValue (label)+"\"}";
 		// Every value except the numeric timestamp goes through EscapeSqlValue so single quotes
 		// cannot end the SQL literal.
 		string insertExeCmd = "INSERT INTO DB_Logger (app_id ,app_ver,created_at,data,dev_id,user_id) VALUES ('" 
@@ -110,6 +110,11 @@ public class PLLog : Singleton<PLLog> {
 	static string EscapeSqlValue (string value) {
 		// Doubles single quotes, e.g. O'Brien becomes O''Brien; null stays null.
 		return value == null ? null : value.Replace ("'", "''");
+	}
+
+	static string EscapeJsonValue (string value) {
+		// Escapes backslashes and double quotes for a JSON string literal; null stays null.
+		return value == null ? null : value.Replace ("\\", "\\\\").Replace ("\"", "\\\"");
 	}
 
 	void CheckContentCountAndUpload () {
