@@ -174,9 +174,17 @@ public abstract class PLLogAnalyticsBase<T> : Singleton<T> where T : LogableMono
             // as failure.
             if (serverResponse.serverResponseCode != null)
             {
-                JSONNode responseJSONNode = JSON.Parse(serverResponse.serverResponseCode);
+                JSONNode responseJSONNode = null;
+                try
+                {
+                    responseJSONNode = JSON.Parse(serverResponse.serverResponseCode);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogWarning("Fail to parse response : " + e.Message);
+                }
 
-                if (responseJSONNode["success"].AsBool)
+                if (responseJSONNode != null && responseJSONNode["success"].AsBool)
                 {
                     print("API success.");
 
