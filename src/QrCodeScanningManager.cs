@@ -65,7 +65,7 @@ public class QrCodeScanningManager : MonoBehaviour
 
 		// Skips frames until the camera reports a real size; before the first frame arrives the
 		// texture is only a few pixels wide.
-		if (camTexture.width < 100)
+		if (!camTexture.isPlaying || camTexture.width < 100)
 		{
 			return;
 		}
@@ -121,6 +121,10 @@ public class QrCodeScanningManager : MonoBehaviour
 	{
 
 		InitAndResetScanner();
+		if (camTexture != null)
+		{
+			camTexture.Play();
+		}
 		qrScanner.SetActive(true);
 
 	}
@@ -128,7 +132,19 @@ public class QrCodeScanningManager : MonoBehaviour
 	private void DisableQrScanner()
 	{
 		InitAndResetScanner();
+		if (camTexture != null)
+		{
+			camTexture.Stop();
+		}
 		qrScanner.SetActive(false);
+	}
+
+	void OnDestroy()
+	{
+		if (camTexture != null)
+		{
+			camTexture.Stop();
+		}
 	}
 
 	/// <summary>
