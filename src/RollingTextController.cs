@@ -38,9 +38,9 @@ public class RollingTextController : MonoBehaviour
         {
             rollingTextContentSizeFitter = rollingText.gameObject.AddComponent<ContentSizeFitter>();
         }
-        // MinSize makes the Text rect width follow its content, and the width comparison below
+        // PreferredSize makes the Text rect width follow its content, and the width comparison below
         // relies on that.
-        rollingTextContentSizeFitter.horizontalFit = ContentSizeFitter.FitMode.MinSize;
+        rollingTextContentSizeFitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
 
         if (rollingTextMask == null)
         {
@@ -65,6 +65,7 @@ public class RollingTextController : MonoBehaviour
     public void ResetRollingEffect()
     {
         isEnableAutoRoll = false;
+        rollingText.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, rollingText.GetComponent<RectTransform>().anchoredPosition.y);
         if (gameObject.activeInHierarchy)
         {
             LayoutRebuilder.ForceRebuildLayoutImmediate(rollingTextMaskImage.GetComponent<RectTransform>());
