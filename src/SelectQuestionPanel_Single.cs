@@ -38,7 +38,7 @@ public class SelectQuestionPanel_Single : SelectQuestionPanelBase
     protected override bool CheckIsCompleted() { return noOfStarsCollected > 0; }
 
     /// <summary>
-    /// Only exactly 3 stars counts as perfect, which is the requirement for unlocking a chapter.
+    /// 3 or more stars counts as perfect, which is the requirement for unlocking a chapter.
     /// </summary>
-    protected override bool CheckIsPerfectlyCompleted() { return noOfStarsCollected == 3; }
+    protected override bool CheckIsPerfectlyCompleted() { return noOfStarsCollected >= 3; }
 }
