@@ -177,9 +177,9 @@ public class SolutionSet
 
         GameMapGeneralInfo.PlayerPositionAndDirection startPosAndDir = mapDataInfo.GetPlayerStartPosList()[0];
 
-        // ToList()[0] throws when there is no end tile, so the null check below only catches a
-        // null key.
-        Position endPointPos = tileDict.Where(pair => pair.Value == GameMapGeneralInfo.TileTypeV2.SingleModeEndPoint).Select(pair => pair.Key).ToList()[0];
+        // FirstOrDefault yields null when there is no end tile, which the null check below
+        // catches.
+        Position endPointPos = tileDict.Where(pair => pair.Value == GameMapGeneralInfo.TileTypeV2.SingleModeEndPoint).Select(pair => pair.Key).FirstOrDefault();
 
         List<Position> obstaclePosList = new List<Position>(tileDict.Where(pair => pair.Value == GameMapGeneralInfo.TileTypeV2.Obstacle).Select(pair => pair.Key));
 
@@ -479,12 +479,15 @@ public class SolutionSet
             }
 
 
-            // The forward step is always recorded. When the next tile is an obstacle the player is
-            // turned sideways and takes another step, but the recorded step into the obstacle
-            // stays in the list.
+            // The forward step is always recorded. When the next tile is an obstacle the recorded
+            // step into the obstacle is taken back, and the player is turned sideways and takes
+            // another step.
             GameMapGeneralInfo.PlayerPositionAndDirection nextPosAndDir = solutionSet.AddForwardCommand(currPosAndDir, startPointPos, 1);
             if (obstaclePosList != null && obstaclePosList.Contains(nextPosAndDir.position))
             {
+                solutionSet.solutionCmdList.RemoveAt(solutionSet.solutionCmdList.Count - 1);
+                if (currPosAndDir.position != startPointPos)
+                    solutionSet.solutionTrackerList.RemoveAt(solutionSet.solutionTrackerList.Count - 1);
                 if (deltaY != 0)
                 {
                     if (currPosAndDir.direction == GameMapGeneralInfo.Direction.Right)
@@ -889,7 +892,7 @@ public class SolutionSet
         int minQuestCmdCount = 99;
         foreach (QuestionAndAnswer qObj in board.arrayOfQuestionListBySide[side])
         {
-            int stepCount = (SolutionSet.FindCommands(qObj.position, players[side].playerRuntimePosAndDir.position, players[side].playerRuntimePosAndDir.direction, board.GetQuestionPositionList(side).ToList())).solutionCmdList.Count;
+            int stepCount = (SolutionSet.FindCommands(qObj.position, players[side].playerRuntimePosAndDir.position, players[side].playerRuntimePosAndDir.direction, board.GetQuestionPositionList(side).Where(u => (u != qObj.position)).ToList())).solutionCmdList.Count;
 
             if (stepCount < minQuestCmdCount)
             {
