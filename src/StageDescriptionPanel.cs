@@ -142,6 +142,7 @@ public class StageDescriptionPanel : MonoBehaviour
 		}
 		else
 		{
+			this.stageImageText.transform.parent.gameObject.SetActive(true);
 			this.stageImageText.text = _stageText;
 		}
 	}
