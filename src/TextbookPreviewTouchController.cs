@@ -20,10 +20,11 @@ public class TextbookPreviewTouchController : MonoBehaviour
 
     private void Update()
     {
-        // Two fingers means a pinch, so swipe tracking is skipped for that frame; ZoomInOut is not
-        // called from here.
+        // Two fingers means a pinch, so swipe tracking is skipped for that frame and ZoomInOut is
+        // called instead.
         if (Input.touchCount == 2)
         {
+            ZoomInOut();
             return;
         }
 
