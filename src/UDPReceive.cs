@@ -53,6 +53,16 @@ public class UDPReceive : MonoBehaviour
         init();
     }
 
+    private void OnEnable()
+    {
+        // After a disable the listener is gone (receiveThread is cleared) but the client stays set,
+        // so only a re-enable starts it again; the first enable leaves that to Start.
+        if (client != null)
+        {
+            init();
+        }
+    }
+
     private void OnDisable()
     {
         AbortListenerThread();
