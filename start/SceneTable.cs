@@ -186,6 +186,11 @@ public static class SceneTable {
     public static readonly Dictionary<string, (string path, string field, object value)[]> Values = new Dictionary<string, (string, string, object)[]> {
         ["ARGameMode_Single_Vuforia"] = GameScene.Values(),
         ["ARGameMode_Single_InteractiveLesson"] = GameScene.Values(),
+        // The retry panel shows when a request fails, the update panel and its skip button when the version check asks.
+        ["Login"] = new (string, string, object)[] {
+            ("LoginManager", "errorMessagePanel", GameScene.HiddenHolding("errorMessagePanel")),
+            ("LoginManager", "versionCheckPanel", GameScene.HiddenHolding("versionCheckPanel")),
+            ("LoginManager", "versionSkipButton", GameScene.HiddenHolding("versionSkipButton")) },
         ["VerifyAppData"] = new (string, string, object)[] {
             ("programBtn_HOC", "programType", LCEnum.ProgramType.HourOfCode),
             ("programBtn_EP", "programType", LCEnum.ProgramType.Explorer),
