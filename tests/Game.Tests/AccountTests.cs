@@ -271,6 +271,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MersRetryAfterAFailedVersionCheckRunsTheVersionCheckAgain()
+        {
+            TestHost.Fresh();
+            System.Action<Scene, LoadSceneMode> cut = (scene, mode) => { if (scene.name == "Login") ServerReachable(false); };
+            SceneManager.sceneLoaded += cut;
+            TestHost.Boot("Modern Publisher Local", "Login");
+            SceneManager.sceneLoaded -= cut;
+            var login = Object.FindObjectOfType<LoginManager>();
+            Assert.True(TestHost.RunUntil(() => login.errorMessagePanel.activeSelf, 20));
+            ServerReachable(true);
+            login.OnRetryBtnClick();
+            Assert.True(TestHost.RunUntil(() => login.loginUI.activeInHierarchy, 20));
+            // Only the version check gives a first install its id.
+            Assert.False(string.IsNullOrEmpty(Account.UniqueId));
+        }
+
+        [Fact]
         public void SettingsOpenBehindTheGateAndSwitchSoundLanguageLinksAndTerms()
         {
             TestHost.Fresh();

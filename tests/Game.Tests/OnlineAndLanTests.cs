@@ -47,6 +47,9 @@ namespace Game.Tests
             Post("/test/room/start", "{\"groupId\":\"" + group + "\"}");
             Assert.True(TestHost.RunUntil(() => ready, 20), "team game ready");
             var game = UnityEngine.Object.FindObjectOfType<CollaborationCodingGameManager>();
+            // The first player takes the first seat of the two, though the observer is listed before them.
+            var scene = UnityEngine.Object.FindObjectOfType<CollaborationGameSceneManager>();
+            Assert.Equal(TestHost.Field<Vector3[]>(scene, "twoPlayerPositionArray")[0], TestHost.Field<Vector3>(scene, "middlePosition"));
             var ui = UnityEngine.Object.FindObjectOfType<CollaborationGameSceneUIManager>();
             var cm = UnityEngine.Object.FindObjectOfType<LCCommandManager>();
             var panel = cm.GetCommandPanelStructureFromPanelType(CommandManagerDetails.PanelType.MainPanel);
