@@ -2,8 +2,8 @@
 // and that hold no type anywhere in the project. C# accepts a using only for a namespace that
 // exists, so each gets one internal placeholder type. None of them is used.
 //   PrototypingTools ............................. LCActionBlocksAnswer, LCIfActionBlock, LCLoopActionBlock
-//   Engine.AssetBundleSystem(.UI) ................ LCInGameTutorial.2
-//   PersistentContent ............................ LCInGameTutorial.8
+//   Engine.AssetBundleSystem(.UI) ................ LCInGameTutorial.StartTutorial
+//   PersistentContent ............................ LCInGameTutorial.BlockingChecks
 //   PL ........................................... CSCodingGameManager
 //   LCSound, LCRayTap ............................ ProgramButtonController
 //   Edmodo ....................................... LCLoginManager

@@ -1,5 +1,5 @@
 // Stand-in for the Vuforia Engine SDK (namespace Vuforia). src imports the namespace (PlayerCtrlBase.cs,
-// ARBoardCoreGameManagerBase.cs, LCInGameTutorial.4.cs) but calls nothing in it, so it holds only a
+// ARBoardCoreGameManagerBase.cs, LCInGameTutorial.StageTutorials.cs) but calls nothing in it, so it holds only a
 // placeholder that keeps the namespace in existence.
 namespace Vuforia
 {
