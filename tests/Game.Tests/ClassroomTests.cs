@@ -11,7 +11,7 @@ namespace Game.Tests
 {
     public class ClassroomTests
     {
-        /// <summary>Job 1: the login panel's version check and socket login bring a QR code; a teacher's phone scans
+        /// <summary>The login panel's version check and socket login bring a QR code; a teacher's phone scans
         /// it (the server's scan path with the teacher's token), and the device stores the token and name it is sent,
         /// shows the name on the login button and closes the panel. Back closes it; the Edmodo button opens the dialogue.</summary>
         [Fact]
@@ -40,7 +40,7 @@ namespace Game.Tests
             Assert.True(common.joinEdmodoGroupDialogue.activeSelf);
         }
 
-        /// <summary>Job 3: 2P easy from the question panel, the intro, both children join, a run where one falls short
+        /// <summary>2P easy from the question panel, the intro, both children join, a run where one falls short
         /// (retry), then a run where both reach the goal (result panel), and quitting sends both players' trials.</summary>
         [Fact]
         public void SharedScreenRoundIsWonOnlyWhenEveryPlayerReachesTheGoal()
@@ -88,7 +88,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 2, 2 }, Enumerable.Range(0, 2).Select(i => trials[i].AsArray.Count));
         }
 
-        /// <summary>Job 2: the lesson list from the server (lesson 68 open), a book opened (its thumbnails and pages
+        /// <summary>The lesson list from the server (lesson 68 open), a book opened (its thumbnails and pages
         /// downloaded into the cache), pages turned by the arrows and a thumbnail, and the book's two-player mission
         /// downloaded, cached and played in the shared-screen game.</summary>
         [Fact]
@@ -125,7 +125,7 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => TestHost.Field<System.Collections.IList>(game, "currentAllPlayerCtrlList").Count == 2, 10), "two players");
         }
 
-        /// <summary>Job 6: the level screen's mission buttons for an account whose Explorer program the server says has
+        /// <summary>The level screen's mission buttons for an account whose Explorer program the server says has
         /// run out: the first mission open, the next locked (a tap opens nothing), the collaboration mission drawn
         /// locked; a finished mission shows its stars and opens the next one.</summary>
         [Fact]

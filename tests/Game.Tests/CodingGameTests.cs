@@ -10,7 +10,7 @@ using static Game.Tests.TestHost;
 
 namespace Game.Tests
 {
-    /// <summary>The single-player coding game (issue 6, jobs 3-7): a mission chosen as the level screen does,
+    /// <summary>The single-player coding game: a mission chosen as the level screen does,
     /// a program built in the command panels, run on the map, judged and sent.</summary>
     public class CodingGameTests
     {

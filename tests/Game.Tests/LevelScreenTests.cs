@@ -14,7 +14,7 @@ namespace Game.Tests
         static AccountManager Account => Singleton<AccountManager>.Instance;
 
         [Fact]
-        public void Job1_LevelScreenTakesProgressFromTheServerAndBrowsesChaptersByArrowsAndDrag()
+        public void LevelScreenTakesProgressFromTheServerAndBrowsesChaptersByArrowsAndDrag()
         {
             var m = Enter(LCEnum.ProgramType.HourOfCode);
             Assert.Equal("Lv 1", m.levelNumber.text);
@@ -46,7 +46,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job1_AnotherLevelChosenFromTheLevelListRebuildsTheChapters()
+        public void AnotherLevelChosenFromTheLevelListRebuildsTheChapters()
         {
             var m = Enter(LCEnum.ProgramType.FullVersion);
             Assert.Equal("Level 1", m.levelName.text);
@@ -65,7 +65,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job2_PickedMissionShowsItsDescriptionThenTheGameBuildsItsMapFromTheQuestionJSON()
+        public void PickedMissionShowsItsDescriptionThenTheGameBuildsItsMapFromTheQuestionJSON()
         {
             var m = Enter(LCEnum.ProgramType.HourOfCode);
             PassOnServer(1001, 1002, 289);
@@ -100,7 +100,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job8_MersLevelMapLeadsToTheStageMapAndAStageIntoTheGame()
+        public void MersLevelMapLeadsToTheStageMapAndAStageIntoTheGame()
         {
             EnterMersLevelMap();
             var planet = Object.FindObjectsOfType<LevelObject>()[0];
@@ -131,7 +131,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job9_GetFullVersionGalleryOpensItsLinkThroughTheParentalGateAndBackLeavesTheScreen()
+        public void GetFullVersionGalleryOpensItsLinkThroughTheParentalGateAndBackLeavesTheScreen()
         {
             var m = Enter(LCEnum.ProgramType.FullVersion);
             m.OnFullVersionLearnMoreBtnClick();
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job9_HourOfCodeCertificateIsLockedUntilEveryMissionIsDoneThenOpensItsLink()
+        public void HourOfCodeCertificateIsLockedUntilEveryMissionIsDoneThenOpensItsLink()
         {
             var m = Enter(LCEnum.ProgramType.HourOfCode);
             m.OnHOCGetCertBtnClick();
@@ -177,7 +177,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job9_CodingPartyEnrollmentLogsAStudentInAsAGuestOfTheCampaign()
+        public void CodingPartyEnrollmentLogsAStudentInAsAGuestOfTheCampaign()
         {
             TestHost.Fresh();
             TestHost.Boot("Learning Center Local", "VerifyAppData");
@@ -206,7 +206,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job9_ExplorerWelcomeShowsOnceWithItsCountdownAndAFullVersionAccountGetsTheFirstRunTips()
+        public void ExplorerWelcomeShowsOnceWithItsCountdownAndAFullVersionAccountGetsTheFirstRunTips()
         {
             string name = AccountSteps.NewName();
             AccountSteps.Register(name);
@@ -249,7 +249,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job9_DeveloperListShowsEveryQuestionOrAFilteredLevelAndOpensOneInTheGame()
+        public void DeveloperListShowsEveryQuestionOrAFilteredLevelAndOpensOneInTheGame()
         {
             EnterMersLevelMap();
             var dev = Object.FindObjectOfType<LevelDeveloperMode>();

@@ -9,14 +9,14 @@ using static Game.Tests.OnlineAndLanSteps;
 
 namespace Game.Tests
 {
-    /// Issue 8, jobs 4 and 5: the online team game over Socket.IO and the LAN classroom.
+    /// The online team game over Socket.IO and the LAN classroom.
     public class OnlineAndLanTests
     {
         const string TwoForwards = "{\"answer\":[{\"id\":0,\"order\":1,\"actionId\":5,\"count\":0,\"condition\":0,\"child\":[]}," +
             "{\"id\":1,\"order\":2,\"actionId\":5,\"count\":0,\"condition\":0,\"child\":[]}]}";
 
         [Fact]
-        public void Job4_TheTeamGameGoesFromTheInvitationThroughAFailedAndAWonRunWithTheRosterFollowingDropsAndReconnects()
+        public void TheTeamGameGoesFromTheInvitationThroughAFailedAndAWonRunWithTheRosterFollowingDropsAndReconnects()
         {
             TestHost.Fresh();
             TestHost.Boot("Learning Center Local", "VerifyAppData");
@@ -108,7 +108,7 @@ namespace Game.Tests
         delegate bool JSONNodeFn(SimpleJSON.JSONNode node);
 
         [Fact]
-        public void Job5_AClassroomAnnouncedOnTheLanIsJoinedAndTheChildLogsInByPickingTheirName()
+        public void AClassroomAnnouncedOnTheLanIsJoinedAndTheChildLogsInByPickingTheirName()
         {
             TestHost.Fresh();
             TestHost.Boot("Learning Center Local", "VerifyAppData");
