@@ -130,7 +130,7 @@ public abstract class APICallRequestConverterBase : MonoBehaviour
     #endregion
 
 
-    #region student phase 2 methods
+    #region student report and learning kit methods
     public abstract void GetStudentGameReportList(Action<ServerResponse> onDownloadSuccess, Action<ErrorResponse> onDownloadFailure);
 
     public abstract void ActivateLearningKit(string activationCode, Action<ServerResponse> onSuccess, Action<ErrorResponse> onFailure);

@@ -359,7 +359,7 @@ public class AccountManager : Singleton<AccountManager> {
     // disconnected key 
     public int DisconnectedStatus {
         get {
-            return PlayerPrefs.GetInt("DC_KEY", 0);
+            return PlayerPrefs.GetInt("DC_KEY", DisconnectedStatusType.IsOnline);
         }
         set {
             PlayerPrefs.SetInt("DC_KEY", value);
@@ -399,7 +399,7 @@ public class AccountManager : Singleton<AccountManager> {
     // current game tutorial page that the user has went through
     public int TutorialState {
         get {
-            return PlayerPrefs.GetInt("TUTORIAL_STATE", 0);
+            return PlayerPrefs.GetInt("TUTORIAL_STATE", TutorialStateType.NotStarted);
         }
         set {
             PlayerPrefs.SetInt("TUTORIAL_STATE", value);

@@ -342,7 +342,7 @@ public class CSGameResult : MonoBehaviour
 
     public void BackToMainMenu()
     {
-        AccountManager.instance.DisconnectedStatus = (int)AccountManager.DisconnectedType.Normal;
+        AccountManager.instance.DisconnectedStatus = AccountManager.DisconnectedType.Normal;
 
         gameMapManager.ActiveBase(false);
         GeneralLoadingScreen.instance.ShowLoadingScreen();

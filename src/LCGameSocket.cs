@@ -474,7 +474,7 @@ public class LCGameSocket : Singleton<LCGameSocket>
         print("room id ::: " + AccountManager.instance.RoomId);
         // A non-zero disconnected status means the player was in a room or game, so the room and
         // game are rejoined after the new login.
-        if (AccountManager.instance.DisconnectedStatus != 0)
+        if (AccountManager.instance.DisconnectedStatus != AccountManager.DisconnectedStatusType.IsOnline)
         {
             if (AccountManager.instance.RoomId.Equals("null"))
             {
@@ -520,7 +520,7 @@ public class LCGameSocket : Singleton<LCGameSocket>
         { //multiplayer mode
 
             //only process this if in game
-            if (AccountManager.instance.DisconnectedStatus != 0)
+            if (AccountManager.instance.DisconnectedStatus != AccountManager.DisconnectedStatusType.IsOnline)
             {
                 if (GameManager.CheckIsCurrentSceneGameScene())
                 {

@@ -704,7 +704,7 @@ public partial class LCStageResult : MonoBehaviour {
         if (!GameDataCtx.isSinglePlayer) {
             resultPanelParent.SetActive(false);
         }
-        AccountManager.instance.DisconnectedStatus = 0;
+        AccountManager.instance.DisconnectedStatus = AccountManager.DisconnectedStatusType.IsOnline;
         stageMapManager.ActiveBase(false);
         GeneralLoadingScreen.instance.ShowLoadingScreen();
         LCGameSocket.instance.ResetSavedGameJson();

@@ -804,7 +804,7 @@ public class MicroBehaviourManager : PLLogAnalyticsBase<MicroBehaviourManager>
 	{
 		// The rejected reason is written as an int code taken from the notation mapping, not from
 		// the enum's own value.
-		jsonNode["rej"].AsInt = (int)MicroBehaviourAPINotation.GetRejectedReasonInt(rejectedReason);
+		jsonNode["rej"].AsInt = MicroBehaviourAPINotation.GetRejectedReasonInt(rejectedReason);
 	}
 	private void AddAcceptedLocationToNode(JSONNode jsonNode, MicroBehaviourEnum.Panel panel)
 	{

@@ -136,7 +136,7 @@ public class TeacherInvitation : MonoBehaviour
     public void ReconnectToGame()
     {
         List<LCGameSocket.UserJSON> userList = LCGameSocket.instance.GetSavedUserJsonList();
-        AccountManager.Instance.DisconnectedStatus = 2;
+        AccountManager.Instance.DisconnectedStatus = AccountManager.DisconnectedStatusType.ReconnectingGame;
 
         // More than one saved user counts as multiplayer. The scene still loads in Single game
         // mode either way.
