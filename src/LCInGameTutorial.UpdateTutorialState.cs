@@ -576,20 +576,16 @@ public partial class LCInGameTutorial : MonoBehaviour
                     break;
                 //for id 119
                 case 119:
-                    // This copy holds the same value as commandAmount. Every branch checks that
-                    // the counter is 1.
-                    var commandAmountForLevelThirtyfive = commandAmount;
-
-
+                    // Every branch checks that the counter is 1.
                     // A count above 2 matches no branch, so the hint that was last shown is left
                     // as it is.
-                    if (levelOneStageThirtyFiveTutorialState == 1 && commandAmountForLevelThirtyfive == 0)
+                    if (levelOneStageThirtyFiveTutorialState == 1 && commandAmount == 0)
                     {
                         levelTwentyOneObject.SetActive(true);
                         levelTwentyOneAnimator.Play("Tutorial_CommandReaderMain_Hand2a", -1, 0);
                         return;
                     }
-                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmountForLevelThirtyfive == 1)
+                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmount == 1)
                     {
                         if (TempLoopForTutorial != null)
                         {
@@ -600,7 +596,7 @@ public partial class LCInGameTutorial : MonoBehaviour
                         levelTwentyOneAnimator.Play("Tutorial_LevelOneStageThirtyFive", -1, 0);
                         return;
                     }
-                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmountForLevelThirtyfive == 2)
+                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmount == 2)
                     {
                         levelTwentyOneObject.SetActive(false);
                         // Nulling the loop reference means the null checks in the later
@@ -769,18 +765,14 @@ public partial class LCInGameTutorial : MonoBehaviour
 
                 //for id 181
                 case 181:
-                    // This copy holds the same value as commandAmount. The logic matches stage
-                    // 119.
-                    var commandAmountForLevelThirtyfive1 = commandAmount;
-
-
-                    if (levelOneStageThirtyFiveTutorialState == 1 && commandAmountForLevelThirtyfive1 == 0)
+                    // The logic matches stage 119.
+                    if (levelOneStageThirtyFiveTutorialState == 1 && commandAmount == 0)
                     {
                         levelTwentyOneObject.SetActive(true);
                         levelTwentyOneAnimator.Play("Tutorial_CommandReaderMain_Hand2a", -1, 0);
                         return;
                     }
-                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmountForLevelThirtyfive1 == 1)
+                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmount == 1)
                     {
                         if (TempLoopForTutorial != null)
                         {
@@ -791,7 +783,7 @@ public partial class LCInGameTutorial : MonoBehaviour
                         levelTwentyOneAnimator.Play("Tutorial_LevelOneStageThirtyFive", -1, 0);
                         return;
                     }
-                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmountForLevelThirtyfive1 == 2)
+                    else if (levelOneStageThirtyFiveTutorialState == 1 && commandAmount == 2)
                     {
                         levelTwentyOneObject.SetActive(false);
                         TempLoopForTutorial = null;
