@@ -24,7 +24,7 @@ public partial class LCInGameTutorial : MonoBehaviour
         int id = AccountManager.instance.ChosenStageId;
 
 
-        if (levelOneStageTwoTutorialState == 1)
+        if (levelOneStageTwoTutorialState == (int)LCEnum.LevelOneStageTwoTutorialState.KeyToBeClickedState)
         {
 
             // Stage ids 86 and 364 share one tutorial script, and the program type only picks
@@ -57,7 +57,7 @@ public partial class LCInGameTutorial : MonoBehaviour
             return;
 
         }
-        else if (levelOneStageTwoTutorialState == 2)
+        else if (levelOneStageTwoTutorialState == (int)LCEnum.LevelOneStageTwoTutorialState.RunButtonNeedToBeClicked)
         {
 
             if (id == 86 || id == 364)
@@ -110,7 +110,7 @@ public partial class LCInGameTutorial : MonoBehaviour
             levelOneStageTwoTutorialState++;
 
         }
-        else if (levelOneStageTwoTutorialState == 3)
+        else if (levelOneStageTwoTutorialState == (int)LCEnum.LevelOneStageTwoTutorialState.KeyIsClickedState)
         {
             levelOneTutorialHand.SetActive(false);
             runButtonAnimator.enabled = false;
@@ -139,7 +139,7 @@ public partial class LCInGameTutorial : MonoBehaviour
     IEnumerator StageTwoStartButtonClickDelay()
     {
         yield return new WaitForSeconds(1.25f);
-        levelOneStageTwoTutorialState = 2;
+        levelOneStageTwoTutorialState = (int)LCEnum.LevelOneStageTwoTutorialState.RunButtonNeedToBeClicked;
 
         if (AccountManager.instance.ChosenStageId == 86 || AccountManager.instance.ChosenStageId == 364)
         {

@@ -181,7 +181,7 @@ public partial class LCInGameTutorial : MonoBehaviour
                             return;
                         }
                     }
-                    else if (levelOneStageThreeTutorialState == 2)
+                    else if (levelOneStageThreeTutorialState == (int)LevelOneStageThreeTutorialState.KeyIsClickedState)
                     {
                         if (programType == LCEnum.ProgramType.FullVersion)
                         {
@@ -312,7 +312,7 @@ public partial class LCInGameTutorial : MonoBehaviour
                             return;
                         }
                     }
-                    else if (levelOneStageThreeTutorialState == 2)
+                    else if (levelOneStageThreeTutorialState == (int)LevelOneStageThreeTutorialState.KeyIsClickedState)
                     {
                         Singleton<MicroBehaviourManager>.instance.AddTutorialLog(MicroBehaviourEnum.Tutorial.InGame_20103_Tip02_RS);
 
@@ -504,7 +504,7 @@ public partial class LCInGameTutorial : MonoBehaviour
                             return;
                         }
                     }
-                    else if (levelOneStageThreeTutorialState == 2)
+                    else if (levelOneStageThreeTutorialState == (int)LevelOneStageThreeTutorialState.KeyIsClickedState)
                     {
                         Singleton<MicroBehaviourManager>.instance.AddTutorialLog(MicroBehaviourEnum.Tutorial.InGame_10103_Tip02_RS);
 
@@ -700,7 +700,7 @@ public partial class LCInGameTutorial : MonoBehaviour
                             return;
                         }
                     }
-                    else if (levelOneStageThreeTutorialState == 2)
+                    else if (levelOneStageThreeTutorialState == (int)LevelOneStageThreeTutorialState.KeyIsClickedState)
                     {
                         resetButtonHand.SetActive(false);
                         resetButton.SetActive(false);
