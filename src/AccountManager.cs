@@ -1598,12 +1598,10 @@ public class AccountManager : Singleton<AccountManager> {
                 print(jsonNode);
                 if (jsonNode["success"].AsBool) {
 
-                    JSONNode resultData = jsonNode;
-
                     // The full response, not only "result", is cached for the question. The
                     // checksum is written only after caching, so a checksum never points to a
                     // missing cache entry.
-                    Singleton<Dallatix.Core.GameUtil>.instance.CacheQuestionToLocal(questionId, resultData.ToString());
+                    Singleton<Dallatix.Core.GameUtil>.instance.CacheQuestionToLocal(questionId, jsonNode.ToString());
                     if (isInsert) {
                         Singleton<APICallHandler>.instance.InsertChecksum(questionId, checksum);
                     } else {

@@ -106,7 +106,7 @@ public class CollaborationCodingGameManager : CodingGameManagerBase {
                 PlayerCtrlEnum.ControlType controlType = usersInRoomJson.amsID == Singleton<AccountManager>.instance.AmsId
                     ? PlayerCtrlEnum.ControlType.InControl
                     : PlayerCtrlEnum.ControlType.Robot;
-                bool isInitPosVisible = controlType == PlayerCtrlEnum.ControlType.InControl ? true : false;
+                bool isInitPosVisible = controlType == PlayerCtrlEnum.ControlType.InControl;
                 // Start tiles go to the players in room order; observers and the teacher take none.
                 SpawnPlayerDetails spawnPlayerDetails = new SpawnPlayerDetails(playerPosList[spawnPlayerDetailsList.Count], usersInRoomJson.amsID, controlType, isInitPosVisible);
                 spawnPlayerDetailsList.Add(spawnPlayerDetails);

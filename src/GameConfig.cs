@@ -152,8 +152,7 @@ public static class GameConfig
 		get
 		{
 			// Only a stored 1 means true; a missing key or any other number reads as false.
-			bool isUseAssetBundle = UnityEngine.PlayerPrefs.GetInt("IS_USE_ASSET_BUNDLE", 0) == 1 ? true : false;
-			return isUseAssetBundle;
+			return UnityEngine.PlayerPrefs.GetInt("IS_USE_ASSET_BUNDLE", 0) == 1;
 		}
 		private set
 		{

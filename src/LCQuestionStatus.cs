@@ -90,8 +90,8 @@ public class LCQuestionStatus
             // A non-numeric id or star field throws, and the catch turns that into null.
             var id = Convert.ToInt32(splittedList[0]);
             // Only "1" reads as true; any other text reads as false without an error.
-            var isNextActiveLevel = splittedList[1] == "1" ? true : false;
-            var isCompleted = splittedList[2] == "1" ? true : false;
+            var isNextActiveLevel = splittedList[1] == "1";
+            var isCompleted = splittedList[2] == "1";
             var collectedStars = Convert.ToInt32(splittedList[3]);
 
             return new LCQuestionStatus(id, isNextActiveLevel, isCompleted, collectedStars);

@@ -71,7 +71,7 @@ public class LCStageStatus
         try
         {
             var id = Convert.ToInt32(splittedList[0]);
-            var isUnlocked = splittedList[1] == "1" ? true : false;
+            var isUnlocked = splittedList[1] == "1";
             var collectedStars = Convert.ToInt32(splittedList[2]);
 
             return new LCStageStatus(id, isUnlocked, collectedStars);

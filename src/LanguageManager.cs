@@ -422,8 +422,7 @@ public class LanguageManager : Singleton<LanguageManager>
 
 	public string GetWord(string key, string[] replacingStrArr = null, bool isParamsDictStrKey = false)
 	{
-		LanguageManager.LangType langType = this.curLang;
-		return this.GetWord(langType, key, replacingStrArr, isParamsDictStrKey);
+		return this.GetWord(this.curLang, key, replacingStrArr, isParamsDictStrKey);
 	}
 
 	/// <summary>

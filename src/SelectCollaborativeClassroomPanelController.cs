@@ -55,7 +55,7 @@ public class SelectCollaborativeClassroomPanelController : MonoBehaviour
             {
                 CollaborationCourseController newCourseBtn = Instantiate<CollaborationCourseController>(collaborationCoursePrefab, courseParent);
                 newCourseBtn.Init(kp.Value);
-                newCourseBtn.SetSelectedUIActive((GameDataCtx.selectedCollaborationCourseDetails != null && kp.Value.baseUrl == GameDataCtx.selectedCollaborationCourseDetails.baseUrl) ? true : false);
+                newCourseBtn.SetSelectedUIActive(GameDataCtx.selectedCollaborationCourseDetails != null && kp.Value.baseUrl == GameDataCtx.selectedCollaborationCourseDetails.baseUrl);
                 baseUrlToCourseControllerDict.Add(kp.Key, newCourseBtn);
                 hasNewContent = true;
             }

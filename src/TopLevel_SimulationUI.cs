@@ -261,7 +261,7 @@ public abstract class CommandManagerBase : MonoBehaviour
 
         // This is read before the transfer, because after TransferCommandStructure the parent
         // would always be set and the origin would be lost.
-        bool isOriginallyFromCommandPanel = commandToMove.GetCommandStructureParent() != null ? true : false;
+        bool isOriginallyFromCommandPanel = commandToMove.GetCommandStructureParent() != null;
 
         int moveToChildIndex = moveToChildIndexBaseOnNoTransferStatus;
 

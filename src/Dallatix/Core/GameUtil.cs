@@ -683,8 +683,7 @@ namespace Dallatix.Core
         /// <param name="scene">Scene.</param>
         public static SceneMapping.Scene ConvertToSceneMappingScene(Scene scene)
         {
-            var sceneName = scene.name;
-            return SceneMapping.GetSceneBySceneName(sceneName);
+            return SceneMapping.GetSceneBySceneName(scene.name);
         }
 
 
