@@ -120,12 +120,18 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => list.GetControllerDict().Count == 1 && verify.uiManager.intranetCollabButton.activeSelf), "intranet button");
             var course = list.GetControllerDict()["http://127.0.0.1:8080"];
             Assert.Equal("P3", course.courseTitleTxt.text);
+            // The classroom's socket, a new one, registers with the server as the online one did.
+            int Connections(SimpleJSON.JSONNode s) => s["socketEvents"].AsArray.Count(e => e["event"].Value == "connection");
+            Assert.True(TestHost.RunUntil(() => Singleton<LCGameSocket>.Instance.isRegistered), "online socket registered");
+            Assert.True(UntilServer(s => Connections(s) > 0), "online socket's connection event");
+            int connections = Connections(TestHost.ServerState());
 
             course.OnJoinBtnClick();
             SelectStudentNameController name = null;
             Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "CollaborativeClassroom"
                 && (name = UnityEngine.Object.FindObjectsOfType<SelectStudentNameController>().FirstOrDefault(s => s.studentNameTxt.text == kid["displayName"].Value)) != null, 15), "student list");
             Assert.True(Singleton<AccountManager>.Instance.IsUseIntranetLogin);
+            Assert.True(UntilServer(s => Connections(s) > connections), "classroom socket's connection event");
             Assert.Equal("http://127.0.0.1:8080/api/", GameDataConstant.APIBaseURL);
             // "Try another classroom" lists what is announced here too, the joined one greyed out.
             var here = UnityEngine.Object.FindObjectOfType<CollaborativeClassroomSceneManager>().selectCollaborativeClassroomPanelController;
