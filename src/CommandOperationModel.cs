@@ -242,7 +242,7 @@ public class CommandOperationModel
             }else{
                 if(!panelStructureDict.ContainsKey(switchToPanel)){
                     Debug.LogError("otherPanelElementDict do not contain the panel (" + switchToPanel.ToString() + ") which it have been called. Please check.");
-                    CheckAndPopPushStepStack(true);
+                    CheckPushNextElementToStepStack((LCActionBlocksAnswer)currentStepStack.Peek(), false);
                     return;
                 }
                 targetPanel = panelStructureDict[switchToPanel];
