@@ -406,7 +406,8 @@ public class GameManager : Singleton<GameManager>
 
     /// <summary>
     /// Sets every non-excepted Image and Text to startAlpha, then moves alpha by step each frame.
-    /// The last Image, or the last Text if there are no Images, decides when the loop stops.
+    /// The last Image, or the last Text if there are no Images, decides when the loop stops. With
+    /// neither, the loop stops after one frame.
     /// </summary>
     public static IEnumerator FadeInOutCoroutine(float startAlpha, float targetAlpah, float step,
         GameObject fadeObject,
@@ -451,12 +452,12 @@ public class GameManager : Singleton<GameManager>
                 text.color = new Color(text.color.r, text.color.g, text.color.b,
                     text.color.a + signedStep);
 
-            bool isFinshed;
+            bool isFinshed = false;
             if (images.Count > 0)
             {
                 isFinshed = isFadeIn ? images[images.Count - 1].color.a < targetAlpah : images[images.Count - 1].color.a > targetAlpah;
             }
-            else
+            else if (texts.Count > 0)
             {
                 isFinshed = isFadeIn ? texts[texts.Count - 1].color.a < targetAlpah : texts[texts.Count - 1].color.a > targetAlpah;
             }
