@@ -8,8 +8,7 @@ public class LCBrokenTile : MonoBehaviour
     bool isBroken = false;
 
     /// <summary>
-    /// isBroken is set before the running check, so a call made while commands aren't running still
-    /// uses up the tile: it never breaks or animates later.
+    /// A call made while commands aren't running is ignored and leaves the tile to break later.
     /// </summary>
     public void BreakFloor()
     {
@@ -18,13 +17,13 @@ public class LCBrokenTile : MonoBehaviour
             return;
         }
 
-        isBroken = true;
         print("break floor");
 
         if (CodingGameManagerBase.Instance.GetIsRunningInControlPlayersCommands() == false)
         {
             return;
         }
+        isBroken = true;
 
         //Broken floor blocks the tile, so update the tile as not walkable
         GameMapManagerBase.Instance.UpdateTileWalkable(GameMapManagerBase.Instance.GetGameObjectGridPosition(transform.parent.gameObject), false);
