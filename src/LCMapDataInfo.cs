@@ -131,6 +131,7 @@ public class LCMapDataInfo
         }
 
         playerStartPosList = new List<GameMapGeneralInfo.PlayerPositionAndDirection>();
+        mapInfoPlayers = new List<MapInfoPlayer>();
         for (int i = 0; i < playersList.Count; i++)
         {
             var playerJSON = playersList[i];
@@ -143,8 +144,10 @@ public class LCMapDataInfo
             // Each player's end position is added as a SingleModeEndPoint tile. Dictionary.Add
             // throws if the stage map already holds a tile there, or if two players share an end
             // position.
-            tileDict.Add(new Position(playerJSON[KEY_ENDPOS_X].AsInt, playerJSON[KEY_ENDPOS_Y].AsInt,
-                playerJSON[KEY_ENDPOS_Z].AsInt), GameMapGeneralInfo.TileTypeV2.SingleModeEndPoint);
+            var endPos = new Position(playerJSON[KEY_ENDPOS_X].AsInt, playerJSON[KEY_ENDPOS_Y].AsInt,
+                playerJSON[KEY_ENDPOS_Z].AsInt);
+            tileDict.Add(endPos, GameMapGeneralInfo.TileTypeV2.SingleModeEndPoint);
+            mapInfoPlayers.Add(new MapInfoPlayer(playerInfo, endPos, playerJSON[KEY_TEAM].AsInt));
         }
 
         #region Star condition
@@ -344,8 +347,7 @@ public class LCMapDataInfo
     }
 
     /// <summary>
-    /// Writes the level back to JSON. Returns null for a null input. Only levels built by the
-    /// editor constructor can be written, because the JSON constructor never sets mapInfoPlayers.
+    /// Writes the level back to JSON. Returns null for a null input.
     /// </summary>
     public static JSONNode GetJSONFromMapDataInfo(LCMapDataInfo mapDataInfo,
         List<CommandDetails.CommandActions> suggestedSolutionCommands = null)

@@ -313,6 +313,10 @@ namespace Game.Tests
             Assert.Equal(new[] { new Position(3, 0) }, back.GetObstaclePosList());
             Assert.Equal(new[] { Cmd.Forward, Cmd.Collect }, back.GetSuggestedSolutionCmdList());
             Assert.True(LCMapDataInfo.CheckIfCreativeSpaceQuesitonHasSuggestedAnswer(node));
+            // A level read from JSON writes its players and map back as they were.
+            var again = LCMapDataInfo.GetJSONFromMapDataInfo(back);
+            Assert.Equal(node["players"].ToString(), again["players"].ToString());
+            Assert.Equal(node["stageMap"].ToString(), again["stageMap"].ToString());
 
             var go = new GameObject("map");
             var map = go.AddComponent<CSGameMapManager>();
