@@ -580,9 +580,7 @@ public partial class LCInGameTutorial : MonoBehaviour
             {
                 if (GetTutorialState() == 3)
                 {
-                    // Stage 182/495 refreshes through Tut_2_05_02 here, while its Put path calls
-                    // Tut_3_04_01.
-                    Tut_2_05_02();
+                    Tut_3_04_01();
                     if (Singleton<AccountManager>.Instance.LCSelectedProgramType == LCEnum.ProgramType.FullVersion)
                         temp_SelectMoveStepWhichMethod = MicroBehaviourEnum.Tutorial.InGame_30401_Tip03_TL_Throw;
                     else if (Singleton<AccountManager>.Instance.LCSelectedProgramType == LCEnum.ProgramType.LearningKit)
@@ -689,7 +687,7 @@ public partial class LCInGameTutorial : MonoBehaviour
             {
                 if (GetTutorialState() == 3)
                 {
-                    Tut_2_05_02();
+                    Tut_3_04_01();
                     temp_SelectMoveStepWhichMethod = MicroBehaviourEnum.Tutorial.InGame_30401_Tip03_TL_Throw;
                 }
             }
