@@ -69,9 +69,10 @@ public class TextbookCanvasController : MonoBehaviour
             }
             ShowDesireScrollRect(defaultLessonId);
 
-            // The loading screen is hidden only when the list is being fetched or has no cached
-            // value.
-            if (GameDataCtx.isILNeedToCallApi || GameDataCtx.ILLevelAndChapter == null)
+            // The loading screen is left on only for a book reopened on the return from a game,
+            // whose opening hides it.
+            if (GameDataCtx.isILNeedToCallApi || GameDataCtx.ILLevelAndChapter == null
+                || GameDataCtx.InteractiveLessonReadingBook == null || !GameDataCtx.InteractiveLessonReadingBook.isBackFromGame)
             {
                 loadingScreen.gameObject.SetActive(false);
             }

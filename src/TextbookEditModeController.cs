@@ -133,7 +133,8 @@ public class TextbookEditModeController : MonoBehaviour
 
 
         //Clear Book Assets and Resources
-        if (isOpenNewBook)
+        // The thumbnails are cleared whenever PrepareToOpenBookCoroutine builds them again.
+        if (isBackFromGame || isOpenNewBook || GameDataCtx.isILNeedToCallApi)
         {
             // Destroy old thumbnail objs 
             foreach (KeyValuePair<int, TextbookThumbnail> thumbnailController in pageThumbnailDict)
@@ -147,6 +148,9 @@ public class TextbookEditModeController : MonoBehaviour
             {
                 Destroy(thumbnail.gameObject);
             }
+        }
+        if (isOpenNewBook)
+        {
             //Destroy old  book page objs
             foreach (Transform pageView in bookViewScrollContent)
             {
@@ -752,8 +756,8 @@ public class TextbookEditModeController : MonoBehaviour
             GameObject thumbnail = Instantiate(thumbnailPrefab, thumbnailContent);
             thumbnail.GetComponent<RectTransform>().sizeDelta = new Vector2(288, 162);
             thumbnail.GetComponent<TextbookThumbnail>().Init(this, i);
-            // Add throws on a duplicate key, so the dictionary must be cleared before this runs
-            // again. InitAndOpenBook only clears it when a new book is opened.
+            // Add throws on a duplicate key, so InitAndOpenBook clears the dictionary before this
+            // runs again.
             pageThumbnailDict.Add(i, thumbnail.GetComponent<TextbookThumbnail>());
         }
 
@@ -812,9 +816,9 @@ public class TextbookEditModeController : MonoBehaviour
             InitStoredMissionList(GameDataCtx.CRMaterialQuestionDetaiList, onFinished);
         };
 
-        // No error callback is passed here, so PrepareToOpenBookCoroutine waits for onFinished for
-        // as long as the request is unanswered.
-        Singleton<AccountManager>.Instance.GetClassroomQuestionList(uuid, ActionOnSuccess, null);
+        // PrepareToOpenBookCoroutine waits for onFinished, so a failure offers only a retry.
+        Singleton<AccountManager>.Instance.GetClassroomQuestionList(uuid, ActionOnSuccess, (AccountManager.ErrorType errorType) =>
+            GameManager.PopupGeneralNetworkErrorPanel(false, true, "SERVER_CONNECTION_FAILED", null, () => DownloadAndInitMissionList(uuid, onFinished)));
 
     }
     void InitStoredMissionList(List<CRMaterialQuestionDetails> questionDetails, Action onFinished)

@@ -125,6 +125,34 @@ namespace Game.Tests
             Assert.True(TestHost.RunUntil(() => TestHost.Field<System.Collections.IList>(game, "currentAllPlayerCtrlList").Count == 2, 10), "two players");
         }
 
+        /// <summary>A book opened again while the server is out of reach offers a retry for its missions, which
+        /// lists them once the server answers; the lesson list, opened again after reading, hides its loading
+        /// screen.</summary>
+        [Fact]
+        public void AReopenedBookRetriesItsMissionsAndTheLessonListOpensAgain()
+        {
+            ToClassroom();
+            Object.FindObjectOfType<ClassroomManager>().OnLessonBtnClick();
+            Assert.True(TestHost.RunUntil(() => Object.FindObjectOfType<ChapterInfo>() != null, 10), "lessons");
+            Object.FindObjectOfType<ChapterInfo>().OnLeftBookBtnClick();
+            var book = Object.FindObjectOfType<TextbookEditModeController>();
+            Assert.True(TestHost.RunUntil(() => book.pageControllerSlideNumTxt.text == "Slide 1 / 2", 10), "book open");
+
+            AccountSteps.ServerReachable(false);
+            Object.FindObjectOfType<ChapterInfo>().OnLeftBookBtnClick();
+            Assert.True(TestHost.RunUntil(() => AccountSteps.PopupButtons().Any(b => b.label == "Try Again"), 10), "retry offered");
+            Assert.Empty(Object.FindObjectsOfType<MissionButtonController>());
+            AccountSteps.ServerReachable(true);
+            AccountSteps.PopupButtons().First(b => b.label == "Try Again").button.onClick.Invoke();
+            Assert.True(TestHost.RunUntil(() => Object.FindObjectsOfType<MissionButtonController>().Length == 2, 10), "missions");
+
+            Object.FindObjectOfType<InteractiveLessonsManager>().OnQuitBtnClick();
+            Assert.True(TestHost.RunUntil(() => SceneManager.GetActiveScene().name == "Classroom", 10), "classroom");
+            Object.FindObjectOfType<ClassroomManager>().OnLessonBtnClick();
+            Assert.True(TestHost.RunUntil(() => Object.FindObjectOfType<LessonButtonController>() != null, 10), "lessons again");
+            Assert.False(TextbookCanvasController.Instance.loadingScreen.gameObject.activeSelf);
+        }
+
         /// <summary>The level screen's mission buttons for an account whose Explorer program the server says has
         /// run out: the first mission open, the next locked (a tap opens nothing), the collaboration mission drawn
         /// locked; a finished mission shows its stars and opens the next one.</summary>
